@@ -1,0 +1,24 @@
+using UnityEngine;
+
+using AnimationOrTween;
+
+/// <summary>
+/// Animation controller for Infantry that adds nothing to the AnimController base.
+/// </summary>
+public class AnimController_Infantry : AnimController
+{
+    protected override void Awake ()
+    {
+        base.Awake ();
+    }
+
+    protected override void Start ()
+    {
+        base.Start ();
+    }
+
+    protected override void Update ()
+    {
+        base.Update ();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Attribute_Character.
+/// </summary>
+[AddComponentMenu("Brigade/Attributes/Character")]
+public class Attribute_Imp : Attribute_Character {
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Building with no behaviour beyond Building.
+/// </summary>
+public class Building_Can : Building {
+
+}
