@@ -26,7 +26,7 @@ public class AnimController : StateMachineObject {
 			OnAnimComplete(sprite.CurrentClip.name);
 	}
 	
-	public virtual void Play(string animName, AnimCompleteDelegate completionDelegate) {
+	public virtual void Play(string animName, AnimCompleteDelegate completionDelegate = null) {
 		// Clears every earlier listener first, so only the delegate passed here is told when this
 		// clip ends.
 		OnAnimComplete = null;

@@ -30,7 +30,7 @@ public class AnimController_Fire : AnimController {
 
     // ----
     // Play
-    public override void Play( string animName, AnimCompleteDelegate completionDelegate ) {
+    public override void Play( string animName, AnimCompleteDelegate completionDelegate = null ) {
         base.Play( animName, completionDelegate );
         
         // Clips missing from the overlay are skipped, so body and overlay can have different clip

@@ -11,7 +11,7 @@ public class AnimController_Puppet : AnimController
         GetComponent<Renderer>().enabled = false;
     }
 
-    public override void Play(string animName, AnimCompleteDelegate completionDelegate)
+    public override void Play(string animName, AnimCompleteDelegate completionDelegate = null)
     {
         GetComponent<Renderer>().enabled = true;
         base.Play(animName, completionDelegate);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 [RequireComponent(typeof(StagedPump))]
 [RequireComponent(typeof(Controller_StagedPump))]
@@ -73,7 +74,7 @@ public class AnimController_StagedPump : AnimController
 		base.Update();
 	}
 	
-	public override void Play(string animName, AnimCompleteDelegate completionDelegate)
+	public override void Play(string animName, AnimCompleteDelegate completionDelegate = null)
 	{
 		base.Play(animName, completionDelegate);
 	}

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using State = StateMachine.State;
+using StateData = StateMachine.StateData;
 
 [RequireComponent(typeof(AnimController_Balloon))]
 [RequireComponent(typeof(Projectile))]

@@ -23,15 +23,13 @@ public class BalloonEvent_Explode : BalloonEvent {
 	
 	public Vector3 Position
 	{
-		// The setter stores the vector's ToString text, so this Vector3 cast fails on anything it
-		// wrote.
-		get { return (Vector3) message["position"]; }
+		get { return ParseVector3(message["position"]); }
 		set { message["position"] = value.ToString(); }
 	}
 	
 	public Vector3 Velocity
 	{
-		get { return (Vector3) message["velocity"]; }
+		get { return ParseVector3(message["velocity"]); }
 		set { message["velocity"] = value.ToString(); }
 	}
 	

@@ -22,14 +22,13 @@ public class BalloonEvent_Flick : BalloonEvent {
 	
 	public Vector3 Position
 	{
-		// The value is stored as a string by the setter, so casting it back to Vector3 fails.
-		get { return (Vector3) message["position"]; }
+		get { return ParseVector3(message["position"]); }
 		set { message["position"] = value.ToString(); }
 	}
 	
 	public Vector3 Velocity
 	{
-		get { return (Vector3) message["velocity"]; }
+		get { return ParseVector3(message["velocity"]); }
 		set { message["velocity"] = value.ToString(); }
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using State = StateMachine.State;
 
 [RequireComponent(typeof(WaterAbsorber))]
 [RequireComponent(typeof(Spawner_Points))]

@@ -1,4 +1,6 @@
 using UnityEngine;
+using State = StateMachine.State;
+using StateData = StateMachine.StateData;
 
 /// <summary>
 /// Holds one balloon at a time; each shot, drop or burst balloon leads through "reload" to a fresh

@@ -5,6 +5,8 @@ using System.Xml.Serialization;
 
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
+using State = StateMachine.State;
+using StateData = StateMachine.StateData;
 
 // A weapon for controlling balloons.
 

@@ -1,4 +1,6 @@
 using UnityEngine;
+using State = StateMachine.State;
+using StateData = StateMachine.StateData;
 
 /// <summary>
 /// Turns touch input into catapult shots: a short flick fires along the smoothed tether velocity; a

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using State = StateMachine.State;
 
 /// <summary>
 /// Touch controller for the loaded balloon. A finger down enters "flick", finger moves steer the

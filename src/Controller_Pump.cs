@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 /// <summary>
 /// Holding a finger down runs the pump; lifting it stops the pump.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 [RequireComponent(typeof(StagedPump))]
 public class Controller_StagedPump : Controller

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using State = StateMachine.State;
 
 // Handles state for the Tutorial screen.
 // Functions/properties named with 'Button' are for the buttons,

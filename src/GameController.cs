@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using State = StateMachine.State;
 
 /// <summary>
 /// Central class that runs the main logic for the game.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 /// <summary>
 /// Class that controls the movement of the Help Popup.
@@ -156,10 +157,11 @@ public class HelpPopup : StateMachineObject {
 	 */
 	protected virtual void HideUpdate(State currentState) {}
 	
-	protected virtual void Start()
+	protected override void Start()
 	{
+		base.Start();
 		serviceMeter = GameObject.Find("UI/ServiceMeter").GetComponent<Transform>();
 	}
 	
-	protected virtual void Update() { }
+	protected override void Update() { base.Update(); }
 }

@@ -25,8 +25,7 @@ public class ObjectEvent_Created : ObjectEvent {
 	}
 
 	public Vector3 Location {
-		// The Vector3 cast fails because the setter stored the vector's ToString text.
-		get { return (Vector3) message["location"]; }
+		get { return ParseVector3(message["location"]); }
 		set { message["location"] = value.ToString(); }
 	}
 

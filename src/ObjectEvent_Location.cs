@@ -20,7 +20,7 @@ public class ObjectEvent_Location : ObjectEvent {
 	}
 
 	public Vector3 Location {
-		get { return (Vector3) message["location"]; }
+		get { return ParseVector3(message["location"]); }
 		set { message["location"] = value.ToString(); }
 	}
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using State = StateMachine.State;
 
 [AddComponentMenu("Brigade/Components/Projectile")]
 public class Projectile : StateMachineObject

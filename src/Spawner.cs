@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 [AddComponentMenu("Brigade/Gameplay/Spawner")]
 public class Spawner : StateMachineObject 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using State = StateMachine.State;
 
 [AddComponentMenu("Brigade/Gameplay/Spawner_Capacity")]
 public class Spawner_Capacity : Spawner

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using State = StateMachine.State;
 
 /// <summary>
 /// A pump that inflates its balloon in discrete strokes. Each stroke lasts pumpCycleTime, scaled by

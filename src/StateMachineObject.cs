@@ -51,7 +51,7 @@ public class StateMachineObject : MonoBehaviour, IStateMachine
         {
             if (soundManager_WW == null)
             {
-                GameObject go = GameObject.Find("soundManager_WW");
+                GameObject go = GameObject.Find("SoundManager_WW");
                 if (go != null)
                 {
                     soundManager_WW = go.GetComponent<SoundManager_WW>();

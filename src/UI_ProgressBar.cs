@@ -1,4 +1,6 @@
 using UnityEngine;
+using State = StateMachine.State;
+using StateData = StateMachine.StateData;
 
 public class UI_ProgressBar : StateMachineObject
 {

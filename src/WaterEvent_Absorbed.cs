@@ -25,7 +25,7 @@ public class WaterEvent_Absorbed : WaterEvent {
 	}
 	
 	public Vector3 Position {
-		get { return (Vector3) message["position"]; }
+		get { return ParseVector3(message["position"]); }
 		set { message["position"] = value.ToString(); }
 	}
 }

@@ -20,12 +20,12 @@ public class WaterEvent_Created : WaterEvent {
 	}
 
 	public Vector3 Position {
-		get { return (Vector3) message["position"]; }
+		get { return ParseVector3(message["position"]); }
 		set { message["position"] = value.ToString(); }
 	}	
 	
 	public Vector3 Velocity {
-		get { return (Vector3) message["velocity"]; }
+		get { return ParseVector3(message["velocity"]); }
 		set { message["velocity"] = value.ToString(); }
 	}
 }

@@ -19,7 +19,7 @@ public class WaterEvent_Evaporated : WaterEvent {
 	}
 
 	public Vector3 Position {
-		get { return (Vector3) message["position"]; }
+		get { return ParseVector3(message["position"]); }
 		set { message["position"] = value.ToString(); }
 	}	
 }

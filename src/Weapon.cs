@@ -1,4 +1,5 @@
 using UnityEngine;
+using State = StateMachine.State;
 
 [AddComponentMenu("Brigade/Weapon/Weapon")]
 public class Weapon : StateMachineObject 

@@ -90,8 +90,9 @@ namespace Selbelor.Tasks
 						Listeners();
 					}
 				}
-			} else if (task is DownloadTask) {
-				// Parse response
+			} else if (task is DownloadTask && task.Success) {
+				// Parse response. A failed download is skipped: the local copy and its recorded
+				// version stay as they were, and a failed index downloads nothing.
 				DownloadTask downloadTask = (DownloadTask)task;
 				// Entry is null only for the index download built from a URL string.
 				if (downloadTask.Entry == null) {

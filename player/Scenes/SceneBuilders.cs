@@ -1,0 +1,22 @@
+// The scene builders by scene name (what the player can load).
+using System;
+using System.Collections.Generic;
+
+public static class SceneBuilders
+{
+    public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
+    {
+        { "Intro_Vertical", IntroVertical.Build },
+    };
+
+    public static bool Build(string name)
+    {
+        Action build;
+        if (!All.TryGetValue(name, out build))
+        {
+            return false;
+        }
+        build();
+        return true;
+    }
+}
