@@ -71,6 +71,14 @@ public class Controller_CommonFrontEnd : StateMachineObject
             BackButtonPressed();
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Logger.OnCreateSession -= sessionCreated;
+        Logger.OnCreateSessionError -= sessionCreationError;
+        Logger.OnSendDataResponse -= updateDataReview;
+    }
+
     void findGameObjects()
     {
         //---- Canvas ----//
@@ -436,9 +444,9 @@ public class Controller_CommonFrontEnd : StateMachineObject
 
     protected IEnumerator logout()
     {
-        // User info is cleared before the logout page loads, so the splash screen no longer treats
-        // the player as logged in.
-        authenticator.clearUserInfo();
+        // The authenticator logs out and clears the user info before the logout page loads, so the
+        // splash screen no longer treats the player as logged in.
+        StartCoroutine(authenticator.logout());
         GotoState("splash");
         webviewMessageToIgnore = string.Empty;
         Debug.Log("creating logout webview"); 
@@ -1191,7 +1199,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
     {
         // This is static and looks everything up by path, so it does nothing outside the front-end
         // scene or before the Canvas exists.
-        if (Application.loadedLevelName != "Common_FrontEnd")
+        if (Application.loadedLevelName != "Common_FrontEnd" && Application.loadedLevelName != "Login_Vertical")
         {
             return;
         }
@@ -1266,7 +1274,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
         // GameName values with no match here leave the title text unchanged.
         if (gInfo.GameName == "WasabiWaiterMobile")
             textToChange.text = Localizer.GetText("WW_Title");
-        else if (gInfo.GameName == "BalloonBrigade" || gInfo.GameName == "BalloonBrigadeBlitz")
+        else if (gInfo.GameName == GameInfo.GameNameBB)
             textToChange.text = Localizer.GetText("BB_Title");
         else if (gInfo.GameName == "MetaMaze")
             textToChange.text = Localizer.GetText("Meta_Maze");

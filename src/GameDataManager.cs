@@ -91,7 +91,7 @@ public class GameDataManager : MonoBehaviour
         if (uid == null || uid == string.Empty) { return; }
 
         // the filename is prefixed with the user's unique User_ID
-        filename = uid + filename;
+        filename = uid + defaultFilename;
         // Clearing both fields is required because initializeData returns at once while
         // initialized is true, and it only loads when data is null.
         initialized = false;

@@ -294,15 +294,13 @@ public class UserAuthenticator : MonoBehaviour {
 
     public IEnumerator logout()
     {
-        // The else branch yields false but does not stop the coroutine, so the logout request is
-        // still sent and the user data is cleared even when nobody is logged in.
         if (isLoggedIn() == true && loggingOut == false)
 		{
 			loggingOut = true;
 		}
 		else
 		{
-			yield return false;
+			yield break;
 		}
 
         if (OnLogoutStart != null)
@@ -784,8 +782,8 @@ public class UserAuthenticator : MonoBehaviour {
         }
         Hashtable authenticationHashtable = helper.GetResponseTable();
         Hashtable authenticationHeadersHashtable = helper.GetResponseHeadersTable();
-		// If the reply has no body, the coroutine stops with addingJobCode still true and no event
-		// raised.
+        addingJobCode = false;
+		// If the reply has no body, the coroutine stops with no event raised.
 		if (authenticationHashtable == null) {
 			yield break;
 		}
@@ -793,7 +791,6 @@ public class UserAuthenticator : MonoBehaviour {
 		{
 			jobCodeResultTitle = "Code added successfully";
 		}
-        addingJobCode = false;
         if (OnAddJobCode != null)
         {
             OnAddJobCode();

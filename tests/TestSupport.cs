@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
 
@@ -32,8 +33,22 @@ public static class TestSupport
 
     public static string DataPath { get; private set; }
 
+    /// <summary>
+    /// The game's static events outlive the objects of the player before; they start empty.
+    /// </summary>
     public static Player NewPlayer(string build = "all")
     {
+        foreach (Type type in new Type[] { typeof(Logger), typeof(UserAuthenticator) })
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                {
+                    field.SetValue(null, null);
+                }
+            }
+        }
+        Localizer.Initialized = false;
         Environment.SetEnvironmentVariable("SERVICES_URL", ServicesUrl);
         DataPath = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
