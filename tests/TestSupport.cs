@@ -24,14 +24,19 @@ public static class TestSupport
         {
             if (services == null)
             {
-                services = Services.Program.Build("http://127.0.0.1:0");
+                services = Services.Program.Build("http://127.0.0.1:0", CdnPath);
                 services.StartAsync().Wait();
             }
             return services.Urls.First();
         }
     }
 
-    public static string DataPath { get; private set; }
+    /// <summary>
+    /// One save folder and one file-host folder for the run (the game's download manager keeps
+    /// the save folder it first sees), emptied for each new player.
+    /// </summary>
+    public static readonly string DataPath = Directory.CreateTempSubdirectory().FullName;
+    public static readonly string CdnPath = Directory.CreateTempSubdirectory().FullName;
 
     /// <summary>
     /// The game's static events outlive the objects of the player before; they start empty.
@@ -50,7 +55,11 @@ public static class TestSupport
         }
         Localizer.Initialized = false;
         Environment.SetEnvironmentVariable("SERVICES_URL", ServicesUrl);
-        DataPath = Directory.CreateTempSubdirectory().FullName;
+        foreach (string folder in new string[] { DataPath, CdnPath })
+        {
+            Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+        }
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         return new Player(build);
     }

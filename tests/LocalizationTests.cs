@@ -1,0 +1,48 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LocalizationTests
+{
+    private const string PlayNow = "Canvas/Panel_Splash/ScrollWindow/Button_PlayNow/Text";
+
+    private static string frontEndText(Player player, string path)
+    {
+        player.Command("click Canvas/Panel_Foreground/Button_Skip");
+        player.Command("wait 0.2");
+        return GameObject.Find(path).GetComponent<Text>().text;
+    }
+
+    private static void serve(string name, string content)
+    {
+        Directory.CreateDirectory(Path.Combine(TestSupport.CdnPath, "localization"));
+        File.WriteAllText(Path.Combine(TestSupport.CdnPath, "localization", name), content);
+    }
+
+    private static string bundledWith(string text)
+    {
+        return File.ReadAllText(Path.Combine("Resources", "LocalizedText.xml")).Replace("Skip login and play now", text);
+    }
+
+    [Fact]
+    public void ANewerFileOnTheFileHostChangesTheText()
+    {
+        Player player = TestSupport.NewPlayer();
+        serve("index.txt", "LocalizedText.xml|2\n");
+        serve("LocalizedText.xml", bundledWith("Play right away"));
+        Assert.Equal("Play right away", frontEndText(player, PlayNow));
+        Assert.Contains("LocalizedText.xml|2", File.ReadAllText(Path.Combine(TestSupport.DataPath, "index.txt")));
+    }
+
+    [Fact]
+    public void TheFrontEndShowsTheBundledTextsWhenTheIndexOrAFileIsMissing()
+    {
+        Assert.Equal("Skip login and play now", frontEndText(TestSupport.NewPlayer(), PlayNow));
+
+        Player player = TestSupport.NewPlayer();
+        serve("index.txt", "LocalizedText.xml|2\n");
+        Assert.Equal("Skip login and play now", frontEndText(player, PlayNow));
+        Assert.DoesNotContain("LocalizedText.xml|2", File.ReadAllText(Path.Combine(TestSupport.DataPath, "index.txt")));
+    }
+}
