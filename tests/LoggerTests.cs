@@ -32,10 +32,10 @@ public class LoggerTests
         player.Command("wait 0.1");
 
         ArrayList batch = (ArrayList)Assert.Single(batches(logger));
-        Assert.Equal(2, batch.Count);
-        Assert.Equal("DebugEvent", ((Hashtable)batch[0])["messageType"]);
-        Assert.Equal(3.0, ((Hashtable)batch[0])["paddingFloat"]);
-        Assert.Equal(4.0, ((Hashtable)batch[1])["paddingFloat"]);
+        Assert.Equal(3, batch.Count);
+        Assert.Equal("DebugEvent", ((Hashtable)batch[1])["messageType"]);
+        Assert.Equal(3.0, ((Hashtable)batch[1])["paddingFloat"]);
+        Assert.Equal(4.0, ((Hashtable)batch[2])["paddingFloat"]);
         Assert.Equal(1, logger.SuccessfulBatchCount);
     }
 
