@@ -79,6 +79,9 @@ public class Player
             case "tap":
                 Tap(words, line);
                 return;
+            case "hold":
+                Hold(words);
+                return;
             case "down":
             case "move":
             case "up":
@@ -108,7 +111,7 @@ public class Player
                 EngineHost.Quit();
                 return;
             default:
-                Print("unknown command: " + verb + " (wait, click, type, tap, down, move, up, key, show, quit)");
+                Print("unknown command: " + verb + " (wait, click, hold, type, tap, down, move, up, key, show, quit)");
                 return;
         }
     }
@@ -184,6 +187,34 @@ public class Player
         UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(null);
         data.pointerPress = go;
         Guard(() => button.OnPointerDown(data));
+        Guard(() => button.OnPointerUp(data));
+        Guard(() => button.OnPointerClick(data));
+        Frame();
+    }
+
+    // Presses the UI Button at PATH, keeps it down for SECONDS of frames, then lets go over it.
+    private void Hold(string[] words)
+    {
+        float seconds;
+        if (words.Length != 3 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0f)
+        {
+            Print("usage: hold PATH SECONDS");
+            return;
+        }
+        GameObject go = GameObject.Find(words[1]);
+        Button button = go != null ? go.GetComponent<Button>() : null;
+        if (button == null || !button.enabled || !button.IsInteractable())
+        {
+            Print("hold: " + words[1] + " is not an active, interactable Button");
+            return;
+        }
+        UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(null);
+        data.pointerPress = go;
+        Guard(() => button.OnPointerDown(data));
+        for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds * 30f)); i++)
+        {
+            Frame();
+        }
         Guard(() => button.OnPointerUp(data));
         Guard(() => button.OnPointerClick(data));
         Frame();

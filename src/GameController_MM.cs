@@ -109,6 +109,18 @@ public class GameController_MM : MonoBehaviour
 		    TimeToSkip -= Time.deltaTime;
             TimeToSkipPopup -= Time.deltaTime;
 		    TimeToHint -= Time.deltaTime;
+
+			// Each timer acts once, in the frame it runs out: the hint turns part of the path (or
+			// frees memory pairs), and the skip popup opens.
+			if (TimeToHint <= 0 && TimeToHint + Time.deltaTime > 0)
+			{
+				TileGrid.Hint();
+				TileGrid.HintMemory();
+			}
+			if (TimeToSkipPopup <= 0 && TimeToSkipPopup + Time.deltaTime > 0)
+			{
+				GameObject.Find("Canvas").transform.Find("SkipPopupPanel").gameObject.SetActive(true);
+			}
 		}
 		
 		if (pathUpdateQueued)
@@ -171,6 +183,11 @@ public class GameController_MM : MonoBehaviour
 
     public void DoLevelOutro()
     {
+        // Once EndLevel is scheduled the outro has run; a second call would end the level twice.
+        if (IsInvoking("EndLevel"))
+        {
+            return;
+        }
         GameObject canvas = GameObject.Find("Canvas");
         Transform tfCanvas = canvas.transform;
         if (tfCanvas.Find("Tutorial_Panel") != null)

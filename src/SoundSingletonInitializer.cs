@@ -34,6 +34,9 @@ public class SoundSingletonInitializer : MonoBehaviour
             case "ww":
                 soundManager.AddComponent<SoundManager_WW>();
                 break;
+            case "mm":
+                soundManager.AddComponent<SoundManager_MM>();
+                break;
         }
         return soundManager;
     }

@@ -47,8 +47,8 @@ public class Tile : MonoBehaviour {
         transform.localRotation = Quaternion.Euler(0, 0, roundedRotation * 90);
         // Reads the snapped transform angle back into Rotations. Visual angle is -90 * Rotations,
         // so a +90 degree turn (rounded 1) gives Rotations 3. The +4 keeps the result non-negative
-        // for angles 0 to 359, but an angle near 360 rounds to 4 and gives 0.
-        Rotations = -roundedRotation + 4;
+        // and % 4 keeps it in 0 to 3 (an unturned tile gives 0, as does an angle near 360).
+        Rotations = (-roundedRotation + 4) % 4;
         // The rotation may have changed, so the cached entrances must be rebuilt.
         cachedRotations = -1;
     }

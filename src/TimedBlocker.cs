@@ -14,13 +14,14 @@ public class TimedBlocker : Blocker {
     private bool timerActive;
 
     /// <summary>
-    /// Static, so it is shared by every instance and persists across scene loads until it is reset.
+    /// Static, so it is shared by every instance; each level's blockers clear it when they start.
     /// </summary>
     public static bool BlockOtherTiles = false;
 
     protected override void OnStart()
     {
         base.OnStart();
+        BlockOtherTiles = false;
         this.BlockedSprite.localScale = Vector3.zero;
     }
 
@@ -41,7 +42,7 @@ public class TimedBlocker : Blocker {
                 this.Unfreeze();
 
                 // Releases the other timed tiles. timerActive stays true, and it only stops
-                // counting because blocked is presumably cleared by Unfreeze.
+                // counting because Unfreeze clears blocked.
                 BlockOtherTiles = false;
             }
         }

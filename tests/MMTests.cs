@@ -1,0 +1,259 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MMTests
+{
+    private const string Jensen = "Canvas/JensenMinigame/";
+
+    // What the front end's MM button does, then the first level (as "RotateToHorizontal" loads it).
+    private static Player startMM()
+    {
+        Player player = TestSupport.NewPlayer("mm");
+        GameObject globals = GameObject.Find("StaticGlobals");
+        GameInfo gameInfo = globals.GetComponent<GameInfo>();
+        gameInfo.switchGame(GameInfo.GAME_MM);
+        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("mm");
+        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
+        globals.GetComponent<Logger>().NewSession();
+        Application.LoadLevel(LevelController_MM.GetFirstLevelSceneName());
+        // The level list is built once a run of the program, when it gives its size to the run's
+        // only GameInfo; each test has a new GameInfo.
+        gameInfo.LevelListSize = LevelController_MM.GetLevelList().Count;
+        player.Command("wait 0.1");
+        return player;
+    }
+
+    // Loads a level as the scene before it would, and waits for its tiles to come in.
+    private static void load(Player player, string level)
+    {
+        Application.LoadLevel(level);
+        player.Command("wait 1.5");
+    }
+
+    private static Tile tile(string key)
+    {
+        return GameObject.Find("Tile_" + key).GetComponent<Tile>();
+    }
+
+    // The solution's turn for a tile, for the grid as mirrored (Grid.Solution is unmirrored).
+    private static Dictionary<string, int> solution()
+    {
+        Grid grid = GameController_MM.Instance.TileGrid;
+        Dictionary<string, int> turns = new Dictionary<string, int>();
+        foreach (string step in grid.Solution.Substring(1).Split('|'))
+        {
+            string[] parts = step.Split(':');
+            turns[parts[0]] = tile(parts[0]).GetFlippedRotation(int.Parse(parts[1]), grid.HorizontalFlip, grid.VerticalFlip);
+        }
+        return turns;
+    }
+
+    // Taps each tile of the solution until it has the solution's turn; returns the taps.
+    private static int solve(Player player)
+    {
+        int taps = 0;
+        foreach (KeyValuePair<string, int> step in solution())
+        {
+            while (tile(step.Key).Rotations != step.Value && !GameController_MM.Instance.Victory && taps < 40)
+            {
+                player.Command("tap Tile_" + step.Key);
+                taps++;
+            }
+        }
+        return taps;
+    }
+
+    private static List<Hashtable> messages()
+    {
+        Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
+        List<Hashtable> all = new List<Hashtable>();
+        foreach (ArrayList batch in (ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))
+        {
+            foreach (Hashtable message in batch)
+            {
+                all.Add(message);
+            }
+        }
+        return all;
+    }
+
+    [Fact]
+    public void APathWinsTheLevelAndTheLastLevelEndsTheRun()
+    {
+        Player player = startMM();
+        Assert.Equal("Level_Intro_HowTo", Application.loadedLevelName);
+        player.Command("wait 1.5");
+        int turns = tile("1_1").Rotations;
+        player.Command("tap Tile_1_1");
+        Assert.Equal((turns + 1) % 4, tile("1_1").Rotations);
+        Assert.False(GameController_MM.Instance.Victory);
+
+        solve(player);
+        Assert.True(GameController_MM.Instance.Victory);
+        Assert.True(GameController_MM.Instance.Locked);
+        player.Command("wait 2");
+        Assert.NotNull(GameObject.Find("Canvas/BonusPanel/Bonus_2"));
+        player.Command("wait 2.5");
+        Assert.Equal("Level_Intro_AllElbows", Application.loadedLevelName);
+
+        load(player, "Level_Linked_Difficult_A");
+        solve(player);
+        Assert.Contains("game saved. MM status: True", player.Command("wait 4.5"));
+        GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
+        Assert.Equal("RotateToVertical", Application.loadedLevelName);
+        Assert.Equal("Common_FrontEnd", gameInfo.TransitionToScene);
+        Assert.True(gameInfo.CompletedGameMM);
+        Assert.Equal(0, gameInfo.LevelCount);
+        Assert.Contains("<completedGameMM>true</completedGameMM>", File.ReadAllText(Path.Combine(TestSupport.DataPath, "gamedata.sav")));
+    }
+
+    [Fact]
+    public void TheSkipPopupSkipsOrStaysAndTheHintTurnsPartOfThePath()
+    {
+        Player player = startMM();
+        Assert.Null(GameObject.Find("Canvas/SkipPopupPanel"));
+        player.Command("wait 180");
+        Assert.Contains("Canvas/SkipPopupPanel/SkipPopup", player.Command("show"));
+        player.Command("click Canvas/SkipPopupPanel/SkipPopup/SkipButton");
+        Assert.Null(GameObject.Find("Canvas/SkipPopupPanel"));
+        player.Command("wait 3.5");
+        Assert.Equal("Level_Intro_AllElbows", Application.loadedLevelName);
+        Hashtable end = messages().FindLast(m => (string)m["messageType"] == "LevelEvent_LevelEnd_MM");
+        Assert.Equal("skipped", end["levelOutcome"]);
+
+        player.Command("wait 59");
+        Dictionary<string, int> turns = solution();
+        Assert.DoesNotContain(turns.Keys, key => tile(key).CannotRotate);
+        player.Command("wait 1");
+        // The path's ends are never hinted; 35% of the three tiles between, rounded up.
+        List<string> hinted = new List<string>(turns.Keys).FindAll(key => tile(key).CannotRotate);
+        Assert.Equal(2, hinted.Count);
+        Assert.DoesNotContain("0_0", hinted);
+        Assert.DoesNotContain("2_2", hinted);
+        foreach (string key in hinted)
+        {
+            Assert.Equal(turns[key], tile(key).Rotations);
+            player.Command("tap Tile_" + key);
+            Assert.Equal(turns[key], tile(key).Rotations);
+        }
+
+        player.Command("wait 120");
+        player.Command("click Canvas/SkipPopupPanel/SkipPopup/StayButton");
+        Assert.Null(GameObject.Find("Canvas/SkipPopupPanel"));
+        player.Command("wait 4");
+        Assert.Equal("Level_Intro_AllElbows", Application.loadedLevelName);
+        Assert.False(GameController_MM.Instance.IsTransitioning());
+    }
+
+    [Fact]
+    public void MemoryPairsTimedBlockersAndHiddenTilesFreeTheirTiles()
+    {
+        Player player = startMM();
+        load(player, "Level_Intro_BasicMemory");
+        Assert.True(tile("1_0").Frozen && tile("2_1").Frozen && tile("0_2").Frozen && tile("1_2").Frozen);
+        int turns = tile("1_0").Rotations;
+        player.Command("tap Tile_1_0");
+        Assert.Equal(turns, tile("1_0").Rotations);
+        Assert.True(tile("1_0").GetComponentInChildren<MemoryBlocker>().Symbol.enabled);
+        player.Command("tap Tile_0_2");
+        Assert.True(tile("1_0").Frozen && tile("0_2").Frozen);
+        player.Command("wait 1");
+        Assert.False(tile("1_0").GetComponentInChildren<MemoryBlocker>().Symbol.enabled);
+        player.Command("tap Tile_1_0");
+        player.Command("tap Tile_2_1");
+        Assert.False(tile("1_0").Frozen || tile("2_1").Frozen);
+        player.Command("tap Tile_1_0");
+        Assert.Equal((turns + 1) % 4, tile("1_0").Rotations);
+        // The hint frees frozen pairs until half of them are free: here the one pair left.
+        player.Command("wait 57");
+        Assert.True(tile("0_2").Frozen && tile("1_2").Frozen);
+        player.Command("wait 1");
+        Assert.False(tile("0_2").Frozen || tile("1_2").Frozen);
+
+        load(player, "Level_Timed_Intro");
+        Assert.NotNull(tile("2_0").GetComponentInChildren<HiddenBlocker>());
+        player.Command("tap Tile_1_0");
+        player.Command("tap Tile_2_1");
+        player.Command("wait 7.8");
+        Assert.True(tile("1_0").Frozen && tile("2_1").Frozen);
+        player.Command("wait 0.2");
+        Assert.False(tile("1_0").Frozen);
+        Assert.True(tile("2_1").Frozen);
+        player.Command("tap Tile_2_1");
+        player.Command("wait 8");
+        Assert.False(tile("2_1").Frozen);
+        Assert.Null(tile("2_0").GetComponentInChildren<HiddenBlocker>());
+    }
+
+    [Fact]
+    public void AFrozenTileOpensTheJensenMinigameAndARightAnswerUnfreezesIt()
+    {
+        Player player = startMM();
+        load(player, "Level_SetShift_Normal_Square_A");
+        Assert.True(tile("2_1").Frozen);
+        player.Command("tap Tile_2_1");
+        player.Command("wait 1.1");
+        Assert.NotNull(GameObject.Find(Jensen + "JensenInstructions"));
+
+        // Too short a hold asks nothing; a long one brings the question.
+        player.Command("hold " + Jensen + "HomeButton 0.3");
+        Assert.Null(GameObject.Find(Jensen + "InstructionBubble/InstructionPrompt"));
+        player.Command("hold " + Jensen + "HomeButton 2.2");
+        player.Command("wait 0.6");
+        Assert.Equal("Vowel!", GameObject.Find(Jensen + "InstructionBubble/InstructionPrompt").GetComponent<Text>().text);
+
+        // A wrong answer, then running out of time, each start the round again.
+        player.Command("click " + Jensen + answer(false));
+        Assert.NotNull(GameObject.Find(Jensen + "JensenInstructions"));
+        Assert.True(GameObject.Find(Jensen + "HomeButton").GetComponent<Button>().interactable);
+        player.Command("hold " + Jensen + "HomeButton 2.2");
+        player.Command("wait 0.6");
+        Assert.NotNull(GameObject.Find(Jensen + "InstructionBubble/InstructionPrompt"));
+        player.Command("wait 3");
+        Assert.NotNull(GameObject.Find(Jensen + "JensenInstructions"));
+        Assert.True(tile("2_1").Frozen);
+
+        player.Command("hold " + Jensen + "HomeButton 2.2");
+        player.Command("wait 0.6");
+        player.Command("click " + Jensen + answer(true));
+        Assert.Equal("Correct!", GameObject.Find(Jensen + "CorrectText").GetComponent<Text>().text);
+        player.Command("wait 1.5");
+        Assert.Null(GameObject.Find("Canvas/JensenMinigame"));
+        Assert.False(tile("2_1").Frozen);
+        solve(player);
+        Assert.True(GameController_MM.Instance.Victory);
+    }
+
+    // The answer button showing a vowel (or a consonant), as the player reads them.
+    private static string answer(bool vowel)
+    {
+        foreach (JensenButton button in Object.FindObjectsOfType<JensenButton>())
+        {
+            if ("AEIOU".Contains(button.ButtonLabel.text) == vowel)
+            {
+                return button.name;
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void EveryTapAndTheLevelsStartAndEndReachTheLogHost()
+    {
+        Player player = startMM();
+        player.Command("wait 1.5");
+        int taps = solve(player);
+        player.Command("wait 4.5");
+
+        List<Hashtable> sent = messages();
+        Assert.Equal("LevelEvent_LevelBegin", sent[0]["messageType"]);
+        Assert.Equal("Level_Intro_HowTo", sent[0]["levelName"]);
+        Assert.Equal(taps, sent.FindAll(m => (string)m["messageType"] == "LevelEvent_TileRotate").Count);
+        Assert.Equal("LevelEvent_LevelEnd_MM", sent[sent.Count - 1]["messageType"]);
+        Assert.Equal("won", sent[sent.Count - 1]["levelOutcome"]);
+    }
+}
