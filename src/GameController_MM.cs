@@ -183,11 +183,6 @@ public class GameController_MM : MonoBehaviour
 
     public void DoLevelOutro()
     {
-        // Once EndLevel is scheduled the outro has run; a second call would end the level twice.
-        if (IsInvoking("EndLevel"))
-        {
-            return;
-        }
         GameObject canvas = GameObject.Find("Canvas");
         Transform tfCanvas = canvas.transform;
         if (tfCanvas.Find("Tutorial_Panel") != null)

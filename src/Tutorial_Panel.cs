@@ -13,17 +13,17 @@ public class Tutorial_Panel : MonoBehaviour {
 	}
 
 	public static void ChangeLanguage() {
-		// Returns early in scenes without the tutorial panel. The texts are the ones
-		// GameController_MM.ChangeLanguage fills, so both are assumed to exist.
-		if (GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text_Path") == null) {
+		// Returns early in scenes without the tutorial panel. The second text object is assumed to
+		// exist whenever the first one does.
+		if (GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text") == null) {
 			return;
 		}
 
-		Text lblText = GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text_Path").GetComponent<Text> ();
+		Text lblText = GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text").GetComponent<Text> ();
 
 		lblText.text = Localizer.GetText ("Make_a_path_to_connect_Red_and_Blue");
 
-		lblText = GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text_Rotate").GetComponent<Text> ();
+		lblText = GameObject.Find ("Canvas/Tutorial_Panel/Tutorial_Text2").GetComponent<Text> ();
 
 		lblText.text = Localizer.GetText ("Tap_to_Rotate");
 	}

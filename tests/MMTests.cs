@@ -256,4 +256,111 @@ public class MMTests
         Assert.Equal("LevelEvent_LevelEnd_MM", sent[sent.Count - 1]["messageType"]);
         Assert.Equal("won", sent[sent.Count - 1]["levelOutcome"]);
     }
+
+    [Fact]
+    public void TilesTurnClockwiseAndAMirrorSwapsQuarterTurns()
+    {
+        Player player = startMM();
+        // Unturned tiles read 0 turns when the level starts (and are logged so).
+        Assert.DoesNotContain(",4,", GameController_MM.Instance.TileGrid.GetGridAsString());
+        player.Command("wait 1.5");
+        Tile elbow = tile("1_1");
+        elbow.RotateTo(0, false);
+        List<Tile.Direction> unturned = new List<Tile.Direction>(elbow.GetEntrances());
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("tap Tile_1_1");
+            Assert.Equal(i % 4, elbow.Rotations);
+            Assert.Equal(unturned.ConvertAll(d => (Tile.Direction)(((int)d + i) % 4)), elbow.GetEntrances());
+        }
+
+        Assert.Equal(3, elbow.GetFlippedRotation(1, true, false));
+        Assert.Equal(1, elbow.GetFlippedRotation(3, false, true));
+        Assert.Equal(1, elbow.GetFlippedRotation(1, true, true));
+        Assert.Equal(2, elbow.GetFlippedRotation(2, true, false));
+    }
+
+    [Fact]
+    public void APathNeedsEveryTwoTilesOpenTowardEachOther()
+    {
+        Player player = startMM();
+        player.Command("wait 1.5");
+        GameController_MM game = GameController_MM.Instance;
+        Dictionary<string, int> turns = solution();
+        foreach (KeyValuePair<string, int> step in turns)
+        {
+            tile(step.Key).RotateTo(step.Value, false);
+        }
+        // The end tile turned away: the tile below opens toward it, but it does not open back.
+        tile("2_2").RotateTo((turns["2_2"] + 2) % 4, false);
+        Grid.PathResults open = game.TileGrid.PathBetween(game.StartPoint.position, game.EndPoint.position);
+        Assert.False(open.PathFound);
+        Assert.Contains(game.TileGrid.transformToCoord(tile("2_1").transform), open.PointsOnPath);
+        player.Command("wait 0.1");
+        Assert.False(game.Victory);
+
+        tile("2_2").RotateTo(turns["2_2"], false);
+        Grid.PathResults path = game.TileGrid.PathBetween(game.StartPoint.position, game.EndPoint.position);
+        Assert.True(path.PathFound);
+        Assert.Equal(5, path.PointsOnPath.Count);
+        Assert.Equal(game.TileGrid.transformToCoord(game.EndPoint), path.PointsOnPath[0]);
+        Assert.Equal(game.TileGrid.transformToCoord(game.StartPoint), path.PointsOnPath[4]);
+        player.Command("wait 0.1");
+        Assert.True(game.Victory);
+    }
+
+    [Fact]
+    public void ALinkedTileTurnsItsGroupOnlyOnThePlayersTurn()
+    {
+        Player player = startMM();
+        load(player, "Level_Linked_HowTo");
+        int first = tile("1_0").Rotations;
+        int second = tile("2_1").Rotations;
+        player.Command("tap Tile_2_1");
+        Assert.Equal((first + 1) % 4, tile("1_0").Rotations);
+        Assert.Equal((second + 1) % 4, tile("2_1").Rotations);
+        tile("1_0").Rotate();
+        Assert.Equal((second + 1) % 4, tile("2_1").Rotations);
+
+        Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
+        logger.forceBatch();
+        player.Command("wait 0.1");
+        Hashtable tap = messages().Find(m => (string)m["messageType"] == "LevelEvent_TileRotate_LinkedTile");
+        Assert.Equal(tile("2_1").GetID(), tap["tileID"]);
+        Assert.Equal(tile("1_0").GetID(), tap["linkedTiles"]);
+    }
+
+    [Fact]
+    public void TheSkipButtonWaitsForItsTimeAndACountdownLeftBehindBlocksNothing()
+    {
+        Player player = startMM();
+        load(player, "Level_Timed_Intro");
+        player.Command("click Canvas/SkipTimerButton");
+        player.Command("wait 3.5");
+        Assert.Equal("Level_Timed_Intro", Application.loadedLevelName);
+
+        player.Command("wait 120");
+        player.Command("tap Tile_1_0");
+        player.Command("click Canvas/SkipTimerButton");
+        player.Command("wait 3.5");
+        Assert.Equal("Level_Timed_Nine_A", Application.loadedLevelName);
+        player.Command("wait 1");
+        player.Command("tap Tile_1_0");
+        player.Command("wait 8");
+        Assert.False(tile("1_0").Frozen);
+    }
+
+    [Fact]
+    public void AnUnregisteredRunEndsWithoutSavingTheCompletion()
+    {
+        Player player = startMM();
+        GameObject.Find("StaticGlobals").GetComponent<UserAuthenticator>().UnregisteredSession = true;
+        load(player, "Level_Linked_Difficult_A");
+        solve(player);
+        Assert.DoesNotContain("game saved", player.Command("wait 4.5"));
+        Assert.Equal("RotateToVertical", Application.loadedLevelName);
+        Assert.True(GameObject.Find("StaticGlobals").GetComponent<GameInfo>().CompletedGameMM);
+        string save = Path.Combine(TestSupport.DataPath, "gamedata.sav");
+        Assert.DoesNotContain("<completedGameMM>true", File.Exists(save) ? File.ReadAllText(save) : "");
+    }
 }
