@@ -109,6 +109,18 @@ public class GameController_MM : MonoBehaviour
 		    TimeToSkip -= Time.deltaTime;
             TimeToSkipPopup -= Time.deltaTime;
 		    TimeToHint -= Time.deltaTime;
+
+			// Each timer acts once, in the frame it runs out: the hint turns part of the path (or
+			// frees memory pairs), and the skip popup opens.
+			if (TimeToHint <= 0 && TimeToHint + Time.deltaTime > 0)
+			{
+				TileGrid.Hint();
+				TileGrid.HintMemory();
+			}
+			if (TimeToSkipPopup <= 0 && TimeToSkipPopup + Time.deltaTime > 0)
+			{
+				GameObject.Find("Canvas").transform.Find("SkipPopupPanel").gameObject.SetActive(true);
+			}
 		}
 		
 		if (pathUpdateQueued)
