@@ -56,6 +56,14 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
 
+        public void Clear()
+        {
+            vertices = new Vector3[0];
+            uv = new Vector2[0];
+            normals = new Vector3[0];
+            triangles = new int[0];
+        }
+
     }
 
     public sealed class Camera : Behaviour

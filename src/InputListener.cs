@@ -1,0 +1,203 @@
+using UnityEngine;
+
+/// <summary>
+/// Hands the finger gestures that begin on this object (on one of its colliders, or anywhere when
+/// it has none) to the controllers on the same object. Each handler returns whether it consumed
+/// the input. Moves, drags, holds and the release go to the listener where the finger went down.
+/// </summary>
+public class InputListener : MonoBehaviour
+{
+	public delegate bool FingerDownDelegate(int fingerIndex, Vector2 fingerPos);
+	public delegate bool FingerUpDelegate(int fingerIndex, Vector2 fingerPos, float timeHeldDown);
+	public delegate bool FingerMoveDelegate(int fingerIndex, Vector2 fingerPos);
+	public delegate bool FingerStationaryDelegate(int fingerIndex, Vector2 fingerPos, float elapsedTime);
+	public delegate bool FingerDragBeginDelegate(int fingerIndex, Vector2 fingerPos, Vector2 startPos);
+	public delegate bool FingerDragMoveDelegate(int fingerIndex, Vector2 fingerPos, Vector2 delta);
+	public delegate bool PinchDelegate(Vector2 fingerPos1, Vector2 fingerPos2);
+	public delegate bool PinchMoveDelegate(Vector2 fingerPos1, Vector2 fingerPos2, float delta);
+	public delegate bool FingerSwipeDelegate(int fingerIndex, Vector2 startPos, FingerGestures.SwipeDirection direction, float velocity);
+
+	public event FingerDownDelegate OnFingerDown;
+	public event FingerUpDelegate OnFingerUp;
+	public event FingerMoveDelegate OnFingerMove;
+	public event FingerMoveDelegate OnFingerMoveBegin;
+	public event FingerMoveDelegate OnFingerMoveEnd;
+	public event FingerDownDelegate OnFingerStationaryBegin;
+	public event FingerStationaryDelegate OnFingerStationary;
+	public event FingerStationaryDelegate OnFingerStationaryEnd;
+	public event FingerDragBeginDelegate OnFingerDragBegin;
+	public event FingerDragMoveDelegate OnFingerDragMove;
+	public event FingerDownDelegate OnFingerDragEnd;
+	// One finger only: pinches are never raised.
+	public event PinchDelegate OnPinchBegin;
+	public event PinchMoveDelegate OnPinchMove;
+	public event PinchDelegate OnPinchEnd;
+	public event FingerSwipeDelegate OnFingerSwipe;
+
+	// Screen pixels a finger must travel before a press becomes a drag.
+	public float dragThreshold = 5f;
+	// A release within this time after a drag counts as a swipe.
+	public float swipeMaxDuration = 0.5f;
+
+	private bool tracking;
+	private bool moving;
+	private bool dragging;
+	private bool stationary;
+	private Vector2 startPos;
+	private Vector2 lastPos;
+
+	void OnEnable()
+	{
+		FingerGestures.OnFingerDown += HandleFingerDown;
+		FingerGestures.OnFingerMove += HandleFingerMove;
+		FingerGestures.OnFingerStationary += HandleFingerStationary;
+		FingerGestures.OnFingerUp += HandleFingerUp;
+	}
+
+	void OnDisable()
+	{
+		FingerGestures.OnFingerDown -= HandleFingerDown;
+		FingerGestures.OnFingerMove -= HandleFingerMove;
+		FingerGestures.OnFingerStationary -= HandleFingerStationary;
+		FingerGestures.OnFingerUp -= HandleFingerUp;
+		tracking = false;
+	}
+
+	/// <summary>
+	/// Whether a ray from the main camera through the screen position hits one of this object's
+	/// colliders (its children's included). An object without colliders takes the whole screen.
+	/// </summary>
+	public bool DoesPositionImpact(Vector2 screenPos)
+	{
+		Collider[] colliders = GetComponentsInChildren<Collider>();
+		if (colliders.Length == 0)
+		{
+			return true;
+		}
+		Camera cam = Camera.main;
+		if (cam == null)
+		{
+			return false;
+		}
+		Ray ray = cam.ScreenPointToRay(screenPos);
+		RaycastHit hit;
+		foreach (Collider c in colliders)
+		{
+			if (c.enabled && c.Raycast(ray, out hit, float.PositiveInfinity))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private void HandleFingerDown(int fingerIndex, Vector2 fingerPos)
+	{
+		if (!DoesPositionImpact(fingerPos))
+		{
+			return;
+		}
+		tracking = true;
+		moving = false;
+		dragging = false;
+		stationary = false;
+		startPos = fingerPos;
+		lastPos = fingerPos;
+		Raise(OnFingerDown, d => ((FingerDownDelegate)d)(fingerIndex, fingerPos));
+	}
+
+	private void HandleFingerMove(int fingerIndex, Vector2 fingerPos)
+	{
+		if (!tracking)
+		{
+			return;
+		}
+		if (stationary)
+		{
+			stationary = false;
+			Raise(OnFingerStationaryEnd, d => ((FingerStationaryDelegate)d)(fingerIndex, fingerPos, 0f));
+		}
+		if (!moving)
+		{
+			moving = true;
+			Raise(OnFingerMoveBegin, d => ((FingerMoveDelegate)d)(fingerIndex, fingerPos));
+		}
+		Raise(OnFingerMove, d => ((FingerMoveDelegate)d)(fingerIndex, fingerPos));
+		if (!dragging && (fingerPos - startPos).magnitude >= dragThreshold)
+		{
+			dragging = true;
+			Raise(OnFingerDragBegin, d => ((FingerDragBeginDelegate)d)(fingerIndex, fingerPos, startPos));
+		}
+		else if (dragging)
+		{
+			Vector2 delta = fingerPos - lastPos;
+			Raise(OnFingerDragMove, d => ((FingerDragMoveDelegate)d)(fingerIndex, fingerPos, delta));
+		}
+		lastPos = fingerPos;
+	}
+
+	private void HandleFingerStationary(int fingerIndex, Vector2 fingerPos, float elapsed)
+	{
+		if (!tracking)
+		{
+			return;
+		}
+		if (moving)
+		{
+			moving = false;
+			Raise(OnFingerMoveEnd, d => ((FingerMoveDelegate)d)(fingerIndex, fingerPos));
+		}
+		if (!stationary)
+		{
+			stationary = true;
+			Raise(OnFingerStationaryBegin, d => ((FingerDownDelegate)d)(fingerIndex, fingerPos));
+		}
+		Raise(OnFingerStationary, d => ((FingerStationaryDelegate)d)(fingerIndex, fingerPos, elapsed));
+	}
+
+	private void HandleFingerUp(int fingerIndex, Vector2 fingerPos, float timeHeldDown)
+	{
+		if (!tracking)
+		{
+			return;
+		}
+		tracking = false;
+		if (stationary)
+		{
+			Raise(OnFingerStationaryEnd, d => ((FingerStationaryDelegate)d)(fingerIndex, fingerPos, timeHeldDown));
+		}
+		if (moving)
+		{
+			Raise(OnFingerMoveEnd, d => ((FingerMoveDelegate)d)(fingerIndex, fingerPos));
+		}
+		if (dragging)
+		{
+			Raise(OnFingerDragEnd, d => ((FingerDownDelegate)d)(fingerIndex, fingerPos));
+			Vector2 move = fingerPos - startPos;
+			if (timeHeldDown > 0f && timeHeldDown <= swipeMaxDuration)
+			{
+				FingerGestures.SwipeDirection direction = Mathf.Abs(move.x) >= Mathf.Abs(move.y)
+					? (move.x > 0f ? FingerGestures.SwipeDirection.Right : FingerGestures.SwipeDirection.Left)
+					: (move.y > 0f ? FingerGestures.SwipeDirection.Up : FingerGestures.SwipeDirection.Down);
+				float velocity = move.magnitude / timeHeldDown;
+				Raise(OnFingerSwipe, d => ((FingerSwipeDelegate)d)(fingerIndex, startPos, direction, velocity));
+			}
+		}
+		Raise(OnFingerUp, d => ((FingerUpDelegate)d)(fingerIndex, fingerPos, timeHeldDown));
+	}
+
+	// Calls every handler; true when one of them consumed the input.
+	private static bool Raise(System.Delegate handlers, System.Func<System.Delegate, bool> call)
+	{
+		if (handlers == null)
+		{
+			return false;
+		}
+		bool consumed = false;
+		foreach (System.Delegate d in handlers.GetInvocationList())
+		{
+			consumed |= call(d);
+		}
+		return consumed;
+	}
+}
