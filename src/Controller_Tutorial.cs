@@ -208,9 +208,8 @@ public class Controller_Tutorial : StateMachineObject
     {
         GameDataTracker.Get().onTutorialInteraction("1");
 		GotoState ("tutorial1_5");
-		// Looks up the sound manager by its own object name, while every other button looks it up
-		// on StaticGlobals; GameObject.Find returns null if the object is missing, and
-		// GetComponent would then throw before the null check.
+		// GameObject.Find returns null if the object is missing, and GetComponent would then
+		// throw before the null check.
 		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
@@ -219,7 +218,7 @@ public class Controller_Tutorial : StateMachineObject
 
 	public void Tut1_5ButtonClicked ()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW> ();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW> ();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -229,7 +228,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut2ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -239,7 +238,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut3ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -249,7 +248,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut4ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -277,7 +276,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut5ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -287,7 +286,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut6ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -312,7 +311,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut7ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -322,7 +321,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut8ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -338,7 +337,7 @@ public class Controller_Tutorial : StateMachineObject
 	/// </summary>
 	public void Tut8_5ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -348,7 +347,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut9ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
@@ -368,7 +367,7 @@ public class Controller_Tutorial : StateMachineObject
 
     public void RestartButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("StaticGlobals").GetComponent<SoundManager_WW>();
+		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
 		if (soundManager1 != null) {
 			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}

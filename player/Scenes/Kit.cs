@@ -95,6 +95,8 @@ public static class Kit
         go.AddComponent<UserAuthenticator>();
         go.AddComponent<GameDataManager>().filename = "gamedata.sav";
         go.AddComponent<SoundSingletonInitializer>();
+        go.AddComponent<GameDataTracker>();
+        WW.Levels(go);
     }
 
     // The common scene objects of the front end: globals, deep-link receiver, event system, camera.

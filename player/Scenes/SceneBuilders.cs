@@ -7,6 +7,8 @@ public static class SceneBuilders
     public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
     {
         { "Intro_Vertical", IntroVertical.Build },
+        { "Game", WW.Game },
+        { "Tutorial", WW.Tutorial },
     };
 
     public static bool Build(string name)

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The customer's clips: "menu", "emotion", "wait", "eat" and "leave".
+/// </summary>
+public class CustomerAnimator : SpriteAnimator
+{
+}
