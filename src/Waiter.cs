@@ -102,6 +102,7 @@ public class Waiter : StateMachineObject
 
 	public void pickupDish(Dish dish)
 	{
+		GameDataTracker.Get().onDishTouched();
 		walkTo(dish, () =>
 		{
 			if (dish == null || !canHoldDish(dish))

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class WWTests
 {
@@ -167,6 +168,8 @@ public class WWTests
         player.Command("tap StationReveal(Clone)");
         Customer customer = takeOrder(player);
         player.Command("tap Stations/All");
+        player.Command("wait 2.5");
+        player.Command("tap Dish(Clone)");
         player.Command("wait 125");
         Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
         logger.forceBatch();
@@ -181,7 +184,7 @@ public class WWTests
         Assert.Equal("1", messages.Find(m => (string)m["messageType"] == "LevelEvent_StartLevel")["levelName"]);
         string[] expected = { "LevelEvent_StartLevel", "CustomerEvent_CustomerArrives", "CustomerEvent_CustomerTouched",
             "CustomerEvent_CustomerEmotionDisplayed", "LevelEvent_EmotionChosen", "LevelEvent_MakeDishBegin",
-            "CustomerEvent_CustomerDishSelected", "LevelEvent_MakeDishEnd", "CustomerEvent_CustomerFailed", "LevelEvent_LevelEnd" };
+            "CustomerEvent_CustomerDishSelected", "LevelEvent_MakeDishEnd", "LevelEvent_DishTouched", "LevelEvent_PickedUpFullDish", "CustomerEvent_CustomerFailed", "LevelEvent_LevelEnd" };
         int at = 0;
         foreach (string type in expected)
         {
@@ -206,6 +209,30 @@ public class WWTests
             player.Command("tap Stations/Sad");
             Assert.Equal(before + expected[tier], customer.Meter.getValue(), 3);
         }
+    }
+
+    [Fact]
+    public void TheWaiterCarriesAReadyDishAloneOrAStackOfEmptyOnes()
+    {
+        Player player = start("Game");
+        Dish prefab = GameObject.Find("Stations/Happy").GetComponent<Station>().dishPrefab;
+        Dish empty = Object.Instantiate(prefab), otherEmpty = Object.Instantiate(prefab), ready = Object.Instantiate(prefab);
+        player.Command("wait 0.1");
+        empty.GotoState("empty");
+        otherEmpty.GotoState("empty");
+
+        waiter().pickupDish(empty);
+        player.Command("wait 2");
+        Assert.False(waiter().canHoldDish(empty));
+        Assert.False(waiter().canHoldDish(ready));
+        Assert.True(waiter().canHoldDish(otherEmpty));
+
+        waiter().washDish(GameObject.Find("Sink").GetComponent<Sink>());
+        player.Command("wait 2");
+        waiter().pickupDish(ready);
+        player.Command("wait 2");
+        Assert.True(waiter().isHoldingReadyDish());
+        Assert.False(waiter().canHoldDish(otherEmpty));
     }
 
     [Fact]
