@@ -12,6 +12,8 @@ public class Controller_Rotate : MonoBehaviour
 
     IEnumerator Start()
     {
+        // A game can end with the time stopped.
+        Time.timeScale = 1f;
         yield return new WaitForSeconds(rotateTime);
         GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
         string scene = gameInfo.TransitionToScene;

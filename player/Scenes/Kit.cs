@@ -97,6 +97,8 @@ public static class Kit
         go.AddComponent<SoundSingletonInitializer>();
         go.AddComponent<GameStartNotifier>();
         go.AddComponent<DebugLogGenerator>().NumToGenerate = 10;
+        go.AddComponent<GameDataTracker>();
+        WW.Levels(go);
     }
 
     // The common scene objects of the front end: globals, deep-link receiver, event system, camera.

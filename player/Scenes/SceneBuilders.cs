@@ -55,6 +55,8 @@ public static class SceneBuilders
         { "Level_Linked_FourSquare_A", MMLevels.Build },
         { "Level_Memory_FiveBySix", MMLevels.Build },
         { "Level_Memory_Grid", MMLevels.Build },
+        { "Game", WW.Game },
+        { "Tutorial", WW.Tutorial },
     };
 
     public static bool Build(string name)
