@@ -170,6 +170,17 @@ public class FrontEndTests
     }
 
     [Fact]
+    public void ATapOnTheTitleStartsTheFrontEnd()
+    {
+        Player player = TestSupport.NewPlayer();
+        Application.LoadLevel("Title");
+        player.Command("wait 0.1");
+        player.Command("tap 100 100");
+        player.Command("wait 0.1");
+        Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
+    }
+
+    [Fact]
     public void TheCreditsSceneGoesBackToTheFrontEnd()
     {
         Player player = signedIn();

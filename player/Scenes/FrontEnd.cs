@@ -1,7 +1,7 @@
 // Scenes "Common_FrontEnd" and "Login_Vertical" (the same front-end scene): the panels that
 // Controller_CommonFrontEnd finds under the Canvas, with their buttons wired to its handlers;
 // "GameTips" (Controller_GameTips); "Credits" and "CombinedCredits" (Controller_CreditsScreen);
-// "RotateToHorizontal" and "RotateToVertical" (Controller_Rotate).
+// "RotateToHorizontal" and "RotateToVertical" (Controller_Rotate); "Title" (a tap starts the front end).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -130,6 +130,12 @@ public static class FrontEnd
         Transform credits = Kit.Panel("Panel_Credits", Kit.Canvas());
         Kit.Button("Button_Cancel", credits, c.CancelButtonClicked, "Back");
         Texts(Content(credits), "Text_Title1", "Text_Title2", "Text_Title3");
+    }
+
+    public static void Title()
+    {
+        Kit.FrontEndBasics();
+        Kit.Obj("StartSceneInputHandler").AddComponent<StartSceneInputHandler>().sceneToLoad = "Common_FrontEnd";
     }
 
     public static void Rotate(string nextTransition)

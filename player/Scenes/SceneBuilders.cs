@@ -12,6 +12,7 @@ public static class SceneBuilders
         { "GameTips", FrontEnd.GameTips },
         { "Credits", FrontEnd.Credits },
         { "CombinedCredits", FrontEnd.Credits },
+        { "Title", FrontEnd.Title },
         { "RotateToHorizontal", () => FrontEnd.Rotate(string.Empty) },
         { "RotateToVertical", () => FrontEnd.Rotate("_endGame") },
         { "Level_Intro_HowTo", MMLevels.Build },
