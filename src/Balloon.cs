@@ -64,11 +64,14 @@ public class Balloon : StateMachineObject
             }
 
             // A negative volumeMaximum means an open-ended final stage, which always sorts after
-            // the other. It only sorts last if it is the caller; when it is the argument, the
-            // plain float comparison places it first.
+            // the other.
             if (volumeMaximum < 0f)
             {
                 return 1;
+            }
+            if (other.volumeMaximum < 0f)
+            {
+                return -1;
             }
 
             return volumeMaximum.CompareTo(other.volumeMaximum);

@@ -95,6 +95,9 @@ public static class Kit
         go.AddComponent<UserAuthenticator>();
         go.AddComponent<GameDataManager>().filename = "gamedata.sav";
         go.AddComponent<SoundSingletonInitializer>();
+        go.AddComponent<SpatialQueryManager>();
+        go.AddComponent<DebugManager>();
+        go.AddComponent<VibrationManager>();
     }
 
     // The common scene objects of the front end: globals, deep-link receiver, event system, camera.

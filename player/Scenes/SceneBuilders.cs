@@ -7,6 +7,7 @@ public static class SceneBuilders
     public static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
     {
         { "Intro_Vertical", IntroVertical.Build },
+        { "Tutorial_Flick_Flowers", BBLevels.TutorialFlickFlowers },
     };
 
     public static bool Build(string name)

@@ -402,8 +402,8 @@ namespace UnityEngine
                     if (a.isTrigger || b.isTrigger)
                     {
                         string message = fresh ? "OnTriggerEnter" : "OnTriggerStay";
-                        Runtime.SendMessageTo(a.gameObject, message, b);
-                        Runtime.SendMessageTo(b.gameObject, message, a);
+                        SendToCollider(a, ra, message, b);
+                        SendToCollider(b, rb, message, a);
                         continue;
                     }
                     bool dynA = (object)ra != null && !ra.isKinematic;
@@ -420,13 +420,23 @@ namespace UnityEngine
                         Vector3 point = (a.ClosestPoint(b.bounds.center) + b.ClosestPoint(a.bounds.center)) * 0.5f;
                         Collision ca = new Collision { collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = a, otherCollider = b } } };
                         Collision cb = new Collision { collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = b, otherCollider = a } } };
-                        Runtime.SendMessageTo(a.gameObject, "OnCollisionEnter", ca);
-                        Runtime.SendMessageTo(b.gameObject, "OnCollisionEnter", cb);
+                        SendToCollider(a, ra, "OnCollisionEnter", ca);
+                        SendToCollider(b, rb, "OnCollisionEnter", cb);
                     }
                 }
             }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        // A collider's messages go to its object and, when it is a child of a body, to the body's.
+        private static void SendToCollider(Collider c, Rigidbody body, string message, object arg)
+        {
+            Runtime.SendMessageTo(c.gameObject, message, arg);
+            if ((object)body != null && !ReferenceEquals(body.gameObject, c.gameObject) && !c.destroyed && !body.destroyed)
+            {
+                Runtime.SendMessageTo(body.gameObject, message, arg);
+            }
         }
 
         // Pushes the moving bodies apart along the normal (from a to b) and stops their approach.
