@@ -102,7 +102,7 @@ public class Character_FirePrince : Character
         AddState( new StateMachine.State("idle", null, new StateMachine.State.StateUpdate(IdleUpdate), new StateMachine.State.StateBegin(IdleBegin), new StateMachine.State.StateEnd(IdleEnd) ) );
         AddState( new StateMachine.State("grow", null, new StateMachine.State.StateUpdate(GrowUpdate), new StateMachine.State.StateBegin(GrowBegin), new StateMachine.State.StateEnd(GrowEnd) ) );
         AddState( new StateMachine.State("hitreact", null, new StateMachine.State.StateUpdate(HitReactUpdate), new StateMachine.State.StateBegin(HitReactBegin), new StateMachine.State.StateEnd(HitReactEnd) ) );
-        AddState( new StateMachine.State("explode", null, new StateMachine.State.StateUpdate(ExplodeUpdate), new StateMachine.State.StateBegin(ExplodeBegin), new StateMachine.State.StateEnd(ExplodeEnd) ) );
+        AddState( new StateMachine.State("explode", null, new StateMachine.State.StateUpdate(ExplodeUpdate), new StateMachine.State.StateBegin(ExplodeBegin), new StateMachine.State.StateEnd(ExplodeEnd), null, new StateMachine.State.TransitionOutAllowed(ExplodeTransitionOutAllowed) ) );
         AddState( new StateMachine.State("dying", null, new StateMachine.State.StateUpdate(DyingUpdate), new StateMachine.State.StateBegin(DyingBegin), new StateMachine.State.StateEnd(DyingEnd), null, new StateMachine.State.TransitionOutAllowed(DyingTransitionOutAllowed) ) );
     }
     

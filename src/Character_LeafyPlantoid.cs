@@ -85,12 +85,12 @@ public class Character_LeafyPlantoid : Character {
 		}
 	}
 	
-	protected void handleWaterUpdate(Attribute_Basic sender, int waterAmount, int oldWaterAmount){
+	protected void handleWaterUpdate(Attribute_Basic sender, int waterAmount, int waterDelta){
 		if(progressBar != null){
 			progressBar.CurrentValue = waterAmount;
 		}
-		if(waterAmount > oldWaterAmount){
-			growthWater += waterAmount - oldWaterAmount;
+		if(waterDelta > 0){
+			growthWater += waterDelta;
 		}
 		
 		// Fires again on every water update once the last stage is reached, but updateGrowthStage

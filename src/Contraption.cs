@@ -170,7 +170,7 @@ public class Contraption : StateMachineObject
 	{
 		if (balloon_loaded != null)
 		{
-			Destroy(balloon_loaded);
+			Destroy(balloon_loaded.gameObject);
 		}
 		GotoState("reset");
 	}
@@ -371,12 +371,11 @@ public class Contraption : StateMachineObject
 	{
 		this.UnloadBalloon(false);
 
-        // A full special meter takes priority over the list and is spent entirely, even though the
-        // progress bar is not refreshed here because the field is set directly.
+        // A full special meter takes priority over the list and is spent entirely.
         if (specialMeter >= specialMeterMax && special_balloon_template != null)
         {
         	balloon_loaded = Instantiate(special_balloon_template, claw.position, special_balloon_template.transform.rotation);
-			specialMeter = 0;
+			SpecialMeter = 0;
 		}
         else if (balloons != null && balloons.Count > 0)
         {
@@ -745,14 +744,14 @@ public class Contraption : StateMachineObject
 			yield return null;
 		}
 		reloadClawTweener = null;
-        // Out of ammo leaves the claw open and the machine in reload; nothing in this method
-        // retries, so a later load depends on another call.
-        if (!IsOutOfAmmo())
+        // Out of ammo leaves the claw open and the machine in reload until the ammo recharges.
+        while (IsOutOfAmmo())
         {
-            //close claw
-            clawSprite.Play("closing");
-            LoadBalloon();
+            yield return null;
         }
+        //close claw
+        clawSprite.Play("closing");
+        LoadBalloon();
         
 
     }
@@ -776,12 +775,13 @@ public class Contraption : StateMachineObject
 
 
         reloadClawTweener = null;
-        if (!IsOutOfAmmo())
+        while (IsOutOfAmmo())
         {
-            //close claw
-            clawSprite.Play("closing");
-            LoadBalloon();
+            yield return null;
         }
+        //close claw
+        clawSprite.Play("closing");
+        LoadBalloon();
     }
 	
 	protected void BurstBegin(State beginState, State endState)

@@ -28,6 +28,7 @@ public class Controller_AutoFillPump : Controller {
 
 	protected override void Start ()
 	{
+		base.Start();
 		if (AutoStart == true) {
 			GotoState ("pump");
 		} else {

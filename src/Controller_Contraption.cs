@@ -377,14 +377,12 @@ public class Controller_Contraption : Controller
 
     public override void OnPause()
     {
+        // The base unhooks input during a pause so touches cannot start or finish a flick, and
+        // hooks it back up on resume.
         base.OnPause();
-        // Input is unhooked during a pause so touches cannot start or finish a flick. Resume hooks
-        // it back up.
-        UnRegisterInputEvents();
     }
     public override void OnResume()
     {
         base.OnResume();
-        RegisterInputEvents();
     }
 }

@@ -81,12 +81,12 @@ public class Pump : StateMachineObject
     /// <summary>
     /// Only takes effect from "idle" or "attach" with a balloon attached.
     /// </summary>
-    public void StartPump ()
+    public virtual void StartPump ()
     {
         GotoState("pump");
     }
 
-    public void StopPump ()
+    public virtual void StopPump ()
     {
         GotoState("idle");
     }

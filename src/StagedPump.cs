@@ -25,7 +25,7 @@ public class StagedPump : Pump
         OverrideState(new State("pump", null, StagedPumpUpdate, StagedPumpBegin, StagedPumpEnd, Pump_IsTransitionInAllowed, Pump_IsTransitionOutAllowed));
     }
 
-    public virtual void StartPump()
+    public override void StartPump()
     {
         // This flag is set before any state change, so StagedPumpUpdate sees the request when the
         // current cycle ends.
@@ -56,7 +56,7 @@ public class StagedPump : Pump
         }
     }
 
-    public virtual void StopPump()
+    public override void StopPump()
     {
         bPumpActive = false;
     }

@@ -129,12 +129,12 @@ public class UI_ProgressBar : StateMachineObject
         float EPSILON = 0.001f;
 		
         float delta = Value - VisibleValue;
-        // Within 0.001, the shown value snaps to the target and the state switches to idle. The
-        // lines after this still run this frame, adding a tiny delta.
+        // Within 0.001, the shown value snaps to the target and the state switches to idle.
         if (delta < EPSILON && delta > -EPSILON)
         {
             VisibleValue = Value;
             GotoState("idle");
+            return;
         }
 		
         // Exponential approach: each frame closes delta × speed × dt. At speed 4 and 60 fps, that

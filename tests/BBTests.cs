@@ -1,20 +1,14 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Object = UnityEngine.Object;
 
 public class BBTests
 {
-    private readonly ITestOutputHelper output;
-
-    public BBTests(ITestOutputHelper output)
-    {
-        this.output = output;
-    }
-
     // The front end's BB button: the game, its sound manager, a log session, then the level.
-    private Player StartLevel(string scene)
+    private static Player StartLevel(string scene)
     {
         Player player = TestSupport.NewPlayer("bb");
         GameObject globals = GameObject.Find("StaticGlobals");
@@ -22,36 +16,74 @@ public class BBTests
         globals.GetComponent<GameInfo>().switchGame(GameInfo.GAME_BB);
         globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
         globals.GetComponent<Logger>().NewSession();
-        Log(player, "wait 0.1");
+        player.Command("wait 0.1");
         Application.LoadLevel(scene);
-        Log(player, "wait 0.1");
+        player.Command("wait 0.1");
         return player;
     }
 
-    private string Log(Player player, string command)
+    private static T Find<T>(string name) where T : Component
     {
-        string text = player.Command(command);
-        output.WriteLine("> " + command + "\n" + text);
-        return text;
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    // A screen point of a world position, as the player's commands take it.
+    private static string At(Vector3 world, float dx = 0f, float dy = 0f)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        return string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x + dx, p.y + dy);
+    }
+
+    // A drag from the loaded balloon along (dx, dy) pixels, released at its end.
+    private static void Flick(Player player, float dx, float dy)
+    {
+        Vector3 balloon = Find<Contraption>("Contraption").Balloon_loaded.transform.position;
+        player.Command("down " + At(balloon));
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("move " + At(balloon, dx * i / 5f, dy * i / 5f));
+        }
+        player.Command("up " + At(balloon, dx, dy));
     }
 
     [Fact]
-    public void Scratch()
+    public void PumpFlickExplodeAndReload()
     {
         Player player = StartLevel("Tutorial_Flick_Flowers");
-        Log(player, "wait 2");
-        // pump: the pump at (-11.5,-7) -> screen
-        Log(player, "tap 70 115");
-        Log(player, "wait 0.3");
-        // flick from the balloon at (-9,-4) toward the right
-        Log(player, "down 166 230");
-        Log(player, "move 180 240");
-        Log(player, "move 200 250");
-        Log(player, "move 230 260");
-        Log(player, "up 260 270");
-        for (int i = 0; i < 10; i++) { Log(player, "wait 0.2"); foreach (Balloon b in UnityEngine.Object.FindObjectsOfType<Balloon>()) output.WriteLine(b.name + " " + b.transform.position + " vol " + b.Volume); }
-        Log(player, "wait 3");
-        Character_FlowerPlantoid f = UnityEngine.Object.FindObjectOfType<Character_FlowerPlantoid>(); if (f != null) output.WriteLine("flower water " + f.Attr_character.Water + " at " + f.transform.position);
-        Log(player, "show");
+        player.Command("wait 2");
+        Contraption contraption = Find<Contraption>("Contraption");
+        Balloon first = contraption.Balloon_loaded;
+        Assert.Equal(3f, first.Volume);
+
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Assert.True(first.Volume > 3f);
+
+        Flick(player, 94, 40);
+        Assert.True(first.GetComponent<Projectile>().IsInFlight());
+        Assert.Equal(1, Find<LevelController>("LevelController").BalloonsFlicked);
+        player.Command("wait 1.5");
+        Assert.True(first == null || first.IsInState("explode"));
+        Assert.True(contraption.IsInState("loaded"));
+        Assert.NotSame(first, contraption.Balloon_loaded);
+    }
+
+    [Fact]
+    public void WateredFlowerGrowsAndWinsTheTutorial()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower");
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Flick(player, 94, 40);
+        player.Command("wait 2");
+
+        Assert.True(flower.IsGrown());
+        Assert.True(flower.IsInState("run"));
+        LevelController lc = Find<LevelController>("LevelController");
+        Assert.True(lc.IsInState("victory"));
+        LevelData data = Find<GameDataManager>("StaticGlobals").Data.getLevelData("Tutorial_Flick_Flowers");
+        Assert.True(data.complete);
+        Assert.Equal(lc.Score, data.score);
+        Assert.True(lc.Score > 0);
     }
 }
