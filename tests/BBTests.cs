@@ -86,4 +86,18 @@ public class BBTests
         Assert.Equal(lc.Score, data.score);
         Assert.True(lc.Score > 0);
     }
+
+    [Fact]
+    public void Scratch()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        for (int i = 0; i < 12; i++)
+        {
+            Console.WriteLine("---" + i + "\n" + player.Command("wait 1"));
+            foreach (Character c in Object.FindObjectsOfType<Character>()) Console.WriteLine(c.name + " " + c.transform.position + " hp " + c.Attr_character.Health + " " + c.GetCurrentStateName());
+            CastleGates g = Object.FindObjectOfType<CastleGates>(); if (g != null) Console.WriteLine("gates " + g.Attr_character.Health);
+            foreach (Building b in Object.FindObjectsOfType<Building>()) Console.WriteLine(b.name + " water " + b.Attr_character.Water + " hp " + b.Attr_character.Health + " alpha " + b.GetTrackAlpha());
+            Weapon w = Object.FindObjectOfType<Weapon>(); if (w != null) Console.WriteLine("weapon " + w.GetCurrentStateName() + " " + w.MinAlphaRange + ".." + w.MaxAlphaRange + " valid " + w.GetTargetingInfo().valid);
+        }
+    }
 }

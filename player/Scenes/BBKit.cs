@@ -281,4 +281,90 @@ public static class BBKit
         Sprite(Kit.Obj("FireLayer", go.transform), Loop("fire"));
         return flower;
     }
+
+    // An enemy unit prefab: a Combustible track character of type T with its AI and animation
+    // controllers, walking down the track (toward the gates at its start).
+    public static T Unit<T, TAI, TAnim>(string name, float health, int points, float speed)
+        where T : Character where TAI : AIController where TAnim : AnimController
+    {
+        return EngineHost.BuildAsset(() =>
+        {
+            GameObject go = Kit.Obj(name);
+            TrackParts(go, 1f, Attribute_Character.Team.Combustible, 10, health, true, 1f);
+            go.AddComponent<MovementController>();
+            T unit = go.AddComponent<T>();
+            unit.trackAttributes = OnTrack(1f, false, speed);
+            unit.pointValue = points;
+            unit.AttackDamage = 2f;
+            go.AddComponent<TAI>();
+            Sprite(go);
+            go.AddComponent<TAnim>();
+            return unit;
+        });
+    }
+
+    // A building on the track: its attributes, track position, water absorber and water meter.
+    public static T Building<T>(string name, Transform parent, float alpha, Attribute_Character.Team team, int waterMax, float health) where T : Building
+    {
+        GameObject go = Kit.Obj(name, parent);
+        TrackParts(go, alpha, team, waterMax, health, true, 2f);
+        T building = go.AddComponent<T>();
+        building.trackAttributes = OnTrack(alpha);
+        Blocks(go, Attribute_Character.Team.Combustible);
+        return building;
+    }
+
+    // What an obstacle stops: units of that team, of every size.
+    public static TrackObstacleData Blocks(GameObject go, Attribute_Character.Team team)
+    {
+        TrackObstacleData obstacle = go.AddComponent<TrackObstacleData>();
+        obstacle.TeamsToBlock.Add(team);
+        obstacle.SizesToBlock.AddRange((Attribute_Character.Size[])System.Enum.GetValues(typeof(Attribute_Character.Size)));
+        return obstacle;
+    }
+
+    // A tower that shoots water at the absorbers in its range, spending its own water.
+    public static Building_Tower Tower(string name, Transform parent, float alpha)
+    {
+        Building_Tower tower = Building<Building_Tower>(name, parent, alpha, Attribute_Character.Team.Liquonian, 10, 20f);
+        GameObject go = tower.gameObject;
+        go.GetComponent<Attribute_Character>().waterInitial = 10;
+        Weapon weapon = go.AddComponent<Weapon>();
+        weapon.range = 12f;
+        weapon.attackCooldown = 0.5f;
+        weapon.fireProjectileOffset = new Vector3(0f, 3f, 0f);
+        weapon.projectile = EngineHost.BuildAsset(() =>
+        {
+            GameObject shot = Kit.Obj("WaterShot");
+            shot.AddComponent<Rigidbody>();
+            SphereCollider c = shot.AddComponent<SphereCollider>();
+            c.radius = 0.3f;
+            c.isTrigger = true;
+            shot.AddComponent<Droplet>();
+            shot.AddComponent<Pauser>();
+            return shot.AddComponent<WeaponProjectile>();
+        });
+        go.AddComponent<WeaponTrigger_AutoShoot>();
+        go.AddComponent<WeaponTargeter_WaterAbsorbers>();
+        return tower;
+    }
+
+    // A spawner at the far end of the track sending waves of the given units.
+    public static Spawner_Waves Waves(GameObject go, List<Character> types, float[] startTimes, params Spawner_Waves.WaveSegment[] wave)
+    {
+        go.AddComponent<Pauser>();
+        Spawner_Waves spawner = go.AddComponent<Spawner_Waves>();
+        spawner.spawnAttributes = new TrackObject.SpawnAttributes { initialAlphaValue = 1f, bAscending = false };
+        spawner.typesInWave = types;
+        spawner.waveStartTimes = new List<float>(startTimes);
+        spawner.waveDefinition = new List<Spawner_Waves.WaveSegment>(wave);
+        spawner.minLanes = new List<int>();
+        spawner.maxLanes = new List<int>();
+        return spawner;
+    }
+
+    public static Spawner_Waves.WaveSegment Segment(int type, float time)
+    {
+        return new Spawner_Waves.WaveSegment { typeIndex = type, timeOffset = time };
+    }
 }

@@ -8,6 +8,7 @@ public static class SceneBuilders
     {
         { "Intro_Vertical", IntroVertical.Build },
         { "Tutorial_Flick_Flowers", BBLevels.TutorialFlickFlowers },
+        { "BB_Defense_01", BBLevels.Defense },
     };
 
     public static bool Build(string name)
