@@ -87,17 +87,19 @@ public class BBTests
         Assert.True(lc.Score > 0);
     }
 
-    [Fact]
-    public void Scratch()
+    [Theory]
+    [InlineData("BB_FirePrince_01")]
+    [InlineData("BB_LeakyBucket_01")]
+    [InlineData("BB_Flowers_01")]
+    public void Scratch(string scene)
     {
-        Player player = StartLevel("BB_Defense_01");
-        for (int i = 0; i < 12; i++)
+        Player player = StartLevel(scene);
+        Console.WriteLine("=====" + scene);
+        for (int i = 0; i < 8; i++)
         {
-            Console.WriteLine("---" + i + "\n" + player.Command("wait 1"));
-            foreach (Character c in Object.FindObjectsOfType<Character>()) Console.WriteLine(c.name + " " + c.transform.position + " hp " + c.Attr_character.Health + " " + c.GetCurrentStateName());
-            CastleGates g = Object.FindObjectOfType<CastleGates>(); if (g != null) Console.WriteLine("gates " + g.Attr_character.Health);
-            foreach (Building b in Object.FindObjectsOfType<Building>()) Console.WriteLine(b.name + " water " + b.Attr_character.Water + " hp " + b.Attr_character.Health + " alpha " + b.GetTrackAlpha());
-            Weapon w = Object.FindObjectOfType<Weapon>(); if (w != null) Console.WriteLine("weapon " + w.GetCurrentStateName() + " " + w.MinAlphaRange + ".." + w.MaxAlphaRange + " valid " + w.GetTargetingInfo().valid);
+            string o = player.Command(i == 1 && GameObject.Find("RainCloud") != null ? "tap RainCloud" : "wait 1");
+            Console.WriteLine("---" + i + "\n" + string.Join("\n", System.Array.FindAll(o.Split('\n'), l => !l.Contains("Pump") && !l.Contains("Balloon"))));
+            foreach (TrackObject c in Object.FindObjectsOfType<TrackObject>()) Console.WriteLine(c.name + " " + c.transform.position + " hp " + c.Attr_character.Health + " water " + c.Attr_character.Water + " " + c.GetCurrentStateName());
         }
     }
 }

@@ -39,4 +39,75 @@ public static class BBLevels
         spawners.AddComponent<SpawnerController_NumAlive>();
         BBKit.Waves(spawners, types, new[] { 1f }, BBKit.Segment(0, 0f), BBKit.Segment(1, 1f), BBKit.Segment(2, 2f));
     }
+
+    // Fire prince: the prince grows up on the track; put him out before his last stage, when he
+    // explodes and the level is lost.
+    public static void FirePrince()
+    {
+        GameObject go = BBKit.Obj("FirePrince");
+        BBKit.TrackParts(go, 0.8f, Attribute_Character.Team.Combustible, 10, 10f, true, 2f);
+        BBKit.Obj("DamageProgressBar", go.transform).AddComponent<ProgressBar>();
+        go.AddComponent<MovementController>();
+        Character_FirePrince prince = go.AddComponent<Character_FirePrince>();
+        prince.trackAttributes = BBKit.OnTrack(0.8f, false, 0f);
+        prince.attackBurning = BBKit.BurningTemplate();
+        prince.growthStages = new Character_FirePrince.StageData[4];
+        for (int i = 0; i < prince.growthStages.Length; i++)
+        {
+            prince.growthStages[i] = new Character_FirePrince.StageData { time = i == 0 ? 0f : 10f, maxHPBonus = 5f, scale = Vector3.one * (1f + i * 0.5f) };
+        }
+        go.AddComponent<AIController_FirePrince>();
+        BBKit.Sprite(go);
+        go.AddComponent<AnimController_FirePrince>();
+
+        BBKit.Level<LevelController_FirePrince>(3, "000_01_MainMenu");
+        BBKit.Launcher();
+    }
+
+    // Leaky bucket: fill the leaking buckets before the clock runs out.
+    public static void LeakyBucket()
+    {
+        LevelController_LeakyBucket lc = BBKit.Level<LevelController_LeakyBucket>(4, "000_01_MainMenu");
+        lc.countdownTime = 60f;
+        BBKit.Launcher();
+        Transform layer = GameObject.Find("100_GameplayLayer").transform;
+        Building_LeakyBucket bucket = BBKit.Building<Building_LeakyBucket>("Bucket", layer, 0.55f, Attribute_Character.Team.Neutral, 4, 10f);
+        bucket.progressMeterName = "100_GameplayLayer/Bucket/ProgressBar";
+        bucket.waterLeakFrequency = 3f;
+        bucket.waterLeakAmount = 1;
+        BBKit.Sprite(BBKit.Obj("AnimatedSprite", bucket.transform), BBKit.Loop("idle"), BBKit.Loop("cheer"));
+        lc.buckets.Add(bucket);
+    }
+
+    // Flowers: two flowers to water, and a campfire whose fire spreads to the flower beside it.
+    public static void Flowers()
+    {
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(5, "000_01_MainMenu");
+        lc.countdownTime = 60f;
+        BBKit.Launcher(true);
+        Transform layer = GameObject.Find("100_GameplayLayer").transform;
+        lc.flowers.Add(BBKit.Flower("Flower1", layer, 0.6f));
+        lc.flowers.Add(BBKit.Flower("Flower2", layer, 0.85f));
+        Building_Campfire campfire = BBKit.Building<Building_Campfire>("Campfire", null, 0.85f, Attribute_Character.Team.Combustible, 5, 5f);
+        RainCloud(2f, 6f);
+        Subobjective sub = BBKit.Obj("Subobjective").AddComponent<Subobjective>();
+        sub.title = "Put out the campfire";
+        sub.scoreAwarded = 20;
+    }
+
+
+    // A rain cloud: tapped, it rains its water down in drops.
+    public static RainCloud RainCloud(float x, float y)
+    {
+        GameObject cloud = BBKit.Obj("RainCloud", null, x, y, 0f);
+        BBKit.Box(cloud, 4f, 2f);
+        cloud.AddComponent<InputListener>();
+        Attribute_Basic water = cloud.AddComponent<Attribute_Basic>();
+        water.waterMax = 10;
+        water.waterInitial = 10;
+        cloud.AddComponent<DropletGenerator>().dropletTemplate = BBKit.DropletPrefab(false);
+        BBKit.Obj("ProgressBar", cloud.transform).AddComponent<ProgressBar>();
+        cloud.AddComponent<Pauser>();
+        return cloud.AddComponent<RainCloud>();
+    }
 }

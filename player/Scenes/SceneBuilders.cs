@@ -9,6 +9,9 @@ public static class SceneBuilders
         { "Intro_Vertical", IntroVertical.Build },
         { "Tutorial_Flick_Flowers", BBLevels.TutorialFlickFlowers },
         { "BB_Defense_01", BBLevels.Defense },
+        { "BB_FirePrince_01", BBLevels.FirePrince },
+        { "BB_Flowers_01", BBLevels.Flowers },
+        { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
     };
 
     public static bool Build(string name)
