@@ -87,19 +87,144 @@ public class BBTests
         Assert.True(lc.Score > 0);
     }
 
+    [Fact]
+    public void WavesOfEnemiesFightTheDefensesAndDie()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        int spawned = 0;
+        Character.CreateDelegate count = c => spawned++;
+        Character.OnCharacterCreate += count;
+        player.Command("wait 10");
+        Character.OnCharacterCreate -= count;
+
+        Assert.Equal(3, spawned);
+        Assert.Empty(Object.FindObjectsOfType<Character>());
+        Building_Tower tower = Find<Building_Tower>("100_GameplayLayer/Tower");
+        Assert.True(tower.Attr_character.Water < 10, "the tower shot its water");
+        Assert.True(tower.Attr_character.Health < 20, "the charger blew up on the tower");
+        Assert.Equal(20f, Find<CastleGates>("CastleGates").Attr_character.Health);
+        Assert.True(Find<LevelController>("LevelController").IsInState("finish"));
+    }
+
+    [Fact]
+    public void PausingStopsPlayAndResumingRestartsIt()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        player.Command("wait 2");
+        LevelController lc = Find<LevelController>("LevelController");
+        Character fighter = Find<Character>("100_GameplayLayer/Fighter(Clone)");
+        lc.Pause();
+        Vector3 before = fighter.transform.position;
+        player.Command("wait 1");
+        Assert.True(lc.IsInState("paused"));
+        Assert.Equal(before, fighter.transform.position);
+
+        lc.Unpause();
+        player.Command("wait 1");
+        Assert.True(lc.IsInState("gameplay"));
+        Assert.NotEqual(before, fighter.transform.position);
+    }
+
     [Theory]
-    [InlineData("BB_FirePrince_01")]
-    [InlineData("BB_LeakyBucket_01")]
-    [InlineData("BB_Flowers_01")]
-    public void Scratch(string scene)
+    [InlineData("BB_Defense_01", "defeat")]
+    [InlineData("BB_LeakyBucket_01", "victory")]
+    [InlineData("BB_LeakyBucket_01", "defeat")]
+    [InlineData("BB_FirePrince_01", "victory")]
+    [InlineData("BB_FirePrince_01", "defeat")]
+    [InlineData("BB_Flowers_01", "defeat")]
+    public void EachLevelKindEndsByItsOwnRule(string scene, string outcome)
     {
         Player player = StartLevel(scene);
-        Console.WriteLine("=====" + scene);
-        for (int i = 0; i < 8; i++)
+        player.Command("wait 1");
+        LevelController lc = Find<LevelController>("LevelController");
+        if (outcome == "victory" && scene == "BB_LeakyBucket_01")
         {
-            string o = player.Command(i == 1 && GameObject.Find("RainCloud") != null ? "tap RainCloud" : "wait 1");
-            Console.WriteLine("---" + i + "\n" + string.Join("\n", System.Array.FindAll(o.Split('\n'), l => !l.Contains("Pump") && !l.Contains("Balloon"))));
-            foreach (TrackObject c in Object.FindObjectsOfType<TrackObject>()) Console.WriteLine(c.name + " " + c.transform.position + " hp " + c.Attr_character.Health + " water " + c.Attr_character.Water + " " + c.GetCurrentStateName());
+            Find<WaterAbsorber>("100_GameplayLayer/Bucket").Absorb(4, null);
         }
+        else if (outcome == "victory")
+        {
+            Find<TrackObject>("FirePrince").ProcessHit(null, 100f);
+        }
+        else if (scene == "BB_Defense_01")
+        {
+            // Weak gates fall to the puffer's dive.
+            Find<CastleGates>("CastleGates").Attr_character.Health = 5f;
+        }
+        player.Command("wait 3");
+        if (outcome == "defeat" && scene != "BB_Defense_01")
+        {
+            Assert.True(lc.IsInState("gameplay"));
+            player.Command("wait 61");
+        }
+        Assert.True(lc.IsInState(outcome) || lc.IsInState("finish"), lc.GetCurrentStateName());
+        bool won = Find<GameDataManager>("StaticGlobals").Data.getLevelData(scene).complete;
+        Assert.Equal(outcome == "victory", won);
+    }
+
+    [Fact]
+    public void TheLevelsEventsReachTheLogCollectionHost()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Flick(player, 94, 40);
+        player.Command("wait 2");
+        Logger logger = Find<Logger>("StaticGlobals");
+        logger.forceBatch();
+        player.Command("wait 0.2");
+
+        string types = "";
+        foreach (ArrayList batch in (ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))
+        {
+            foreach (Hashtable message in batch)
+            {
+                types += message["messageType"] + " ";
+            }
+        }
+        foreach (string type in new[] { "InfoEvent_LevelInfo", "LevelEvent_Open", "LevelEvent_LevelStart", "BalloonEvent_Created", "BalloonEvent_Pump", "BalloonEvent_Flick", "BalloonEvent_Explode", "LevelEvent_Score", "LevelEvent_LevelEnd" })
+        {
+            Assert.Contains(type, types);
+        }
+    }
+
+    [Fact]
+    public void AnOverfilledBalloonBurstsAndTheLauncherReloads()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Contraption contraption = Find<Contraption>("Contraption");
+        Balloon balloon = contraption.Balloon_loaded;
+        foreach (Balloon.StageData stage in balloon.balloonStageData)
+        {
+            stage.burstChance = stage.volumeMaximum < 0f ? 1f : 0f;
+        }
+        string pump = "tap " + At(GameObject.Find("StagedPump").transform.position);
+        string stages = "";
+        while (!balloon.IsExploded())
+        {
+            player.Command(pump);
+            stages += balloon.CurrentStage.name + " ";
+            player.Command("wait 0.3");
+        }
+        Assert.Matches("^(small )*(medium )+large $", stages);
+        Assert.True(balloon.IsInState("burst"));
+        Assert.Equal(1, Find<LevelController>("LevelController").BalloonsBurst);
+        player.Command("wait 2");
+        Assert.True(contraption.IsInState("loaded"));
+        Assert.Equal(3f, contraption.Balloon_loaded.Volume);
+    }
+
+    [Fact]
+    public void AbsorbersTakeWaterOnlyWhileTheyHaveRoom()
+    {
+        Player player = StartLevel("BB_LeakyBucket_01");
+        player.Command("wait 0.5");
+        WaterAbsorber bucket = Find<WaterAbsorber>("100_GameplayLayer/Bucket");
+        Assert.True(bucket.Absorb(3, null));
+        Assert.True(bucket.Absorb(3, null));
+        Assert.Equal(4, bucket.GetComponent<Attribute_Basic>().Water);
+        Assert.False(bucket.Absorb(1, null));
+        bucket.enabled = false;
+        Assert.False(bucket.Absorb(1, null));
     }
 }

@@ -113,7 +113,7 @@ public static class BBKit
         StagedPump pump = pumpObj.AddComponent<StagedPump>();
         if (autoFill)
         {
-            pumpObj.AddComponent<Controller_AutoFillPump>();
+            pumpObj.AddComponent<Controller_AutoFillPump>().AutoStart = true;
         }
         pumpObj.AddComponent<Controller_StagedPump>();
         Sprite(pumpObj, Loop("attachedIdle"), Loop("detachedIdle"), new tk2dSpriteAnimationClip("attach", 0.2f, false), new tk2dSpriteAnimationClip("detach", 0.2f, false),
