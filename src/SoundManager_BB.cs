@@ -617,7 +617,7 @@ public class SoundManager_BB : MonoBehaviour
     public IEnumerator fadeOut(AudioSource source, float targetVolume, bool stopSound = false)
     {
         if (source == null)
-            yield return false;
+            yield break;
 
         if (source.volume == targetVolume)
             yield return true;
