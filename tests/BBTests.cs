@@ -227,4 +227,24 @@ public class BBTests
         bucket.enabled = false;
         Assert.False(bucket.Absorb(1, null));
     }
+
+    [Fact]
+    public void TheCatapultFlicksItsBalloonAndReloads()
+    {
+        Player player = StartLevel("BB_LeakyBucket_01");
+        player.Command("wait 1");
+        Catapult catapult = Find<Catapult>("Catapult");
+        Balloon first = catapult.GetComponentInChildren<Balloon>();
+        Vector3 at = first.transform.position;
+        player.Command("down " + At(at));
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("move " + At(at, 20 * i, 10 * i));
+        }
+        player.Command("up " + At(at, 100, 50));
+        Assert.True(first.GetComponent<Projectile>().IsInFlight());
+        player.Command("wait 0.5");
+        Assert.True(first.transform.position.x > at.x + 3f);
+        Assert.True(catapult.IsInState("loaded"));
+    }
 }

@@ -77,6 +77,18 @@ public static class BBLevels
         bucket.waterLeakAmount = 1;
         BBKit.Sprite(BBKit.Obj("AnimatedSprite", bucket.transform), BBKit.Loop("idle"), BBKit.Loop("cheer"));
         lc.buckets.Add(bucket);
+
+        // A second launcher: the catapult, flicked like the contraption.
+        GameObject catapult = BBKit.Obj("Catapult", null, -3f, 2f, 0f);
+        BBKit.Box(catapult, 3f, 3f);
+        catapult.AddComponent<InputListener>();
+        Catapult launcher = catapult.AddComponent<Catapult>();
+        launcher.balloon_template = BBKit.BalloonPrefab();
+        launcher.socket_launch = new Vector2(0f, 1f);
+        Controller_Catapult controller = catapult.AddComponent<Controller_Catapult>();
+        controller.flickAttributes = new Controller_Catapult.FlickAttributes();
+        controller.dragAttributes = new Controller_Catapult.DragAttributes();
+        catapult.AddComponent<Pauser>();
     }
 
     // Flowers: two flowers to water, and a campfire whose fire spreads to the flower beside it.
