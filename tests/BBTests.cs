@@ -98,7 +98,7 @@ public class BBTests
         Character.OnCharacterCreate -= count;
 
         Assert.Equal(3, spawned);
-        Assert.Empty(Object.FindObjectsOfType<Character>());
+        Assert.DoesNotContain(Object.FindObjectsOfType<Character>(), c => c.Attr_character.team == Attribute_Character.Team.Combustible);
         Building_Tower tower = Find<Building_Tower>("100_GameplayLayer/Tower");
         Assert.True(tower.Attr_character.Water < 10, "the tower shot its water");
         Assert.True(tower.Attr_character.Health < 20, "the charger blew up on the tower");
@@ -246,5 +246,21 @@ public class BBTests
         player.Command("wait 0.5");
         Assert.True(first.transform.position.x > at.x + 3f);
         Assert.True(catapult.IsInState("loaded"));
+    }
+
+    [Fact]
+    public void ATappedBlockerPlantoidSpendsItsWaterOnABlocker()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        player.Command("wait 1");
+        Character_BlockerPlantoid plantoid = Find<Character_BlockerPlantoid>("100_GameplayLayer/BlockerPlantoid");
+        player.Command("tap " + At(plantoid.transform.position));
+        Character_Blocker blocker = plantoid.GetComponentInChildren<Character_Blocker>();
+        Assert.NotNull(blocker);
+        Assert.Equal(0, plantoid.Attr_character.Water);
+        Assert.False(plantoid.GetComponent<WaterAbsorber>().enabled);
+        player.Command("wait 5.5");
+        Assert.True(blocker == null);
+        Assert.True(plantoid.GetComponent<WaterAbsorber>().enabled);
     }
 }

@@ -28,6 +28,7 @@ public static class BBLevels
         BBKit.Building<CastleGates>("CastleGates", null, 0.05f, Attribute_Character.Team.Liquonian, 10, 30f);
         BBKit.Building<Building_Campfire>("Campfire", layer, 0.3f, Attribute_Character.Team.Neutral, 5, 5f);
         BBKit.Tower("Tower", layer, 0.45f);
+        BlockerPlantoid(layer, 0.2f);
 
         List<Character> types = new List<Character>
         {
@@ -121,5 +122,27 @@ public static class BBLevels
         BBKit.Obj("ProgressBar", cloud.transform).AddComponent<ProgressBar>();
         cloud.AddComponent<Pauser>();
         return cloud.AddComponent<RainCloud>();
+    }
+
+    // A blocker plantoid: tapped with enough water, it spends it on a blocker that holds the
+    // enemies up in front of it for a while.
+    public static Character_BlockerPlantoid BlockerPlantoid(Transform parent, float alpha)
+    {
+        GameObject go = BBKit.Obj("BlockerPlantoid", parent);
+        BBKit.TrackParts(go, alpha, Attribute_Character.Team.Plantoid, 10, 10f, true, 1.5f).waterInitial = 10;
+        go.AddComponent<InputListener>();
+        Character_BlockerPlantoid plantoid = go.AddComponent<Character_BlockerPlantoid>();
+        plantoid.trackAttributes = BBKit.OnTrack(alpha);
+        plantoid.blocker = EngineHost.BuildAsset(() =>
+        {
+            GameObject b = BBKit.Obj("Blocker");
+            BBKit.TrackParts(b, alpha, Attribute_Character.Team.Plantoid, 10, 10f, false, 1f);
+            BBKit.Blocks(b, Attribute_Character.Team.Combustible);
+            Character_Blocker blocker = b.AddComponent<Character_Blocker>();
+            blocker.trackAttributes = BBKit.OnTrack(alpha);
+            blocker.lifetime = 5f;
+            return blocker;
+        });
+        return plantoid;
     }
 }
