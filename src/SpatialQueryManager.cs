@@ -77,23 +77,19 @@ public class SpatialQueryManager : MonoBehaviour
 		{
 			inRegion = filter.checkList(inRegion);
 		}
+		// Nearest to the first alpha first; a stable insert keeps objects at the same distance in
+		// the order they were registered.
 		SpatialQueryResult result = new SpatialQueryResult();
 		foreach (TrackObject trackObject in inRegion)
 		{
-			result.objects.Add(new KeyValuePair<float, TrackObject>(trackObject.GetTrackAlpha(), trackObject));
-		}
-		// A stable sort keeps objects at the same distance in the order they were registered.
-		List<KeyValuePair<float, TrackObject>> sorted = new List<KeyValuePair<float, TrackObject>>();
-		foreach (KeyValuePair<float, TrackObject> pair in result.objects)
-		{
-			int i = sorted.Count;
-			while (i > 0 && Mathf.Abs(sorted[i - 1].Key - alphaA) > Mathf.Abs(pair.Key - alphaA))
+			KeyValuePair<float, TrackObject> pair = new KeyValuePair<float, TrackObject>(trackObject.GetTrackAlpha(), trackObject);
+			int i = result.objects.Count;
+			while (i > 0 && Mathf.Abs(result.objects[i - 1].Key - alphaA) > Mathf.Abs(pair.Key - alphaA))
 			{
 				i--;
 			}
-			sorted.Insert(i, pair);
+			result.objects.Insert(i, pair);
 		}
-		result.objects = sorted;
 		return result;
 	}
 }

@@ -263,4 +263,18 @@ public class BBTests
         Assert.True(blocker == null);
         Assert.True(plantoid.GetComponent<WaterAbsorber>().enabled);
     }
+
+    [Fact]
+    public void ATappedRainCloudRainsOnTheFlowerBelow()
+    {
+        Player player = StartLevel("BB_Flowers_01");
+        player.Command("wait 1");
+        RainCloud cloud = Find<RainCloud>("RainCloud");
+        Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower1");
+        player.Command("tap RainCloud");
+        Assert.True(cloud.IsInState("rain"));
+        player.Command("wait 3");
+        Assert.True(cloud.IsInState("idle"));
+        Assert.True(flower.Attr_character.Water > 0);
+    }
 }
