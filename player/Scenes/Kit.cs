@@ -99,6 +99,9 @@ public static class Kit
         go.AddComponent<DebugLogGenerator>().NumToGenerate = 10;
         go.AddComponent<GameDataTracker>();
         WW.Levels(go);
+        go.AddComponent<SpatialQueryManager>();
+        go.AddComponent<DebugManager>();
+        go.AddComponent<VibrationManager>();
     }
 
     // The common scene objects of the front end: globals, deep-link receiver, event system, camera.

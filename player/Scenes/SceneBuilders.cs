@@ -58,6 +58,11 @@ public static class SceneBuilders
         { "Level_Memory_Grid", MMLevels.Build },
         { "Game", WW.Game },
         { "Tutorial", WW.Tutorial },
+        { "Tutorial_Flick_Flowers", BBLevels.TutorialFlickFlowers },
+        { "BB_Defense_01", BBLevels.Defense },
+        { "BB_FirePrince_01", BBLevels.FirePrince },
+        { "BB_Flowers_01", BBLevels.Flowers },
+        { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
     };
 
     public static bool Build(string name)

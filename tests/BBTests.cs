@@ -1,0 +1,280 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class BBTests
+{
+    // The front end's BB button: the game, its sound manager, a log session, then the level.
+    private static Player StartLevel(string scene)
+    {
+        Player player = TestSupport.NewPlayer("bb");
+        GameObject globals = GameObject.Find("StaticGlobals");
+        globals.GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
+        globals.GetComponent<GameInfo>().switchGame(GameInfo.GAME_BB);
+        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
+        globals.GetComponent<Logger>().NewSession();
+        player.Command("wait 0.1");
+        Application.LoadLevel(scene);
+        player.Command("wait 0.1");
+        return player;
+    }
+
+    private static T Find<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    // A screen point of a world position, as the player's commands take it.
+    private static string At(Vector3 world, float dx = 0f, float dy = 0f)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        return string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x + dx, p.y + dy);
+    }
+
+    // A drag from the loaded balloon along (dx, dy) pixels, released at its end.
+    private static void Flick(Player player, float dx, float dy)
+    {
+        Vector3 balloon = Find<Contraption>("Contraption").Balloon_loaded.transform.position;
+        player.Command("down " + At(balloon));
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("move " + At(balloon, dx * i / 5f, dy * i / 5f));
+        }
+        player.Command("up " + At(balloon, dx, dy));
+    }
+
+    [Fact]
+    public void PumpFlickExplodeAndReload()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Contraption contraption = Find<Contraption>("Contraption");
+        Balloon first = contraption.Balloon_loaded;
+        Assert.Equal(3f, first.Volume);
+
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Assert.True(first.Volume > 3f);
+
+        Flick(player, 94, 40);
+        Assert.True(first.GetComponent<Projectile>().IsInFlight());
+        Assert.Equal(1, Find<LevelController>("LevelController").BalloonsFlicked);
+        player.Command("wait 1.5");
+        Assert.True(first == null || first.IsInState("explode"));
+        Assert.True(contraption.IsInState("loaded"));
+        Assert.NotSame(first, contraption.Balloon_loaded);
+    }
+
+    [Fact]
+    public void WateredFlowerGrowsAndWinsTheTutorial()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower");
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Flick(player, 94, 40);
+        player.Command("wait 2");
+
+        Assert.True(flower.IsGrown());
+        Assert.True(flower.IsInState("run"));
+        LevelController lc = Find<LevelController>("LevelController");
+        Assert.True(lc.IsInState("victory"));
+        LevelData data = Find<GameDataManager>("StaticGlobals").Data.getLevelData("Tutorial_Flick_Flowers");
+        Assert.True(data.complete);
+        Assert.Equal(lc.Score, data.score);
+        Assert.True(lc.Score > 0);
+    }
+
+    [Fact]
+    public void WavesOfEnemiesFightTheDefensesAndDie()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        int spawned = 0;
+        Character.CreateDelegate count = c => spawned++;
+        Character.OnCharacterCreate += count;
+        player.Command("wait 10");
+        Character.OnCharacterCreate -= count;
+
+        Assert.Equal(3, spawned);
+        Assert.DoesNotContain(Object.FindObjectsOfType<Character>(), c => c.Attr_character.team == Attribute_Character.Team.Combustible);
+        Building_Tower tower = Find<Building_Tower>("100_GameplayLayer/Tower");
+        Assert.True(tower.Attr_character.Water < 10, "the tower shot its water");
+        Assert.True(tower.Attr_character.Health < 20, "the charger blew up on the tower");
+        Assert.Equal(20f, Find<CastleGates>("CastleGates").Attr_character.Health);
+        Assert.True(Find<LevelController>("LevelController").IsInState("finish"));
+    }
+
+    [Fact]
+    public void PausingStopsPlayAndResumingRestartsIt()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        player.Command("wait 2");
+        LevelController lc = Find<LevelController>("LevelController");
+        Character fighter = Find<Character>("100_GameplayLayer/Fighter(Clone)");
+        lc.Pause();
+        Vector3 before = fighter.transform.position;
+        player.Command("wait 1");
+        Assert.True(lc.IsInState("paused"));
+        Assert.Equal(before, fighter.transform.position);
+
+        lc.Unpause();
+        player.Command("wait 1");
+        Assert.True(lc.IsInState("gameplay"));
+        Assert.NotEqual(before, fighter.transform.position);
+    }
+
+    [Theory]
+    [InlineData("BB_Defense_01", "defeat")]
+    [InlineData("BB_LeakyBucket_01", "victory")]
+    [InlineData("BB_LeakyBucket_01", "defeat")]
+    [InlineData("BB_FirePrince_01", "victory")]
+    [InlineData("BB_FirePrince_01", "defeat")]
+    [InlineData("BB_Flowers_01", "defeat")]
+    public void EachLevelKindEndsByItsOwnRule(string scene, string outcome)
+    {
+        Player player = StartLevel(scene);
+        player.Command("wait 1");
+        LevelController lc = Find<LevelController>("LevelController");
+        if (outcome == "victory" && scene == "BB_LeakyBucket_01")
+        {
+            Find<WaterAbsorber>("100_GameplayLayer/Bucket").Absorb(4, null);
+        }
+        else if (outcome == "victory")
+        {
+            Find<TrackObject>("FirePrince").ProcessHit(null, 100f);
+        }
+        else if (scene == "BB_Defense_01")
+        {
+            // Weak gates fall to the puffer's dive.
+            Find<CastleGates>("CastleGates").Attr_character.Health = 5f;
+        }
+        player.Command("wait 3");
+        if (outcome == "defeat" && scene != "BB_Defense_01")
+        {
+            Assert.True(lc.IsInState("gameplay"));
+            player.Command("wait 61");
+        }
+        Assert.True(lc.IsInState(outcome) || lc.IsInState("finish"), lc.GetCurrentStateName());
+        bool won = Find<GameDataManager>("StaticGlobals").Data.getLevelData(scene).complete;
+        Assert.Equal(outcome == "victory", won);
+    }
+
+    [Fact]
+    public void TheLevelsEventsReachTheLogCollectionHost()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
+        Flick(player, 94, 40);
+        player.Command("wait 2");
+        Logger logger = Find<Logger>("StaticGlobals");
+        logger.forceBatch();
+        player.Command("wait 0.2");
+
+        string types = "";
+        foreach (ArrayList batch in (ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))
+        {
+            foreach (Hashtable message in batch)
+            {
+                types += message["messageType"] + " ";
+            }
+        }
+        foreach (string type in new[] { "InfoEvent_LevelInfo", "LevelEvent_Open", "LevelEvent_LevelStart", "BalloonEvent_Created", "BalloonEvent_Pump", "BalloonEvent_Flick", "BalloonEvent_Explode", "LevelEvent_Score", "LevelEvent_LevelEnd" })
+        {
+            Assert.Contains(type, types);
+        }
+    }
+
+    [Fact]
+    public void AnOverfilledBalloonBurstsAndTheLauncherReloads()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Contraption contraption = Find<Contraption>("Contraption");
+        Balloon balloon = contraption.Balloon_loaded;
+        foreach (Balloon.StageData stage in balloon.balloonStageData)
+        {
+            stage.burstChance = stage.volumeMaximum < 0f ? 1f : 0f;
+        }
+        string pump = "tap " + At(GameObject.Find("StagedPump").transform.position);
+        string stages = "";
+        while (!balloon.IsExploded())
+        {
+            player.Command(pump);
+            stages += balloon.CurrentStage.name + " ";
+            player.Command("wait 0.3");
+        }
+        Assert.Matches("^(small )*(medium )+large $", stages);
+        Assert.True(balloon.IsInState("burst"));
+        Assert.Equal(1, Find<LevelController>("LevelController").BalloonsBurst);
+        player.Command("wait 2");
+        Assert.True(contraption.IsInState("loaded"));
+        Assert.Equal(3f, contraption.Balloon_loaded.Volume);
+    }
+
+    [Fact]
+    public void AbsorbersTakeWaterOnlyWhileTheyHaveRoom()
+    {
+        Player player = StartLevel("BB_LeakyBucket_01");
+        player.Command("wait 0.5");
+        WaterAbsorber bucket = Find<WaterAbsorber>("100_GameplayLayer/Bucket");
+        Assert.True(bucket.Absorb(3, null));
+        Assert.True(bucket.Absorb(3, null));
+        Assert.Equal(4, bucket.GetComponent<Attribute_Basic>().Water);
+        Assert.False(bucket.Absorb(1, null));
+        bucket.enabled = false;
+        Assert.False(bucket.Absorb(1, null));
+    }
+
+    [Fact]
+    public void TheCatapultFlicksItsBalloonAndReloads()
+    {
+        Player player = StartLevel("BB_LeakyBucket_01");
+        player.Command("wait 1");
+        Catapult catapult = Find<Catapult>("Catapult");
+        Balloon first = catapult.GetComponentInChildren<Balloon>();
+        Vector3 at = first.transform.position;
+        player.Command("down " + At(at));
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("move " + At(at, 20 * i, 10 * i));
+        }
+        player.Command("up " + At(at, 100, 50));
+        Assert.True(first.GetComponent<Projectile>().IsInFlight());
+        player.Command("wait 0.5");
+        Assert.True(first.transform.position.x > at.x + 3f);
+        Assert.True(catapult.IsInState("loaded"));
+    }
+
+    [Fact]
+    public void ATappedBlockerPlantoidSpendsItsWaterOnABlocker()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        player.Command("wait 1");
+        Character_BlockerPlantoid plantoid = Find<Character_BlockerPlantoid>("100_GameplayLayer/BlockerPlantoid");
+        player.Command("tap " + At(plantoid.transform.position));
+        Character_Blocker blocker = plantoid.GetComponentInChildren<Character_Blocker>();
+        Assert.NotNull(blocker);
+        Assert.Equal(0, plantoid.Attr_character.Water);
+        Assert.False(plantoid.GetComponent<WaterAbsorber>().enabled);
+        player.Command("wait 5.5");
+        Assert.True(blocker == null);
+        Assert.True(plantoid.GetComponent<WaterAbsorber>().enabled);
+    }
+
+    [Fact]
+    public void ATappedRainCloudRainsOnTheFlowerBelow()
+    {
+        Player player = StartLevel("BB_Flowers_01");
+        player.Command("wait 1");
+        RainCloud cloud = Find<RainCloud>("RainCloud");
+        Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower1");
+        player.Command("tap RainCloud");
+        Assert.True(cloud.IsInState("rain"));
+        player.Command("wait 3");
+        Assert.True(cloud.IsInState("idle"));
+        Assert.True(flower.Attr_character.Water > 0);
+    }
+}
