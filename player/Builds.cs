@@ -12,11 +12,13 @@ public static class Builds
     static readonly string[] WW = { "Tutorial", "Game", "Credits" };
 
     // BB's level scenes are named in the scenes' inspector data, which the repo lacks; the
-    // BB_* names stand in for them.
+    // BB_* names stand in for them. The splash scene's name is not in the code either:
+    // "000_00_Intro" stands in for it.
     static readonly string[] BB =
     {
         "Tutorial_Flick_Flowers", "000_01_MainMenu", "000_02_LevelSelect", "000_05_Credits", "Menu", "SandyBeaches",
-        "BB_Defense_01", "BB_FirePrince_01", "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Survival_01"
+        "BB_Defense_01", "BB_FirePrince_01", "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Survival_01",
+        "000_00_Intro", "BB_LevelEnd"
     };
 
     // LevelController_MM's default list, then the rest of its levelLookup table.

@@ -247,7 +247,9 @@ public class Player
         {
             string name = Rest(line, 1);
             GameObject go = name != "" ? GameObject.Find(name) : null;
-            Camera cam = Camera.main;
+            // Through the camera that shows it: one on it or its parents (a GUI camera), else the main one.
+            Camera cam = go != null ? go.GetComponentInParent<Camera>() : null;
+            cam = cam != null ? cam : Camera.main;
             if (go == null || cam == null)
             {
                 Print(go == null ? "tap: " + name + " not found or not active" : "tap: no main camera");
@@ -305,6 +307,14 @@ public class Player
             if (canvas.transform.parent == null || canvas.transform.parent.GetComponentInParent<Canvas>() == null)
             {
                 ShowPanels(canvas.transform, true);
+            }
+        }
+        // The texts of tk2d text meshes (BB's boards and windows).
+        foreach (tk2dTextMesh mesh in Object.FindObjectsOfType<tk2dTextMesh>())
+        {
+            if (!string.IsNullOrEmpty(mesh.text))
+            {
+                Print(PathOf(mesh.transform) + ": \"" + mesh.text + "\"");
             }
         }
         foreach (StateMachineObject smo in Object.FindObjectsOfType<StateMachineObject>())

@@ -195,8 +195,7 @@ public class Controller_CameraTrack : Controller
 			if(segment != null)
 			{
 				float newOrthoSize = getAdjustedOrthoSize(segment.orthographicSize);			// where we start if nothing is found
-				// Camera_Target sizes of zero or below mean "keep the current size". However, the
-				// next line stores the raw adjusted value, so a zero still carries forward.
+				// Camera_Target sizes of zero or below mean "keep the current size".
 				if (newOrthoSize <= 0f)
 				{
 					newOrthoSize = orthoSize;
@@ -205,7 +204,7 @@ public class Controller_CameraTrack : Controller
 				// We have the view rect of the target, preset it to control the durations before tweening.
 				tweenParms = new TweenParms().Prop("orthographicSize", newOrthoSize).Ease(EaseType.Linear).Pause().AutoKill(false);
 				// keep it aroud, it becomes the starting point in the next loop
-				orthoSize = getAdjustedOrthoSize(segment.orthographicSize);	// keep live if no orthoSize is found for next loop
+				orthoSize = newOrthoSize;	// keep live if no orthoSize is found for next loop
 			}
 			else
 			{
@@ -727,14 +726,13 @@ public class Controller_CameraTrack : Controller
 			data.sequence_return.Kill();
 		}
 
-		data.sequence_return = new Sequence(new SequenceParms().Id("sequence_return").Loops(1, LoopType.Restart).AutoKill(true));
+		data.sequence_return = new Sequence(new SequenceParms().Id("sequence_return").Loops(1, LoopType.Restart).AutoKill(true).OnComplete(ReturnComplete));
 		// The camera holds in place for the delay before easing back to the start.
 		data.sequence_return.AppendInterval(alpha_returnDelay);
 		
 		// The duration scales with distance from the start. Alpha 0.5 with a return time of 1
 		// gives 0.5 s.
 		float time = Math.Abs(alpha_returnTime*this.Alpha);
-		// No OnComplete is attached, so ReturnComplete is never called from this sequence.
 		data.sequence_return.Append(HOTween.To(this, time,
 		                                               new TweenParms()
 		                                       		   .Prop("Alpha", 0f, false)

@@ -14,6 +14,7 @@ public class DisplayTextEvent : SceneEvent
     private tk2dTextMesh textMeshToDrive;
     private Text uiTextToDrive;
     string oldString;
+    string oldUIString;
 
     protected override void Awake()
     {
@@ -44,8 +45,9 @@ public class DisplayTextEvent : SceneEvent
     public override void ActiveBegin(StateMachine.State beginState, StateMachine.State endState)
     {
         base.ActiveBegin(beginState, endState);
-        // Only the tk2d mesh's text is saved, and ActiveEnd writes it back to both displays.
+        // Both displays' texts are saved, and ActiveEnd writes each back.
         oldString = textMeshToDrive.text;
+        oldUIString = uiTextToDrive.text;
         // Latin languages use the tk2d mesh, others the UI Text; the unused one is blanked.
         if (Localizer.latinLanguage)
         {
@@ -84,6 +86,6 @@ public class DisplayTextEvent : SceneEvent
         base.ActiveEnd(beginState, endState);
         textMeshToDrive.text = oldString;
         textMeshToDrive.Commit();
-        uiTextToDrive.text = oldString;
+        uiTextToDrive.text = oldUIString;
     }
 }

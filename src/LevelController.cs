@@ -377,6 +377,15 @@ public abstract class LevelController : StateMachineObject
 		// Logger is used without a null check; if StaticGlobals or its Logger is missing, this
 		// throws.
 		logger.QueueMessage(levelInfo);
+
+		// The pause window's buttons pause, resume, restart or leave the level.
+		if(pauseWindow != null)
+		{
+			pauseWindow.NotifyPaused += Pause;
+			pauseWindow.NotifyUnpaused += Unpause;
+			pauseWindow.NotifyRestart += Restart;
+			pauseWindow.NotifyExit += ReturnToLevelSelect;
+		}
 		StartCoroutine(BeginGame());
 	}
 	

@@ -15,15 +15,15 @@ public class MenuMusicManager : MonoBehaviour {
     
     
     /// <summary>
-    /// Waits one frame so every other Start has run before StaticGlobals is looked up; if it or its
-    /// sound manager is absent, no music starts.
+    /// Waits one frame so every other Start has run before the sound manager (the "SoundManager_BB"
+    /// object under StaticGlobals) is looked up; if it is absent, no music starts.
     /// </summary>
     private IEnumerator PostStartInit() {
         yield return null;
         
-        GameObject staticGlobals = GameObject.Find( "StaticGlobals" );
-        if( staticGlobals != null ) {
-            soundManager = staticGlobals.GetComponent<SoundManager_BB>();
+        GameObject soundManagerObject = GameObject.Find( "SoundManager_BB" );
+        if( soundManagerObject != null ) {
+            soundManager = soundManagerObject.GetComponent<SoundManager_BB>();
         }
         
         if( soundManager != null ) {

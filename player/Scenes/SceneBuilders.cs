@@ -55,6 +55,13 @@ public static class SceneBuilders
         { "Level_Linked_FourSquare_A", MMLevels.Build },
         { "Level_Memory_FiveBySix", MMLevels.Build },
         { "Level_Memory_Grid", MMLevels.Build },
+        { "000_00_Intro", BBMenus.Splash },
+        { "000_01_MainMenu", BBMenus.MainMenu },
+        { "Menu", BBMenus.MenuBackdrop },
+        { "000_02_LevelSelect", BBMenus.LevelSelect },
+        { "SandyBeaches", BBMenus.LevelSelect },
+        { "000_05_Credits", FrontEnd.Credits },
+        { "BB_LevelEnd", BBMenus.LevelEnd },
     };
 
     public static bool Build(string name)

@@ -81,6 +81,7 @@ namespace Holoville.HOTween
     public class SequenceParms
     {
         internal bool autoKill = true;
+        internal TweenDelegate.TweenCallback onComplete;
 
         public SequenceParms Id(string id)
         {
@@ -95,6 +96,12 @@ namespace Holoville.HOTween
         public SequenceParms AutoKill(bool active)
         {
             autoKill = active;
+            return this;
+        }
+
+        public SequenceParms OnComplete(TweenDelegate.TweenCallback callback)
+        {
+            onComplete = callback;
             return this;
         }
     }
@@ -185,10 +192,21 @@ namespace Holoville.HOTween
     public class Sequence : ABSTween
     {
         private readonly List<KeyValuePair<float, Tweener>> items = new List<KeyValuePair<float, Tweener>>();
+        private readonly TweenDelegate.TweenCallback onComplete;
 
         public Sequence(SequenceParms parms)
         {
             autoKill = parms.autoKill;
+            onComplete = parms.onComplete;
+        }
+
+        protected override void Finish()
+        {
+            base.Finish();
+            if (onComplete != null)
+            {
+                onComplete();
+            }
         }
 
         public void Append(Tweener tweener)

@@ -173,14 +173,56 @@ public class tk2dTextMesh : MonoBehaviour
     }
 }
 
-// A button pressed by a click on its collider.
+// A button pressed by a click on its collider, seen through the camera that shows it: a camera
+// on the button or its parents (a GUI camera), else the main camera.
 public class tk2dButton : MonoBehaviour
 {
     public delegate void ButtonHandlerDelegate(tk2dButton source);
 
     public event ButtonHandlerDelegate ButtonPressedEvent;
 
+    private bool pressed;
+
+    private Camera ViewCamera()
+    {
+        Camera cam = GetComponentInParent<Camera>();
+        return cam != null ? cam : Camera.main;
+    }
+
     void OnMouseUpAsButton()
+    {
+        if (ViewCamera() == Camera.main)
+        {
+            Press();
+        }
+    }
+
+    // Buttons under another camera than the main one test the click on their collider themselves.
+    void Update()
+    {
+        Camera cam = ViewCamera();
+        Collider c = GetComponent<Collider>();
+        if (cam == null || cam == Camera.main || c == null || !(Input.GetMouseButtonDown(0) || Input.GetMouseButtonUp(0)))
+        {
+            return;
+        }
+        RaycastHit hit;
+        bool over = c.enabled && c.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity);
+        if (Input.GetMouseButtonDown(0))
+        {
+            pressed = over;
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            if (pressed && over)
+            {
+                Press();
+            }
+            pressed = false;
+        }
+    }
+
+    private void Press()
     {
         if (ButtonPressedEvent != null)
         {

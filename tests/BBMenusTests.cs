@@ -1,0 +1,216 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BBMenusTests
+{
+    private const string Continue = "click GUICamera/LevelCompleteRollout/Canvas/Panel_LevelComplete/Button_Continue";
+    private const string Board = "LevelComplete(Clone)/Chalkboards/LevelEndChalkboard/";
+
+    // What the front end's BB button does, then the scene (as the scene before it would load it).
+    private static Player startBB(string scene)
+    {
+        Player player = TestSupport.NewPlayer("bb");
+        GameObject globals = GameObject.Find("StaticGlobals");
+        GameInfo gameInfo = globals.GetComponent<GameInfo>();
+        gameInfo.switchGame(GameInfo.GAME_BB);
+        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
+        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
+        globals.GetComponent<Logger>().NewSession();
+        Application.LoadLevel(scene);
+        player.Command("wait 0.1");
+        return player;
+    }
+
+    private static GameData data()
+    {
+        return GameObject.Find("StaticGlobals").GetComponent<GameDataManager>().Data;
+    }
+
+    private static T find<T>(string path) where T : Component
+    {
+        GameObject go = GameObject.Find(path);
+        return go != null ? go.GetComponent<T>() : null;
+    }
+
+    private static string mesh(string path)
+    {
+        return find<tk2dTextMesh>(path).text;
+    }
+
+    private static LevelController level()
+    {
+        return Object.FindObjectOfType<LevelController>();
+    }
+
+    // The level "BB_LevelEnd" through its intro (the tutorial panel closed by a tap) into play.
+    private static Player playing()
+    {
+        Player player = startBB("BB_LevelEnd");
+        player.Command("wait 4.5");
+        player.Command("tap 500 300");
+        player.Command("wait 0.2");
+        Assert.Equal("gameplay", level().GetCurrentStateName());
+        return player;
+    }
+
+    [Fact]
+    public void SplashMainMenuAndLevelSelectLeadToALevel()
+    {
+        Player player = startBB("000_00_Intro");
+        Assert.Contains("scene: 000_01_MainMenu", player.Command("tap 500 400") + player.Command("wait 1"));
+        Assert.Null(GameObject.Find("BlackBG"));
+        Assert.NotNull(GameObject.Find("MenuBackdrop"));
+        Assert.Contains("Panel_Info", player.Command("show"));
+        Assert.DoesNotContain("Button_Play", player.Command("show"));
+        player.Command("tap 500 400");
+        Assert.Contains("scene: SandyBeaches", player.Command("click MainMenu/MainMenuScreen/Panel_MainMenu/Button_Play") + player.Command("wait 2"));
+
+        player.Command("down 800 600");
+        player.Command("move 200 600");
+        player.Command("up 200 600");
+        player.Command("wait 1");
+        Assert.Equal(30f, Camera.main.transform.position.x, 2);
+        player.Command("down 200 600");
+        player.Command("move 800 600");
+        player.Command("up 800 600");
+        player.Command("wait 1");
+        Assert.Equal(0f, Camera.main.transform.position.x, 2);
+
+        LevelData saved = data().getLevelData("BB_Flowers_01");
+        saved.score = 42;
+        saved.stars = 2;
+        saved.bestTime = 125.7f;
+        saved.balloonsFlicked = 7;
+        player.Command("tap Unit_BB_Flowers_01");
+        string window = player.Command("show");
+        Assert.Contains("ScoreText: \"42\"", window);
+        Assert.Contains("BestTimeText: \"2:05\"", window);
+        Assert.Contains("BalloonText: \"7\"", window);
+        Assert.True(find<Renderer>("LevelSelectWindow(Clone)/Star2").enabled);
+        Assert.False(find<Renderer>("LevelSelectWindow(Clone)/Star3").enabled);
+        player.Command("tap CancelButton");
+        player.Command("wait 0.1");
+        Assert.Null(Object.FindObjectOfType<LevelSelectWindow>());
+
+        player.Command("tap Unit_BB_Flowers_01");
+        player.Command("tap PlayButton");
+        player.Command("wait 0.1");
+        Assert.Equal("BB_Flowers_01", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void TheIntroRunsItsEventsInOrderAndHandsBackControl()
+    {
+        Player player = startBB("BB_LevelEnd");
+        List<string> started = new List<string>();
+        Object.FindObjectOfType<SceneDirector>().NotifyTriggerEvent += e => started.Add(e.name);
+        Text overlay = find<Text>("Canvas/GlobalTextOverlay_UI");
+        overlay.text = "level";
+        Controller_CameraTrack track = Camera.main.GetComponent<Controller_CameraTrack>();
+        player.Command("wait 1.1");
+        Assert.Equal(1f, track.Alpha, 2);
+        Assert.Equal(-9f, GameObject.Find("Professor_Puppet").transform.position.x, 2);
+        player.Command("wait 0.2");
+        Assert.Equal("Ready?", overlay.text);
+        player.Command("wait 1.5");
+        Assert.Equal("level", overlay.text);
+        Assert.Equal(0f, track.Alpha, 2);
+        Assert.Equal("Burst no balloon", mesh("GUICamera/SubobjectiveText/Description"));
+        player.Command("wait 1.5");
+        Assert.Equal("intro", level().GetCurrentStateName());
+        player.Command("tap 500 300");
+        player.Command("wait 0.2");
+        Assert.Equal(new[] { "1_CameraToEnd", "2_ProfessorWalksIn", "3_ProfessorWaves", "4_Ready", "5_CameraBack", "6_Subobjective", "7_Tutorial", "8_GameStart" }, started);
+        Assert.Equal("gameplay", level().GetCurrentStateName());
+        Assert.Null(GameObject.Find("DefaultIntroSceneDirector"));
+        player.Command("down 400 300");
+        player.Command("move 450 300");
+        player.Command("move 650 300");
+        Assert.True(track.Alpha > 0.1f);
+    }
+
+    [Fact]
+    public void TheTutorialPanelAndTheFingerHintShowAndComplete()
+    {
+        Player player = startBB("BB_LevelEnd");
+        player.Command("wait 4.2");
+        Assert.Contains("GUICamera/TutorialPanel/Panel_Tutorial", player.Command("show"));
+        player.Command("tap 500 300");
+        Assert.DoesNotContain("Panel_Tutorial", player.Command("show"));
+        Assert.Equal("complete", find<SceneEvent>("DefaultIntroSceneDirector/7_Tutorial").GetCurrentStateName());
+
+        Renderer finger = find<Renderer>("TutorialFingerOverlay/FingerOverlay");
+        player.Command("wait 5");
+        Assert.False(finger.enabled);
+        player.Command("wait 1");
+        Assert.True(finger.enabled);
+        player.Command("tap StagedPump");
+        Assert.False(finger.enabled);
+    }
+
+    [Fact]
+    public void ThePauseWindowPausesContinuesRestartsAndExits()
+    {
+        Player player = playing();
+        Assert.Contains("LevelController: paused", player.Command("tap PauseButton") + player.Command("wait 0.6"));
+        Assert.Equal(204f, GameObject.Find("PauseWindow").transform.position.y, 2);
+        Assert.Contains("LevelController: gameplay", player.Command("tap ContinueButton") + player.Command("wait 0.6"));
+        Assert.Equal(222f, GameObject.Find("PauseWindow").transform.position.y, 2);
+
+        LevelController before = level();
+        player.Command("tap PauseButton");
+        player.Command("wait 0.6");
+        player.Command("tap RestartButton");
+        player.Command("wait 0.2");
+        Assert.True(before == null);
+        Assert.Equal("intro", level().GetCurrentStateName());
+
+        player.Command("tap PauseButton");
+        player.Command("wait 0.6");
+        Assert.Contains("scene: 000_02_LevelSelect", player.Command("tap ExitButton") + player.Command("wait 0.2"));
+    }
+
+    [Fact]
+    public void TheLevelEndCountsUpFillsTheBeakerAndContinues()
+    {
+        Player player = playing();
+        player.Command("wait 59");
+        Assert.Equal("gameplay", level().GetCurrentStateName());
+        player.Command("wait 3");
+        Assert.False(Object.FindObjectOfType<Controller_LevelComplete>().Victory);
+        Assert.Equal("Fail", find<Text>(Board + "Canvas/Status_Text").text);
+        Assert.Contains("scene: RotateToVertical", player.Command(Continue));
+
+        player = playing();
+        level().AddScore(12, LevelController.ScoreType.UNIT_KILL);
+        level().AddScore(9, LevelController.ScoreType.BALLOON);
+        level().SubobjectiveComplete = true;
+        player.Command("wait 2");
+        level().GotoState("victory");
+        List<int> shown = new List<int>();
+        for (int i = 0; i < 90; i++)
+        {
+            player.Command("wait 0.1");
+            if (GameObject.Find(Board + "ScoreBox/ScoreText") != null)
+            {
+                shown.Add(int.Parse(mesh(Board + "ScoreBox/ScoreText")));
+            }
+        }
+        Assert.Equal("Complete", find<Text>(Board + "Canvas/Status_Text").text);
+        Assert.Equal("0:02", mesh(Board + "Timer/TimeText"));
+        // 12 units, 9 balloons and 9 for the time, counted up one after another.
+        Assert.Equal(shown.OrderBy(v => v), shown);
+        Assert.Contains(shown, v => v > 0 && v < 12);
+        Assert.Contains(shown, v => v > 21 && v < 30);
+        Assert.Equal(30, shown[shown.Count - 1]);
+        Assert.True(find<Renderer>(Board + "BeakerAndStars/Star3").enabled);
+        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
+        Assert.Equal(3, data().getLevelData("BB_LevelEnd").stars);
+
+        level().nextLevel = "000_02_LevelSelect";
+        Assert.Contains("scene: 000_02_LevelSelect", player.Command(Continue) + player.Command("wait 0.1"));
+    }
+}
