@@ -9,16 +9,30 @@ public class BBMenusTests
     private const string Continue = "click GUICamera/LevelCompleteRollout/Canvas/Panel_LevelComplete/Button_Continue";
     private const string Board = "LevelComplete(Clone)/Chalkboards/LevelEndChalkboard/";
 
-    // What the front end's BB button does, then the scene (as the scene before it would load it).
-    private static Player startBB(string scene)
+    // What the front end's BB button does (after signing in, if asked), then the scene (as the
+    // scene before it would load it).
+    private static Player startBB(string scene, bool signIn = false)
     {
         Player player = TestSupport.NewPlayer("bb");
+        // The level texts go to the UI Texts until a Latin-script language is picked.
+        Localizer.latinLanguage = false;
+        if (signIn)
+        {
+            player.Command("click Canvas/Panel_Foreground/Button_Skip");
+            player.Command("wait 0.2");
+            Assert.Contains("Controller: loggedIn", player.Command("click Canvas/Panel_Splash/ScrollWindow/Button_Login") + player.Command("wait 0.2"));
+        }
         GameObject globals = GameObject.Find("StaticGlobals");
         GameInfo gameInfo = globals.GetComponent<GameInfo>();
         gameInfo.switchGame(GameInfo.GAME_BB);
         globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
         gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
         globals.GetComponent<Logger>().NewSession();
+        if (signIn)
+        {
+            // The signed-in front end of a BB-only build starts the chosen game itself.
+            Assert.Contains("scene: GameTips", player.Command("wait 0.1"));
+        }
         Application.LoadLevel(scene);
         player.Command("wait 0.1");
         return player;
@@ -181,13 +195,13 @@ public class BBMenusTests
         Assert.Equal("gameplay", level().GetCurrentStateName());
         player.Command("wait 3");
         Assert.False(Object.FindObjectOfType<Controller_LevelComplete>().Victory);
-        Assert.Equal("Fail", find<Text>(Board + "Canvas/Status_Text").text);
+        Assert.Equal(Localizer.GetText("Fail"), find<Text>(Board + "Canvas/Status_Text").text);
         Assert.Contains("scene: RotateToVertical", player.Command(Continue));
+        Assert.Contains("scene: Common_FrontEnd", player.Command("wait 1.1"));
 
         player = playing();
         level().AddScore(12, LevelController.ScoreType.UNIT_KILL);
         level().AddScore(9, LevelController.ScoreType.BALLOON);
-        level().SubobjectiveComplete = true;
         player.Command("wait 2");
         level().GotoState("victory");
         List<int> shown = new List<int>();
@@ -199,7 +213,7 @@ public class BBMenusTests
                 shown.Add(int.Parse(mesh(Board + "ScoreBox/ScoreText")));
             }
         }
-        Assert.Equal("Complete", find<Text>(Board + "Canvas/Status_Text").text);
+        Assert.Equal(Localizer.GetText("Complete"), find<Text>(Board + "Canvas/Status_Text").text);
         Assert.Equal("0:02", mesh(Board + "Timer/TimeText"));
         // 12 units, 9 balloons and 9 for the time, counted up one after another.
         Assert.Equal(shown.OrderBy(v => v), shown);
@@ -212,5 +226,108 @@ public class BBMenusTests
 
         level().nextLevel = "000_02_LevelSelect";
         Assert.Contains("scene: 000_02_LevelSelect", player.Command(Continue) + player.Command("wait 0.1"));
+    }
+
+    [Fact]
+    public void TheCamerasFollowTheTrackTheBalloonAndTheFinger()
+    {
+        Player player = playing();
+        Controller_CameraTrack track = Camera.main.GetComponent<Controller_CameraTrack>();
+        player.Command("down 300 300");
+        player.Command("move 350 300");
+        player.Command("move 700 300");
+        Assert.True(track.Alpha > 0.5f);
+        Assert.True(Camera.main.transform.position.x > 10f);
+        player.Command("up 700 300");
+        Assert.Contains("Main Camera: idle", player.Command("wait 4"));
+        Assert.Equal(0f, Camera.main.transform.position.x, 2);
+
+        player = startBB("BB_Cameras");
+        Transform targetCamera = GameObject.Find("TargetCamera").transform;
+        Transform balloon = GameObject.Find("GrabberBalloon").transform;
+        player.Command("wait 7");
+        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
+        player.Command("down " + p.x + " " + p.y);
+        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
+        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("wait 1");
+        Assert.True(balloon.position.x > -7f);
+        Assert.Equal(balloon.position.x, targetCamera.position.x, 0);
+
+        Controller_CameraMovement free = Camera.main.GetComponent<Controller_CameraMovement>();
+        float x = Camera.main.transform.position.x;
+        player.Command("down 800 600");
+        player.Command("move 700 600");
+        player.Command("move 500 600");
+        Assert.Equal("move", free.GetCurrentStateName());
+        Assert.True(Camera.main.transform.position.x > x + 3f);
+        player.Command("up 500 600");
+        free.Input_OnPinchBegin(new Vector2(400, 300), new Vector2(600, 300));
+        free.Input_OnPinchMove(new Vector2(380, 300), new Vector2(620, 300), 20f);
+        Assert.Equal(8f, Camera.main.orthographicSize, 2);
+        free.Input_OnPinchMove(new Vector2(300, 300), new Vector2(700, 300), 200f);
+        Assert.Equal(5f, Camera.main.orthographicSize, 2);
+        free.Input_OnPinchEnd(new Vector2(300, 300), new Vector2(700, 300));
+        Assert.Equal("idle", free.GetCurrentStateName());
+    }
+
+    [Fact]
+    public void TheInfoPanelShowsEveryFewVisitsUntilThePlayerSignsIn()
+    {
+        Player player = startBB("000_01_MainMenu");
+        Assert.NotNull(GameObject.Find("MainMenu/SelbelorInfoPanel"));
+        Assert.Null(GameObject.Find("MainMenu/MainMenuScreen"));
+        int delay = data().introPanelDelay;
+        Assert.InRange(delay, 2, 3);
+        for (int visit = delay - 1; visit >= 0; visit--)
+        {
+            Application.LoadLevel("000_01_MainMenu");
+            player.Command("wait 0.1");
+            Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
+            Assert.Equal(visit, data().introPanelDelay);
+        }
+        Application.LoadLevel("000_01_MainMenu");
+        player.Command("wait 0.1");
+        Assert.NotNull(GameObject.Find("MainMenu/SelbelorInfoPanel"));
+
+        player = startBB("000_01_MainMenu", true);
+        Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
+        Assert.NotNull(GameObject.Find("MainMenu/MainMenuScreen"));
+    }
+
+    [Fact]
+    public void SignedInPlayersSeeTheirDataUploadAndTheHatTheyEarned()
+    {
+        Player player = startBB("BB_LevelEnd", true);
+        player.Command("wait 4.5");
+        player.Command("tap 500 300");
+        level().SubobjectiveComplete = true;
+        level().GotoState("victory");
+        player.Command("wait 9");
+        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_Uploading(Clone)"));
+        Assert.Null(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
+        tk2dSprite hat = find<tk2dSprite>(Board + "Hat");
+        Assert.Equal(hat.GetSpriteIdByName("LC_hat_success"), hat.spriteId);
+    }
+
+    [Fact]
+    public void TheLevelWindowShowsAnUnplayedLevelAndClosesWithItsMap()
+    {
+        Player player = startBB("000_02_LevelSelect");
+        player.Command("tap Unit_BB_LeakyBucket_01");
+        Assert.Equal("", mesh("LevelSelectWindow(Clone)/BestTimeText"));
+        Assert.Equal("0", mesh("LevelSelectWindow(Clone)/ScoreText"));
+        Assert.False(find<Renderer>("LevelSelectWindow(Clone)/Star1").enabled);
+        player.Command("down 800 600");
+        player.Command("move 200 600");
+        player.Command("up 200 600");
+        player.Command("wait 0.1");
+        Assert.Null(Object.FindObjectOfType<LevelSelectWindow>());
+        player.Command("wait 1");
+
+        player.Command("tap Unit_Tutorial_Flick_Flowers");
+        player.Command("wait 0.1");
+        Assert.Equal("Tutorial_Flick_Flowers", Application.loadedLevelName);
     }
 }

@@ -5,7 +5,8 @@
 // their level units, the level window prefab, and the units LevelSelectController loads at once;
 // "000_05_Credits" (the front end's credits screen). AddToLevel puts into a level scene the intro
 // cutscene, the pause window, the level-end boards and the track camera; "BB_LevelEnd" is a small
-// level of this file's own that holds them.
+// level of this file's own that holds them, "BB_Cameras" one with the free camera and the
+// prototype balloon thrower with its target camera.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -146,11 +147,74 @@ public static class BBMenus
         });
     }
 
-    // A level of this file's own: the frame a level's controller needs (globals, cameras, HUD with
-    // its progress bar and pause button, text overlay), a flowers controller without flowers (its
-    // countdown ends in a defeat), a subobjective, a pump, and the objects AddToLevel adds, the
-    // tutorial's included. It is the game's last level: Continue returns to the front end.
+    // A level of this file's own: the frame of Frame(), a pump, and the objects AddToLevel adds,
+    // the tutorial's included.
     public static void LevelEnd()
+    {
+        Frame();
+
+        GameObject pump = Obj("StagedPump", null, -11f, -7f);
+        pump.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        pump.AddComponent<InputListener>();
+        pump.AddComponent<Controller_StagedPump>();
+        Add(true);
+    }
+
+    // A level frame whose main camera is the free camera, with the prototype thrower: a balloon
+    // moved by touch (Controller_Grabber) in its layer, and the camera that follows it.
+    public static void Cameras()
+    {
+        Frame();
+        Camera main = Camera.main;
+        main.gameObject.AddComponent<InputListener>();
+        Controller_CameraMovement free = main.gameObject.AddComponent<Controller_CameraMovement>();
+        free.cameraBound_LowerLeft = new Vector2(-40f, -20f);
+        free.cameraBound_UpperRight = new Vector2(40f, 20f);
+        free.minCameraSize = 5f;
+        free.maxCameraSize = 15f;
+
+        GameObject targetCamera = Obj("TargetCamera", null, 0f, 0f, -20f);
+        targetCamera.AddComponent<Camera>().orthographicSize = 10f;
+        Controller_CameraTarget target = targetCamera.AddComponent<Controller_CameraTarget>();
+        target.cameraBound_LowerLeft = new Vector2(-100f, -100f);
+        target.cameraBound_UpperRight = new Vector2(100f, 100f);
+        target.minCameraSize = 5f;
+        target.maxCameraSize = 12f;
+
+        GameObject layer = Kit.Obj("GrabberLayer");
+        layer.AddComponent<BBLayer>();
+        GameObject go = Obj("GrabberBalloon", layer.transform, -8f, -4f);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        go.AddComponent<SphereCollider>().radius = 1f;
+        go.AddComponent<Projectile>();
+        AnimController_Balloon anim = go.AddComponent<AnimController_Balloon>();
+        anim.fxSpriteTemplate = EngineHost.BuildAsset(() =>
+        {
+            GameObject fx = Kit.Obj("BalloonFX");
+            fx.AddComponent<MeshRenderer>();
+            return fx.AddComponent<tk2dAnimatedSprite>();
+        });
+        anim.animationData = new List<AnimController_Balloon.AnimationData>
+        {
+            new AnimController_Balloon.AnimationData { name = "small", stageName = "small" }
+        };
+        Balloon balloon = go.AddComponent<Balloon>();
+        balloon.balloonStageData = new List<Balloon.StageData> { new Balloon.StageData { name = "small", volumeMaximum = -1f, resilience = 1f } };
+        GameObject sprite = Kit.Obj("Sprite", Kit.Obj("SpriteRoot", go.transform).transform);
+        sprite.AddComponent<tk2dAnimatedSprite>();
+        sprite.AddComponent<SphereCollider>().radius = 1f;
+        SphereCollider trigger = Kit.Obj("Balloon_Trigger", go.transform).AddComponent<SphereCollider>();
+        trigger.radius = 1.1f;
+        trigger.isTrigger = true;
+        Controller_Grabber grabber = go.AddComponent<Controller_Grabber>();
+        grabber.targetCamera = target;
+        grabber.layer = layer.GetComponent<BBLayer>();
+    }
+
+    // The frame a level's controller needs (globals, cameras, HUD with its progress bar and pause
+    // button, text overlay), a flowers controller without flowers (its countdown ends in a defeat)
+    // and a subobjective. It is the game's last level: Continue returns to the front end.
+    static void Frame()
     {
         Kit.StaticGlobals();
         Kit.Obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
@@ -173,11 +237,6 @@ public static class BBMenus
         subobjective.description = "Burst no balloon";
         subobjective.scoreAwarded = 10;
 
-        GameObject pump = Obj("StagedPump", null, -11f, -7f);
-        pump.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-        pump.AddComponent<InputListener>();
-        pump.AddComponent<Controller_StagedPump>();
-
         GameObject lcObj = Kit.Obj("LevelController");
         LevelController_Flowers lc = lcObj.AddComponent<LevelController_Flowers>();
         lcObj.AddComponent<LocationLogTracker>();
@@ -191,7 +250,6 @@ public static class BBMenus
         lc.star3Score = 30;
         lc.nextLevel = string.Empty;
         lc.outroDelay = 1f;
-        Add(true);
     }
 
     // What a BB level holds besides its play; the tutorial level also gets a tutorial panel in its
@@ -237,8 +295,8 @@ public static class BBMenus
         }
     }
 
-    // The main camera runs along "CameraTrack": from where it stands to two points to the right,
-    // the last one wider.
+    // The main camera runs along "CameraTrack": from where it stands to three points to the right;
+    // the first keeps the camera's size (a target left at -1), the last is wider.
     static void TrackCamera()
     {
         Camera cam = Camera.main;
@@ -248,8 +306,9 @@ public static class BBMenus
         }
         Vector3 p = cam.transform.position;
         GameObject track = Obj("CameraTrack");
-        Obj("Point_1", track.transform, p.x + 10f, p.y, p.z);
-        Obj("Point_2", track.transform, p.x + 20f, p.y + 2f, p.z).AddComponent<Camera_Target>().orthographicSize = cam.orthographicSize * 1.2f;
+        Obj("Point_1", track.transform, p.x + 8f, p.y, p.z).AddComponent<Camera_Target>();
+        Obj("Point_2", track.transform, p.x + 16f, p.y, p.z);
+        Obj("Point_3", track.transform, p.x + 24f, p.y + 2f, p.z).AddComponent<Camera_Target>().orthographicSize = cam.orthographicSize * 1.2f;
         cam.gameObject.AddComponent<InputListener>();
         // Sized for this screen, so the track keeps the camera's own size.
         cam.gameObject.AddComponent<Controller_CameraTrack>().targetAspect = (float)Screen.width / Screen.height;

@@ -62,6 +62,7 @@ public static class SceneBuilders
         { "SandyBeaches", BBMenus.LevelSelect },
         { "000_05_Credits", FrontEnd.Credits },
         { "BB_LevelEnd", BBMenus.LevelEnd },
+        { "BB_Cameras", BBMenus.Cameras },
     };
 
     public static bool Build(string name)
