@@ -116,6 +116,14 @@ public class BBMenusTests
     }
 
     [Fact]
+    public void TheSplashLeavesAfterTenSecondsWithoutATap()
+    {
+        Player player = startBB("000_00_Intro");
+        Assert.DoesNotContain("scene:", player.Command("wait 9.7"));
+        Assert.Contains("scene: 000_01_MainMenu", player.Command("wait 0.5"));
+    }
+
+    [Fact]
     public void TheIntroRunsItsEventsInOrderAndHandsBackControl()
     {
         Player player = startBB("BB_LevelEnd");
