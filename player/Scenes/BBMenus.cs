@@ -121,7 +121,7 @@ public static class BBMenus
         unit.gameObject.AddComponent<Controller_LevelUnit>().levelName = levelName;
     }
 
-    public static LevelSelectWindow LevelSelectWindowPrefab()
+    static LevelSelectWindow LevelSelectWindowPrefab()
     {
         return EngineHost.BuildAsset(() =>
         {
@@ -378,7 +378,7 @@ public static class BBMenus
         Kit.Obj("8_GameStart", director).AddComponent<GameStartEvent>().triggerTime = 2.6f;
     }
 
-    public static GameObject ScoreLabelPrefab(string name)
+    static GameObject ScoreLabelPrefab(string name)
     {
         return EngineHost.BuildAsset(() =>
         {
@@ -401,7 +401,7 @@ public static class BBMenus
 
     // The end-of-level boards: the result board with its beaker and stars, timer, hat and score,
     // the stats board, and the professor.
-    public static Controller_LevelComplete LevelCompletePrefab()
+    static Controller_LevelComplete LevelCompletePrefab()
     {
         return EngineHost.BuildAsset(() =>
         {
