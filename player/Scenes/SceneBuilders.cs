@@ -63,6 +63,14 @@ public static class SceneBuilders
         { "BB_FirePrince_01", BBLevels.FirePrince },
         { "BB_Flowers_01", BBLevels.Flowers },
         { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
+        { "000_00_Intro", BBMenus.Splash },
+        { "000_01_MainMenu", BBMenus.MainMenu },
+        { "Menu", BBMenus.MenuBackdrop },
+        { "000_02_LevelSelect", BBMenus.LevelSelect },
+        { "SandyBeaches", BBMenus.LevelSelect },
+        { "000_05_Credits", FrontEnd.Credits },
+        { "BB_LevelEnd", BBMenus.LevelEnd },
+        { "BB_Cameras", BBMenus.Cameras },
     };
 
     public static bool Build(string name)
