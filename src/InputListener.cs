@@ -39,6 +39,10 @@ public class InputListener : MonoBehaviour
 	// A release within this time after a drag counts as a swipe.
 	public float swipeMaxDuration = 0.5f;
 
+	private static int consumedFrame = -1;
+	private bool pendingDown;
+	private int pendingIndex;
+	private Vector2 pendingPos;
 	private bool tracking;
 	private bool moving;
 	private bool dragging;
@@ -97,13 +101,42 @@ public class InputListener : MonoBehaviour
 		{
 			return;
 		}
+		// A listener that takes the whole screen hears of the finger at the end of the frame, and
+		// only when no listener on colliders consumed it.
+		if (GetComponentsInChildren<Collider>().Length == 0)
+		{
+			pendingDown = true;
+			pendingIndex = fingerIndex;
+			pendingPos = fingerPos;
+			return;
+		}
+		BeginFinger(fingerIndex, fingerPos);
+	}
+
+	void LateUpdate()
+	{
+		if (pendingDown)
+		{
+			pendingDown = false;
+			if (consumedFrame != Time.frameCount)
+			{
+				BeginFinger(pendingIndex, pendingPos);
+			}
+		}
+	}
+
+	private void BeginFinger(int fingerIndex, Vector2 fingerPos)
+	{
 		tracking = true;
 		moving = false;
 		dragging = false;
 		stationary = false;
 		startPos = fingerPos;
 		lastPos = fingerPos;
-		Raise(OnFingerDown, d => ((FingerDownDelegate)d)(fingerIndex, fingerPos));
+		if (Raise(OnFingerDown, d => ((FingerDownDelegate)d)(fingerIndex, fingerPos)))
+		{
+			consumedFrame = Time.frameCount;
+		}
 	}
 
 	private void HandleFingerMove(int fingerIndex, Vector2 fingerPos)
