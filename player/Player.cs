@@ -17,7 +17,7 @@ public class Player
     // What the start printed (the first scene's load and first frame).
     public string Startup { get; private set; }
 
-    public Player(string build)
+    public Player(string build, string scene = null)
     {
         List<string> scenes = Builds.Scenes(build);
         if (scenes == null)
@@ -29,7 +29,7 @@ public class Player
         EngineHost.SceneBuilder = SceneBuilders.Build;
         EngineHost.PrefabLoader = Prefabs.Load;
         EngineHost.LogSink = line => output.AppendLine(line);
-        EngineHost.LoadScene(scenes[0]);
+        EngineHost.LoadScene(scene ?? scenes[0]);
         Frame();
         Startup = Take();
     }

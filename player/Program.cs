@@ -1,5 +1,6 @@
-// The player's console: `dotnet run --project player [-- --build all|ww|bb|mm]`, then one command
-// a line on standard input until `quit` or the end of the input.
+// The player's console: `dotnet run --project player [-- --build all|ww|bb|mm] [--scene NAME]`, then
+// one command a line on standard input until `quit` or the end of the input. `--scene` starts at a
+// scene of the build's list (as the editor plays an opened scene) instead of its first.
 using System;
 using UnityEngine;
 
@@ -8,17 +9,22 @@ public static class Program
     public static int Main(string[] args)
     {
         string build = "all";
+        string scene = null;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--build" && i + 1 < args.Length)
             {
                 build = args[++i];
             }
+            else if (args[i] == "--scene" && i + 1 < args.Length)
+            {
+                scene = args[++i];
+            }
         }
         Player player;
         try
         {
-            player = new Player(build);
+            player = new Player(build, scene);
         }
         catch (ArgumentException e)
         {

@@ -45,11 +45,8 @@ public class BBLayer : MonoBehaviour {
 			if (viewCamera == null) {
 				viewCamera = Camera.main;
 			}
-			// Taken only when the camera is found here; an inspector-assigned camera leaves the
-			// stored position at zero, so the first Update shifts the layer by the camera's whole
-			// offset.
-			storedCameraPosition = viewCamera.transform.position;
 		}
+		storedCameraPosition = viewCamera.transform.position;
 	}
 
 	// UpdateParallax

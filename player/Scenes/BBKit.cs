@@ -104,6 +104,12 @@ public static class BBKit
     // from, and the staged pump (touch-held, or filling by itself).
     public static Contraption Launcher(bool autoFill = false)
     {
+        return Launcher<Controller_Contraption>(autoFill);
+    }
+
+    // The launcher with its touch controller of type T.
+    public static Contraption Launcher<T>(bool autoFill = false) where T : Controller_Contraption
+    {
         GameObject loadout = Obj("ContraptionLoadout");
         loadout.AddComponent<ContraptionLoadout>().balloon_template = BalloonPrefab();
 
@@ -131,7 +137,7 @@ public static class BBKit
         contraption.pump = pump;
         contraption.reloadCooldownFlick = 1f;
         contraption.ammoRechargeDuration = 2f;
-        contraptionObj.AddComponent<Controller_Contraption>().flickAttributes = new Controller_Contraption.FlickAttributes();
+        contraptionObj.AddComponent<T>().flickAttributes = new Controller_Contraption.FlickAttributes();
         contraptionObj.AddComponent<Pauser>();
         Obj("TetherAnchor", contraptionObj.transform, 0f, 4f, 0f);
         GameObject claw = Obj("Claw", contraptionObj.transform, 0.82f, -2.24f, -2f);

@@ -63,6 +63,10 @@ public static class SceneBuilders
         { "BB_FirePrince_01", BBLevels.FirePrince },
         { "BB_Flowers_01", BBLevels.Flowers },
         { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
+        { "BB_Survival_01", ToolScenes.Survival },
+        { "DradetixTest", ToolScenes.DradetixTest },
+        { "TouchTest", ToolScenes.TouchTest },
+        { "CFX_Demo", ToolScenes.CFXDemo },
     };
 
     public static bool Build(string name)

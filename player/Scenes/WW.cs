@@ -48,6 +48,7 @@ public static class WW
         Kit.MainCamera();
 
         GameController controller = Kit.Obj("GameController").AddComponent<GameController>();
+        controller.gameObject.AddComponent<CustomerSpawner>();
         Mesh("TimeUpText", controller.transform, Vector3.zero);
         controller.emotionScores = EmotionScores();
         controller.customerPrefab = CustomerPrefab();
