@@ -71,6 +71,10 @@ public static class SceneBuilders
         { "000_05_Credits", FrontEnd.Credits },
         { "BB_LevelEnd", BBMenus.LevelEnd },
         { "BB_Cameras", BBMenus.Cameras },
+        { "BB_Survival_01", ToolScenes.Survival },
+        { "DradetixTest", ToolScenes.DradetixTest },
+        { "TouchTest", ToolScenes.TouchTest },
+        { "CFX_Demo", ToolScenes.CFXDemo },
     };
 
     public static bool Build(string name)
