@@ -45,4 +45,14 @@ public class LocalizationTests
         Assert.Equal("Skip login and play now", frontEndText(player, PlayNow));
         Assert.DoesNotContain("LocalizedText.xml|2", File.ReadAllText(Path.Combine(TestSupport.DataPath, "index.txt")));
     }
+
+    [Fact]
+    public void ALocalizeComponentTranslatesItsText()
+    {
+        Player player = TestSupport.NewPlayer();
+        frontEndText(player, PlayNow);
+        Application.LoadLevel("000_01_MainMenu");
+        player.Command("wait 0.1");
+        Assert.Equal("Play now", GameObject.Find("MainMenu/Replace Me").GetComponent<tk2dTextMesh>().text);
+    }
 }

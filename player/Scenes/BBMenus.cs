@@ -74,6 +74,8 @@ public static class BBMenus
         Kit.Panel("Panel_Info", info, "Selbelor");
         Transform screen = Canvas("MainMenuScreen", menu.transform);
         Kit.Button("Button_Play", Kit.Panel("Panel_MainMenu", screen), () => menuScript.GotoState(MenuScript.STATE_DEAD), "Play");
+        Kit.Obj("Replace Me", menu.transform).AddComponent<tk2dTextMesh>().text = "Play_now";
+        Kit.Obj("LocalizeComponent", menu.transform).AddComponent<LocalizeComponent>();
     }
 
     public static void MenuBackdrop()
