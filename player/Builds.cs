@@ -16,7 +16,8 @@ public static class Builds
     static readonly string[] BB =
     {
         "Tutorial_Flick_Flowers", "000_01_MainMenu", "000_02_LevelSelect", "000_05_Credits", "Menu", "SandyBeaches",
-        "BB_Defense_01", "BB_FirePrince_01", "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Survival_01"
+        "BB_Defense_01", "BB_FirePrince_01", "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Survival_01",
+        "BB_Defense_02", "BB_Grabber_01", "BB_Slingshot_01"
     };
 
     // LevelController_MM's default list, then the rest of its levelLookup table.

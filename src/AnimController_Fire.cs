@@ -62,9 +62,8 @@ public class AnimController_Fire : AnimController {
                 fireSprite.Play( animPrefix+currentAnim, fireSprite.ClipTimeSeconds );
             }
         }
-        else {
-            // At 0.25 or below the overlay is hidden rather than swapped; this line needs
-            // fireSprite to exist.
+        else if( fireSprite != null ) {
+            // At 0.25 or below the overlay is hidden rather than swapped.
             fireSprite.GetComponent<Renderer>().enabled = false;
         }
     }
@@ -75,7 +74,7 @@ public class AnimController_Fire : AnimController {
     // OnPause
     public override void OnPause () {
         base.OnPause();
-        fireSprite.Pause();
+        if( fireSprite != null ) fireSprite.Pause();
     }
     
     
@@ -84,6 +83,6 @@ public class AnimController_Fire : AnimController {
     // OnResume
     public override void OnResume () {
         base.OnResume();
-        fireSprite.Resume();
+        if( fireSprite != null ) fireSprite.Resume();
     }
 }

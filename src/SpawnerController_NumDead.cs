@@ -12,6 +12,7 @@ public class SpawnerController_NumDead : SpawnerController
 	
 	private int deadCounter = 0;
 	private bool timeReady = false;
+	private bool started = false;
 	
 	protected override void Start()
 	{
@@ -50,8 +51,9 @@ public class SpawnerController_NumDead : SpawnerController
 	
 	private void checkReady()
 	{
-		if(timeReady && deadCounter >= numDead)
+		if(timeReady && deadCounter >= numDead && !started)
 		{
+			started = true;
 			StartChildSpawners();
 		}
 	}

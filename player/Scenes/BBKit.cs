@@ -146,42 +146,44 @@ public static class BBKit
     // A water balloon in three stages; the largest may burst while pumped.
     public static Balloon BalloonPrefab()
     {
-        return EngineHost.BuildAsset(() =>
-        {
-            GameObject go = Kit.Obj("Balloon");
-            Rigidbody body = go.AddComponent<Rigidbody>();
-            body.isKinematic = true;
-            go.AddComponent<Projectile>();
-            DropletGenerator generator = go.AddComponent<DropletGenerator>();
-            generator.dropletTemplate = DropletPrefab(true);
-            AnimController_Balloon anim = go.AddComponent<AnimController_Balloon>();
-            anim.fxSpriteTemplate = Sprite(Kit.Obj("BalloonFX"));
-            anim.animationData = new List<AnimController_Balloon.AnimationData>();
-            Balloon balloon = go.AddComponent<Balloon>();
-            balloon.balloonStageData = new List<Balloon.StageData>
-            {
-                Stage("small", 6f, 0f, 2, 3, 1),
-                Stage("medium", 12f, 0f, 2, 3, 2),
-                Stage("large", -1f, 0.25f, 2, 3, 3),
-            };
-            foreach (Balloon.StageData stage in balloon.balloonStageData)
-            {
-                anim.animationData.Add(new AnimController_Balloon.AnimationData { name = stage.name, stageName = stage.name });
-                stage.burstPrefab = ExplosionPrefab("Burst");
-                stage.explosionPrefab = ExplosionPrefab("Explosion");
-            }
-            go.AddComponent<Pauser>();
+        return EngineHost.BuildAsset(() => BalloonParts(Kit.Obj("Balloon"), "small", "medium", "large"));
+    }
 
-            GameObject root = Kit.Obj("SpriteRoot", go.transform);
-            GameObject sprite = Kit.Obj("Sprite", root.transform);
-            Sprite(sprite, Loop("idle"), new tk2dSpriteAnimationClip("fill", 0.2f, false), new tk2dSpriteAnimationClip("transitionSuccess", 0.2f, false),
-                Loop("flight"), new tk2dSpriteAnimationClip("explode", 0.3f, false), new tk2dSpriteAnimationClip("burst", 0.3f, false));
-            sprite.AddComponent<SphereCollider>().radius = 0.5f;
-            SphereCollider trigger = Kit.Obj("Balloon_Trigger", go.transform).AddComponent<SphereCollider>();
-            trigger.radius = 0.6f;
-            trigger.isTrigger = true;
-            return balloon;
-        });
+    // A balloon's parts on go, its three stages named as given.
+    public static Balloon BalloonParts(GameObject go, params string[] stages)
+    {
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        go.AddComponent<Projectile>();
+        DropletGenerator generator = go.AddComponent<DropletGenerator>();
+        generator.dropletTemplate = DropletPrefab(true);
+        AnimController_Balloon anim = go.AddComponent<AnimController_Balloon>();
+        anim.fxSpriteTemplate = EngineHost.BuildAsset(() => Sprite(Kit.Obj("BalloonFX")));
+        anim.animationData = new List<AnimController_Balloon.AnimationData>();
+        Balloon balloon = go.AddComponent<Balloon>();
+        balloon.balloonStageData = new List<Balloon.StageData>
+        {
+            Stage(stages[0], 6f, 0f, 2, 3, 1),
+            Stage(stages[1], 12f, 0f, 2, 3, 2),
+            Stage(stages[2], -1f, 0.25f, 2, 3, 3),
+        };
+        foreach (Balloon.StageData stage in balloon.balloonStageData)
+        {
+            anim.animationData.Add(new AnimController_Balloon.AnimationData { name = stage.name, stageName = stage.name });
+            stage.burstPrefab = ExplosionPrefab("Burst");
+            stage.explosionPrefab = ExplosionPrefab("Explosion");
+        }
+        go.AddComponent<Pauser>();
+
+        GameObject root = Kit.Obj("SpriteRoot", go.transform);
+        GameObject sprite = Kit.Obj("Sprite", root.transform);
+        Sprite(sprite, Loop("idle"), new tk2dSpriteAnimationClip("fill", 0.2f, false), new tk2dSpriteAnimationClip("transitionSuccess", 0.2f, false),
+            Loop("flight"), new tk2dSpriteAnimationClip("explode", 0.3f, false), new tk2dSpriteAnimationClip("burst", 0.3f, false));
+        sprite.AddComponent<SphereCollider>().radius = 0.5f;
+        SphereCollider trigger = Kit.Obj("Balloon_Trigger", go.transform).AddComponent<SphereCollider>();
+        trigger.radius = 0.6f;
+        trigger.isTrigger = true;
+        return balloon;
     }
 
     private static Balloon.StageData Stage(string name, float volumeMaximum, float burstChance, int pumpMin, int pumpMax, int points)
@@ -282,15 +284,15 @@ public static class BBKit
         return flower;
     }
 
-    // An enemy unit prefab: a Combustible track character of type T with its AI and animation
-    // controllers, walking down the track (toward the gates at its start).
-    public static T Unit<T, TAI, TAnim>(string name, float health, int points, float speed)
+    // A unit prefab: a track character of type T (by default an enemy, Combustible) with its AI
+    // and animation controllers, walking down the track (toward the gates at its start).
+    public static T Unit<T, TAI, TAnim>(string name, float health, int points, float speed, Attribute_Character.Team team = Attribute_Character.Team.Combustible)
         where T : Character where TAI : AIController where TAnim : AnimController
     {
         return EngineHost.BuildAsset(() =>
         {
             GameObject go = Kit.Obj(name);
-            TrackParts(go, 1f, Attribute_Character.Team.Combustible, 10, health, true, 1f);
+            TrackParts(go, 1f, team, 10, health, true, 1f);
             go.AddComponent<MovementController>();
             T unit = go.AddComponent<T>();
             unit.trackAttributes = OnTrack(1f, false, speed);
@@ -333,7 +335,16 @@ public static class BBKit
         weapon.range = 12f;
         weapon.attackCooldown = 0.5f;
         weapon.fireProjectileOffset = new Vector3(0f, 3f, 0f);
-        weapon.projectile = EngineHost.BuildAsset(() =>
+        weapon.projectile = WaterShot();
+        go.AddComponent<WeaponTrigger_AutoShoot>();
+        go.AddComponent<WeaponTargeter_WaterAbsorbers>();
+        return tower;
+    }
+
+    // A weapon's shot: a drop of water.
+    public static WeaponProjectile WaterShot()
+    {
+        return EngineHost.BuildAsset(() =>
         {
             GameObject shot = Kit.Obj("WaterShot");
             shot.AddComponent<Rigidbody>();
@@ -344,9 +355,6 @@ public static class BBKit
             shot.AddComponent<Pauser>();
             return shot.AddComponent<WeaponProjectile>();
         });
-        go.AddComponent<WeaponTrigger_AutoShoot>();
-        go.AddComponent<WeaponTargeter_WaterAbsorbers>();
-        return tower;
     }
 
     // A spawner at the far end of the track sending waves of the given units.

@@ -50,7 +50,7 @@ public static class BBLevels
         BBKit.Obj("DamageProgressBar", go.transform).AddComponent<ProgressBar>();
         go.AddComponent<MovementController>();
         Character_FirePrince prince = go.AddComponent<Character_FirePrince>();
-        prince.trackAttributes = BBKit.OnTrack(0.8f, false, 0f);
+        prince.trackAttributes = BBKit.OnTrack(0.8f, false, 0.3f);
         prince.attackBurning = BBKit.BurningTemplate();
         prince.growthStages = new Character_FirePrince.StageData[4];
         for (int i = 0; i < prince.growthStages.Length; i++)
@@ -106,6 +106,166 @@ public static class BBLevels
         Subobjective sub = BBKit.Obj("Subobjective").AddComponent<Subobjective>();
         sub.title = "Put out the campfire";
         sub.scoreAwarded = 20;
+    }
+
+
+    // Defense with friends: a barracks that spends its water on fighters, a leafy and a palm
+    // plantoid that grow through their stages as they are watered, a campfire to put out, and two
+    // waves, the second sent once a fighter of the first has died.
+    public static void Defense02()
+    {
+        LevelController_Defense lc = BBKit.Level<LevelController_Defense>(8, "000_01_MainMenu");
+        lc.castleGatesObjectName = "CastleGates";
+        lc.spawnerObjectName = "Spawners";
+        BBKit.Launcher();
+        Transform layer = GameObject.Find("100_GameplayLayer").transform;
+        BBKit.Building<CastleGates>("CastleGates", null, 0.05f, Attribute_Character.Team.Liquonian, 10, 30f);
+
+        Character friend = BBKit.Unit<Character_Infantry, AIController_Infantry, AnimController_Infantry>("Friend", 3f, 5, 2f, Attribute_Character.Team.Liquonian);
+        BBKit.Blocks(friend.gameObject, Attribute_Character.Team.Combustible);
+        Building_Barracks barracks = BBKit.Building<Building_Barracks>("Barracks", layer, 0.15f, Attribute_Character.Team.Liquonian, 10, 20f);
+        barracks.gameObject.AddComponent<InputListener>();
+        Spawner_Points points = barracks.GetComponent<Spawner_Points>();
+        points.spawnAttributes = new TrackObject.SpawnAttributes { initialAlphaValue = 0.15f, bAscending = true };
+        points.spawnList.Add(new Spawner_Points.PointsSpawnData { cost = 4, character = friend });
+
+        LeafyPlantoid(layer, 0.3f);
+        PalmPlantoid(layer, 0.45f);
+        Campfire(layer, 0.6f);
+
+        Character fighter = BBKit.Unit<Character_Infantry, AIController_Infantry, AnimController_Infantry>("Fighter", 3f, 5, 2f);
+        BBKit.Blocks(fighter.gameObject, Attribute_Character.Team.Liquonian);
+        List<Character> types = new List<Character> { fighter };
+        GameObject spawners = BBKit.Obj("Spawners");
+        spawners.AddComponent<SpawnerController_NumDead>().numDead = 1;
+        BBKit.Waves(spawners, types, new[] { 1f }, BBKit.Segment(0, 0f), BBKit.Segment(0, 3f));
+        GameObject wave2 = BBKit.Obj("Wave2", spawners.transform);
+        wave2.AddComponent<SpawnerController_NumAlive>();
+        BBKit.Waves(wave2, types, new[] { 0f }, BBKit.Segment(0, 1f));
+    }
+
+    // A leafy plantoid: watered, it grows through three stages, taking up a water weapon from the
+    // second on.
+    public static Character_LeafyPlantoid LeafyPlantoid(Transform parent, float alpha)
+    {
+        GameObject go = BBKit.Obj("LeafyPlantoid", parent);
+        BBKit.TrackParts(go, alpha, Attribute_Character.Team.Plantoid, 10, 10f, true, 1.5f);
+        Character_LeafyPlantoid plantoid = go.AddComponent<Character_LeafyPlantoid>();
+        plantoid.trackAttributes = BBKit.OnTrack(alpha);
+        Weapon weapon = EngineHost.BuildAsset(() =>
+        {
+            GameObject w = Kit.Obj("LeafWeapon");
+            Weapon leafWeapon = w.AddComponent<Weapon>();
+            leafWeapon.range = 8f;
+            leafWeapon.attackCooldown = 1f;
+            leafWeapon.fireProjectileOffset = new Vector3(0f, 3f, 0f);
+            leafWeapon.projectile = BBKit.WaterShot();
+            w.AddComponent<WeaponTrigger_AutoShoot>();
+            w.AddComponent<WeaponTargeter_LeafyPlantoid>();
+            return leafWeapon;
+        });
+        plantoid.growthStages = new Character_LeafyPlantoid.StageData[4];
+        for (int i = 1; i < plantoid.growthStages.Length; i++)
+        {
+            plantoid.growthStages[i] = new Character_LeafyPlantoid.StageData { waterToGrow = 3, waterMax = 5, weaponPrefab = i > 1 ? weapon : null };
+        }
+        BBKit.Sprite(go);
+        go.AddComponent<AnimController_LeafyPlantoid>();
+        return plantoid;
+    }
+
+    // A palm plantoid's roots: filled with water they grow a stage; from the third stage on they
+    // block the enemies.
+    public static Character_PalmPlantoid PalmPlantoid(Transform parent, float alpha)
+    {
+        GameObject go = BBKit.Obj("PalmPlantoid", parent);
+        BBKit.TrackParts(go, alpha, Attribute_Character.Team.Plantoid, 10, 10f, true, 1.5f);
+        Character_PalmPlantoid roots = go.AddComponent<Character_PalmPlantoid>();
+        roots.trackAttributes = BBKit.OnTrack(alpha);
+        roots.growthStages = new Character_PalmPlantoid.StageData[5];
+        for (int i = 1; i < roots.growthStages.Length; i++)
+        {
+            bool blocking = i >= 3;
+            roots.growthStages[i] = new Character_PalmPlantoid.StageData
+            {
+                waterMax = 3 + i,
+                healthMax = 10f * i,
+                obstacleDataPrefab = EngineHost.BuildAsset(() =>
+                {
+                    GameObject data = Kit.Obj(blocking ? "RootsWall" : "Roots");
+                    data.AddComponent<BalloonCollisionData>();
+                    if (blocking)
+                    {
+                        BBKit.Blocks(data, Attribute_Character.Team.Combustible);
+                    }
+                    else
+                    {
+                        data.AddComponent<TrackObstacleData>();
+                    }
+                    return data;
+                })
+            };
+        }
+        BBKit.Sprite(go);
+        BBKit.Sprite(BBKit.Obj("RootsMidPlane", go.transform));
+        BBKit.Sprite(BBKit.Obj("RootsBackPlane", go.transform));
+        go.AddComponent<AnimController_PalmPlantoid>();
+        return roots;
+    }
+
+    // A campfire on the track: water puts it out, its fire turning to smoke as it goes.
+    public static Building_Campfire Campfire(Transform parent, float alpha)
+    {
+        GameObject go = BBKit.Obj("Campfire", parent);
+        BBKit.TrackParts(go, alpha, Attribute_Character.Team.Neutral, 5, 4f, true, 1.5f);
+        Building_Campfire campfire = go.AddComponent<Building_Campfire>();
+        campfire.trackAttributes = BBKit.OnTrack(alpha);
+        BBKit.Sprite(go);
+        go.AddComponent<AnimController_Fire>();
+        return campfire;
+    }
+
+    // Flowers, thrown by hand: the balloon is held on the gameplay layer; pressed, dragged and let
+    // go, the grabber throws it along the drag, and the camera follows it.
+    public static void Grabber()
+    {
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(6, "000_01_MainMenu");
+        lc.countdownTime = 60f;
+        GameObject layer = GameObject.Find("100_GameplayLayer");
+        BBLayer bbLayer = layer.AddComponent<BBLayer>();
+        lc.flowers.Add(BBKit.Flower("Flower", layer.transform, 0.72f));
+        Controller_CameraTarget cameraTarget = Camera.main.gameObject.AddComponent<Controller_CameraTarget>();
+        cameraTarget.cameraBound_LowerLeft = new Vector2(-20f, -10f);
+        cameraTarget.cameraBound_UpperRight = new Vector2(20f, 14f);
+        cameraTarget.maxCameraSize = 12f;
+
+        GameObject go = BBKit.Obj("GrabberBalloon", layer.transform, -9f, -4f, 0f);
+        BBKit.BalloonParts(go, "attached", "fill", "free");
+        SphereCollider grip = go.AddComponent<SphereCollider>();
+        grip.radius = 0.8f;
+        grip.isTrigger = true;
+        Controller_Grabber grabber = go.AddComponent<Controller_Grabber>();
+        grabber.layer = bbLayer;
+        grabber.targetCamera = cameraTarget;
+        grabber.launchStrength = 200f;
+    }
+
+    // Flowers, with a slingshot: the balloon is pulled back from its rest point and let go.
+    public static void Slingshot()
+    {
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(7, "000_01_MainMenu");
+        lc.countdownTime = 60f;
+        GameObject layer = GameObject.Find("100_GameplayLayer");
+        BBLayer bbLayer = layer.AddComponent<BBLayer>();
+        lc.flowers.Add(BBKit.Flower("Flower", layer.transform, 0.4f));
+
+        GameObject go = BBKit.Obj("SlingshotBalloon", layer.transform, -9f, -4f, 0f);
+        Balloon balloon = BBKit.BalloonParts(go, "small", "medium", "large");
+        Controller_Slingshot slingshot = go.AddComponent<Controller_Slingshot>();
+        slingshot.projectile = balloon.GetComponent<Projectile>();
+        slingshot.layer = bbLayer;
+        slingshot.maxPull = 3f;
+        slingshot.initialSpeed = 600f;
     }
 
 

@@ -63,6 +63,9 @@ public static class SceneBuilders
         { "BB_FirePrince_01", BBLevels.FirePrince },
         { "BB_Flowers_01", BBLevels.Flowers },
         { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
+        { "BB_Defense_02", BBLevels.Defense02 },
+        { "BB_Grabber_01", BBLevels.Grabber },
+        { "BB_Slingshot_01", BBLevels.Slingshot },
     };
 
     public static bool Build(string name)
