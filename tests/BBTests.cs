@@ -277,4 +277,120 @@ public class BBTests
         Assert.True(cloud.IsInState("idle"));
         Assert.True(flower.Attr_character.Water > 0);
     }
+
+    [Theory]
+    [InlineData("BB_Grabber_01", "GrabberBalloon", 1)]
+    [InlineData("BB_Slingshot_01", "SlingshotBalloon", -1)]
+    public void TheGrabberAndTheSlingshotThrowTheirBalloonAtTheFlower(string scene, string name, int pull)
+    {
+        Player player = StartLevel(scene);
+        player.Command("wait 7");
+        Balloon balloon = Find<Balloon>("100_GameplayLayer/" + name);
+        Vector3 at = balloon.transform.position;
+        player.Command("down " + At(at));
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("move " + At(at, pull * 25 * i, pull * 12 * i));
+        }
+        player.Command("up " + At(at, pull * 100, pull * 50));
+        Assert.True(balloon.GetComponent<Projectile>().IsInFlight());
+        player.Command("wait 3");
+        Assert.True(Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower").IsGrown());
+        LevelController lc = Find<LevelController>("LevelController");
+        Assert.True(lc.IsInState("victory") || lc.IsInState("finish"));
+    }
+
+    [Fact]
+    public void ATappedBarracksSpendsItsWaterOnFightersAndOneDeathSendsTheSecondWaveOnce()
+    {
+        Player player = StartLevel("BB_Defense_02");
+        int waveStarts = 0, enemiesDied = 0;
+        Find<Spawner>("Spawners/Wave2").Register_OnStateBegan((begin, end) => waveStarts += begin.Name == "Active" ? 1 : 0);
+        Character.KilledDelegate died = (c, killer) => enemiesDied += c.Attr_character.team == Attribute_Character.Team.Combustible ? 1 : 0;
+        Character.OnCharacterDeath += died;
+        Building_Barracks barracks = Find<Building_Barracks>("100_GameplayLayer/Barracks");
+        barracks.GetComponent<WaterAbsorber>().Absorb(9, null);
+        string tap = "tap " + At(barracks.transform.position);
+        player.Command(tap);
+        Assert.Equal(5, barracks.Attr_character.Water);
+        Assert.True(Find<Character>("100_GameplayLayer/Friend(Clone)").GetAscending());
+        player.Command(tap);
+        player.Command(tap);
+        Assert.Equal(1, barracks.Attr_character.Water);
+        Assert.Equal(2, Array.FindAll(Object.FindObjectsOfType<Character>(), c => c.name == "Friend(Clone)").Length);
+
+        player.Command("wait 12");
+        Character.OnCharacterDeath -= died;
+        Assert.True(enemiesDied >= 2, "the friends beat the first wave");
+        Assert.Equal(1, waveStarts);
+    }
+
+    [Fact]
+    public void LeafyAndPalmPlantoidsGrowThroughTheirStagesAsTheyAreWatered()
+    {
+        Player player = StartLevel("BB_Defense_02");
+        player.Command("wait 0.5");
+        Character_LeafyPlantoid leafy = Find<Character_LeafyPlantoid>("100_GameplayLayer/LeafyPlantoid");
+        // Growth counts each gain: 2 and then 2 more pass the 3 a stage needs.
+        leafy.GetComponent<WaterAbsorber>().Absorb(2, null);
+        Assert.Equal(1, leafy.GrowthStage);
+        leafy.GetComponent<WaterAbsorber>().Absorb(2, null);
+        player.Command("wait 0.1");
+        Assert.Equal(2, leafy.GrowthStage);
+        Assert.NotNull(leafy.GetComponent<Weapon>());
+
+        Character_PalmPlantoid palm = Find<Character_PalmPlantoid>("100_GameplayLayer/PalmPlantoid");
+        for (int stage = 1; stage < 3; stage++)
+        {
+            Assert.Equal(0, palm.GetComponent<TrackObstacleData>().TeamsToBlock.Count);
+            palm.GetComponent<WaterAbsorber>().Absorb(3 + stage, null);
+            player.Command("wait 0.1");
+            Assert.Equal(stage + 1, palm.GrowthStage);
+        }
+        Assert.Equal(30f, palm.Attr_character.health_max);
+        Assert.Contains(Attribute_Character.Team.Combustible, palm.GetComponent<TrackObstacleData>().TeamsToBlock);
+    }
+
+    [Fact]
+    public void AFlickedBalloonPutsOutTheCampfire()
+    {
+        Player player = StartLevel("BB_Defense_02");
+        player.Command("wait 2");
+        player.Command("tap StagedPump");
+        Flick(player, 94, 40);
+        player.Command("wait 2");
+        Building_Campfire campfire = Find<Building_Campfire>("100_GameplayLayer/Campfire");
+        Assert.True(campfire.IsInState("destroyed"));
+        Assert.Equal(0, campfire.Attr_character.Water);
+    }
+
+    [Fact]
+    public void TheFirePrinceWalksDownTheTrack()
+    {
+        Player player = StartLevel("BB_FirePrince_01");
+        Character_FirePrince prince = Find<Character_FirePrince>("FirePrince");
+        player.Command("wait 5");
+        Assert.InRange(prince.GetTrackAlpha(), 0.65f, 0.75f);
+    }
+
+    [Fact]
+    public void TheAutoFillPumpFillsUntilTappedAndABalloonPutsOutTheBurningFlower()
+    {
+        Player player = StartLevel("BB_Flowers_01");
+        player.Command("wait 0.4");
+        Balloon balloon = Find<Contraption>("Contraption").Balloon_loaded;
+        Assert.True(balloon.Volume > 3f);
+        player.Command("tap StagedPump");
+        player.Command("wait 0.2");
+        float volume = balloon.Volume;
+        player.Command("wait 1");
+        Assert.Equal(volume, balloon.Volume);
+
+        Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower2");
+        Assert.True(flower.IsInState("burning"));
+        Flick(player, 110, 50);
+        player.Command("wait 1.5");
+        Assert.False(flower.IsInState("burning"));
+        Assert.Null(flower.GetComponent<Condition_Burning>());
+    }
 }
