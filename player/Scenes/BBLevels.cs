@@ -1,5 +1,7 @@
-// BB's level scenes: the first level "Tutorial_Flick_Flowers" and one plain level of each level
-// controller kind. Each holds the level frame (BBKit.Level), a launcher and its level's objects.
+// BB's level scenes: the first level "Tutorial_Flick_Flowers", one plain level of each level
+// controller kind, a second defense level with the player's own units and plantoids, and one level
+// each for the grabber and the slingshot. Each holds the level frame (BBKit.Level), a launcher and
+// its level's objects.
 using System.Collections.Generic;
 using UnityEngine;
 
