@@ -75,6 +75,9 @@ public static class SceneBuilders
         { "DradetixTest", ToolScenes.DradetixTest },
         { "TouchTest", ToolScenes.TouchTest },
         { "CFX_Demo", ToolScenes.CFXDemo },
+        { "BB_Defense_02", BBLevels.Defense02 },
+        { "BB_Grabber_01", BBLevels.Grabber },
+        { "BB_Slingshot_01", BBLevels.Slingshot },
     };
 
     public static bool Build(string name)
