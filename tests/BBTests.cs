@@ -19,6 +19,16 @@ public class BBTests
         player.Command("wait 0.1");
         Application.LoadLevel(scene);
         player.Command("wait 0.1");
+        // The intro cutscene runs first; the tutorial's panel waits for a tap.
+        LevelController lc = Object.FindObjectOfType<LevelController>();
+        for (int i = 0; i < 100 && lc.GetCurrentStateName() != "gameplay"; i++)
+        {
+            player.Command("wait 0.1");
+            if (scene.StartsWith("Tutorial"))
+            {
+                player.Command("tap 5 5");
+            }
+        }
         return player;
     }
 

@@ -256,12 +256,12 @@ public static class BBMenus
 
     // What a BB level holds besides its play; the tutorial level also gets a tutorial panel in its
     // intro and the finger hint over its pump.
-    public static void AddToLevel()
+    public static void AddToLevel(bool trackCamera = true)
     {
-        Add(Application.loadedLevelName.StartsWith("Tutorial"));
+        Add(Application.loadedLevelName.StartsWith("Tutorial"), trackCamera);
     }
 
-    static void Add(bool tutorial)
+    static void Add(bool tutorial, bool trackCamera = true)
     {
         LevelController lc = GameObject.Find("LevelController").GetComponent<LevelController>();
         Transform gui = GameObject.Find("GUICamera").transform;
@@ -285,7 +285,10 @@ public static class BBMenus
         Button("ContinueButton", pause.transform, 4f, 0f);
         lc.pauseWindow = pause.AddComponent<PauseWindow>();
 
-        TrackCamera();
+        if (trackCamera)
+        {
+            TrackCamera();
+        }
         IntroDirector(lc, gui, tutorial);
 
         GameObject pump = GameObject.Find("StagedPump");

@@ -58,11 +58,11 @@ public static class SceneBuilders
         { "Level_Memory_Grid", MMLevels.Build },
         { "Game", WW.Game },
         { "Tutorial", WW.Tutorial },
-        { "Tutorial_Flick_Flowers", BBLevels.TutorialFlickFlowers },
-        { "BB_Defense_01", BBLevels.Defense },
-        { "BB_FirePrince_01", BBLevels.FirePrince },
-        { "BB_Flowers_01", BBLevels.Flowers },
-        { "BB_LeakyBucket_01", BBLevels.LeakyBucket },
+        { "Tutorial_Flick_Flowers", BBLevel(BBLevels.TutorialFlickFlowers) },
+        { "BB_Defense_01", BBLevel(BBLevels.Defense) },
+        { "BB_FirePrince_01", BBLevel(BBLevels.FirePrince) },
+        { "BB_Flowers_01", BBLevel(BBLevels.Flowers) },
+        { "BB_LeakyBucket_01", BBLevel(BBLevels.LeakyBucket) },
         { "000_00_Intro", BBMenus.Splash },
         { "000_01_MainMenu", BBMenus.MainMenu },
         { "Menu", BBMenus.MenuBackdrop },
@@ -75,10 +75,21 @@ public static class SceneBuilders
         { "DradetixTest", ToolScenes.DradetixTest },
         { "TouchTest", ToolScenes.TouchTest },
         { "CFX_Demo", ToolScenes.CFXDemo },
-        { "BB_Defense_02", BBLevels.Defense02 },
-        { "BB_Grabber_01", BBLevels.Grabber },
-        { "BB_Slingshot_01", BBLevels.Slingshot },
+        { "BB_Defense_02", BBLevel(BBLevels.Defense02) },
+        { "BB_Grabber_01", BBLevel(BBLevels.Grabber, false) },
+        { "BB_Slingshot_01", BBLevel(BBLevels.Slingshot, false) },
     };
+
+    // A BB level: its play, then what every level holds besides; the grabber's and the
+    // slingshot's levels steer their camera themselves.
+    private static Action BBLevel(Action build, bool trackCamera = true)
+    {
+        return () =>
+        {
+            build();
+            BBMenus.AddToLevel(trackCamera);
+        };
+    }
 
     public static bool Build(string name)
     {
