@@ -133,6 +133,8 @@ public class WWTests
         Assert.True(gameInfo.CompletedGameWW);
         Assert.Contains("<completedGameWW>true</completedGameWW>", File.ReadAllText(Path.Combine(TestSupport.DataPath, "gamedata.sav")));
         Assert.Equal("1", globals.GetComponent<LevelManager>().getCurrentLevel().name);
+        player.Command("wait 1.1");
+        Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
     }
 
     [Fact]
