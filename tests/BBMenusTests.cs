@@ -22,12 +22,7 @@ public class BBMenusTests
             player.Command("wait 0.2");
             Assert.Contains("Controller: loggedIn", player.Command("click Canvas/Panel_Splash/ScrollWindow/Button_Login") + player.Command("wait 0.2"));
         }
-        GameObject globals = GameObject.Find("StaticGlobals");
-        GameInfo gameInfo = globals.GetComponent<GameInfo>();
-        gameInfo.switchGame(GameInfo.GAME_BB);
-        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
-        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
-        globals.GetComponent<Logger>().NewSession();
+        TestSupport.ChooseGame(GameInfo.GAME_BB, "bb");
         if (signIn)
         {
             // The signed-in front end of a BB-only build starts the chosen game itself.

@@ -11,11 +11,7 @@ public class BBTests
     private static Player StartLevel(string scene)
     {
         Player player = TestSupport.NewPlayer("bb");
-        GameObject globals = GameObject.Find("StaticGlobals");
-        globals.GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
-        globals.GetComponent<GameInfo>().switchGame(GameInfo.GAME_BB);
-        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
-        globals.GetComponent<Logger>().NewSession();
+        TestSupport.ChooseGame(GameInfo.GAME_BB, "bb");
         player.Command("wait 0.1");
         Application.LoadLevel(scene);
         player.Command("wait 0.1");

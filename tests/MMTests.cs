@@ -13,12 +13,8 @@ public class MMTests
     private static Player startMM()
     {
         Player player = TestSupport.NewPlayer("mm");
-        GameObject globals = GameObject.Find("StaticGlobals");
-        GameInfo gameInfo = globals.GetComponent<GameInfo>();
-        gameInfo.switchGame(GameInfo.GAME_MM);
-        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("mm");
-        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
-        globals.GetComponent<Logger>().NewSession();
+        TestSupport.ChooseGame(GameInfo.GAME_MM, "mm");
+        GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
         Application.LoadLevel(LevelController_MM.GetFirstLevelSceneName());
         // The level list is built once a run of the program, when it gives its size to the run's
         // only GameInfo; each test has a new GameInfo.

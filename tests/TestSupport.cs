@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in and the game keep their state in statics: one test at a time.
@@ -62,6 +63,22 @@ public static class TestSupport
         }
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         return new Player(build);
+    }
+
+    /// <summary>
+    /// What the front end's play buttons do: the game, its sound manager and, unless left out, a
+    /// log session.
+    /// </summary>
+    public static void ChooseGame(int game, string soundManager, bool session = true)
+    {
+        GameObject globals = GameObject.Find("StaticGlobals");
+        globals.GetComponent<GameInfo>().switchGame(game);
+        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager(soundManager);
+        if (session)
+        {
+            globals.GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
+            globals.GetComponent<Logger>().NewSession();
+        }
     }
 
     /// <summary>

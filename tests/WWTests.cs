@@ -15,15 +15,8 @@ public class WWTests
     private static Player start(string scene, bool session = false)
     {
         Player player = TestSupport.NewPlayer("ww");
-        GameObject globals = GameObject.Find("StaticGlobals");
-        globals.GetComponent<GameInfo>().switchGame(GameInfo.GAME_WW);
-        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager("ww");
-        if (session)
-        {
-            globals.GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
-            globals.GetComponent<Logger>().NewSession();
-            player.Command("wait 0.1");
-        }
+        TestSupport.ChooseGame(GameInfo.GAME_WW, "ww", session);
+        player.Command("wait 0.1");
         Application.LoadLevel(scene);
         player.Command("wait 0.1");
         return player;
