@@ -44,6 +44,14 @@ public static class Builds
 
     public static readonly string[] Names = { "all", "ww", "bb", "mm" };
 
+    // Where --scene may start: the scenes that no scene of a build loads by name (the title, the
+    // credits, BB's splash and the test scenes). Every other scene is reached through the front end.
+    public static readonly string[] Starts =
+    {
+        "Title", "Credits", "CombinedCredits", "000_05_Credits", "000_00_Intro",
+        "DradetixTest", "TouchTest", "CFX_Demo", "BB_Survival_01", "BB_Cameras"
+    };
+
     // The build's scene list, first scene first; null for an unknown build.
     public static List<string> Scenes(string build)
     {

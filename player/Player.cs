@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,6 +24,11 @@ public class Player
         if (scenes == null)
         {
             throw new ArgumentException("unknown build '" + build + "' (use " + string.Join(", ", Builds.Names) + ")");
+        }
+        if (scene != null && (!scenes.Contains(scene) || Array.IndexOf(Builds.Starts, scene) < 0))
+        {
+            throw new ArgumentException("--scene " + scene + ": not a start of this build; --scene starts at "
+                + string.Join(", ", Builds.Starts.Where(scenes.Contains)) + "; the rest is reached through the front end");
         }
         EngineHost.Reset();
         EngineHost.BuildScenes = scenes;
@@ -71,7 +77,7 @@ public class Player
                 }
                 return;
             case "click":
-                Click(Rest(line, 1));
+                Frame(() => Click(Rest(line, 1)));
                 return;
             case "type":
                 TypeText(words, line);
@@ -91,8 +97,7 @@ public class Player
                     Print("usage: " + verb + " X Y");
                     return;
                 }
-                EngineHost.SetMouse(p.x, p.y, verb == "down", verb != "up", verb == "up");
-                Frame();
+                Frame(() => EngineHost.SetMouse(p.x, p.y, verb == "down", verb != "up", verb == "up"));
                 return;
             case "key":
                 KeyCode key;
@@ -101,8 +106,7 @@ public class Player
                     Print("key: unknown key '" + (words.Length > 1 ? words[1] : "") + "'");
                     return;
                 }
-                EngineHost.PressKey(key);
-                Frame();
+                Frame(() => EngineHost.PressKey(key));
                 return;
             case "show":
                 Show();
@@ -116,9 +120,10 @@ public class Player
         }
     }
 
-    private void Frame()
+    // One frame; the input step runs inside it, after the Start of the objects a load made.
+    private void Frame(Action input = null)
     {
-        EngineHost.Frame();
+        EngineHost.Frame(input);
         Report();
     }
 
@@ -189,7 +194,6 @@ public class Player
         Guard(() => button.OnPointerDown(data));
         Guard(() => button.OnPointerUp(data));
         Guard(() => button.OnPointerClick(data));
-        Frame();
     }
 
     // Presses the UI Button at PATH, keeps it down for SECONDS of frames, then lets go over it.
@@ -201,23 +205,34 @@ public class Player
             Print("usage: hold PATH SECONDS");
             return;
         }
-        GameObject go = GameObject.Find(words[1]);
-        Button button = go != null ? go.GetComponent<Button>() : null;
-        if (button == null || !button.enabled || !button.IsInteractable())
+        Button button = null;
+        UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(null);
+        Frame(() =>
         {
-            Print("hold: " + words[1] + " is not an active, interactable Button");
+            GameObject go = GameObject.Find(words[1]);
+            button = go != null ? go.GetComponent<Button>() : null;
+            if (button == null || !button.enabled || !button.IsInteractable())
+            {
+                Print("hold: " + words[1] + " is not an active, interactable Button");
+                button = null;
+                return;
+            }
+            data.pointerPress = go;
+            Guard(() => button.OnPointerDown(data));
+        });
+        if (button == null)
+        {
             return;
         }
-        UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(null);
-        data.pointerPress = go;
-        Guard(() => button.OnPointerDown(data));
-        for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds * 30f)); i++)
+        for (int i = 1; i < Math.Max(1, (int)Math.Round(seconds * 30f)); i++)
         {
             Frame();
         }
-        Guard(() => button.OnPointerUp(data));
-        Guard(() => button.OnPointerClick(data));
-        Frame();
+        Frame(() =>
+        {
+            Guard(() => button.OnPointerUp(data));
+            Guard(() => button.OnPointerClick(data));
+        });
     }
 
     private void TypeText(string[] words, string line)
@@ -227,40 +242,49 @@ public class Player
             Print("usage: type PATH TEXT");
             return;
         }
-        GameObject go = GameObject.Find(words[1]);
-        InputField field = go != null ? go.GetComponent<InputField>() : null;
-        if (field == null)
+        Frame(() =>
         {
-            Print("type: no active InputField at " + words[1]);
-            return;
-        }
-        string text = Rest(line, 2);
-        Guard(() => field.text = text);
-        Guard(() => field.onEndEdit.Invoke(text));
-        Frame();
+            GameObject go = GameObject.Find(words[1]);
+            InputField field = go != null ? go.GetComponent<InputField>() : null;
+            if (field == null)
+            {
+                Print("type: no active InputField at " + words[1]);
+                return;
+            }
+            string text = Rest(line, 2);
+            Guard(() => field.text = text);
+            Guard(() => field.onEndEdit.Invoke(text));
+        });
     }
 
     private void Tap(string[] words, string line)
     {
         Vector2 p;
-        if (!Point(words, out p))
+        bool atPoint = Point(words, out p);
+        bool found = true;
+        Frame(() =>
         {
-            string name = Rest(line, 1);
-            GameObject go = name != "" ? GameObject.Find(name) : null;
-            // Through the camera that shows it: one on it or its parents (a GUI camera), else the main one.
-            Camera cam = go != null ? go.GetComponentInParent<Camera>() : null;
-            cam = cam != null ? cam : Camera.main;
-            if (go == null || cam == null)
+            if (!atPoint)
             {
-                Print(go == null ? "tap: " + name + " not found or not active" : "tap: no main camera");
-                return;
+                string name = Rest(line, 1);
+                GameObject go = name != "" ? GameObject.Find(name) : null;
+                // Through the camera that shows it: one on it or its parents (a GUI camera), else the main one.
+                Camera cam = go != null ? go.GetComponentInParent<Camera>() : null;
+                cam = cam != null ? cam : Camera.main;
+                if (go == null || cam == null)
+                {
+                    Print(go == null ? "tap: " + name + " not found or not active" : "tap: no main camera");
+                    found = false;
+                    return;
+                }
+                p = cam.WorldToScreenPoint(go.transform.position);
             }
-            p = cam.WorldToScreenPoint(go.transform.position);
+            EngineHost.SetMouse(p.x, p.y, true, true, false);
+        });
+        if (found)
+        {
+            Frame(() => EngineHost.SetMouse(p.x, p.y, false, false, true));
         }
-        EngineHost.SetMouse(p.x, p.y, true, true, false);
-        Frame();
-        EngineHost.SetMouse(p.x, p.y, false, false, true);
-        Frame();
     }
 
     private static bool Point(string[] words, out Vector2 p)

@@ -1,6 +1,6 @@
 // The player's console: `dotnet run --project player [-- --build all|ww|bb|mm] [--scene NAME]`, then
 // one command a line on standard input until `quit` or the end of the input. `--scene` starts at a
-// scene of the build's list (as the editor plays an opened scene) instead of its first.
+// scene of the build's list that no scene loads by name (Builds.Starts) instead of its first.
 using System;
 using UnityEngine;
 

@@ -31,10 +31,11 @@ namespace UnityEngine
             Runtime.LoadNow(name, false, null);
         }
 
-        // Runs one frame: 1/30 s of game time scaled by Time.timeScale.
-        public static void Frame()
+        // Runs one frame: 1/30 s of game time scaled by Time.timeScale. The input step, if any,
+        // runs inside it as the engine handles input: after the Start of every new object.
+        public static void Frame(System.Action input = null)
         {
-            Runtime.Frame();
+            Runtime.Frame(input);
         }
 
         // Destroys every object (without messages) and clears the engine's statics.
@@ -63,7 +64,7 @@ namespace UnityEngine
             Application.Quit();
         }
 
-        // Input for the next Frame().
+        // Input for the frame whose input step sets it.
         public static void SetMouse(float x, float y, bool down, bool held, bool up)
         {
             Input.mouse = new Vector3(x, y, 0f);
@@ -1093,7 +1094,7 @@ namespace UnityEngine
 
         // ---- the frame ----
 
-        internal static void Frame()
+        internal static void Frame(System.Action input)
         {
             Networking.ServiceUrl.FinishPending();
             Time.Advance();
@@ -1103,6 +1104,13 @@ namespace UnityEngine
                 {
                     RunStart(mb);
                 }
+            }
+            if (input != null)
+            {
+                input();
+                // Requests that the input started are answered in this frame, as they were when
+                // the input came before it.
+                Networking.ServiceUrl.FinishPending();
             }
             fixedAccumulator += Time.deltaTime;
             while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
