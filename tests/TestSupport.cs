@@ -66,6 +66,31 @@ public static class TestSupport
     }
 
     /// <summary>
+    /// A player of the build ww, bb or mm started as a user starts: the intro skipped, signed in as
+    /// the services stand-in's user (or, unless signIn, "Play now" on a device that the test marks
+    /// eligible), the game's play button, the four tips and the rotate scene, into its first scene.
+    /// </summary>
+    public static Player PlayGame(string build, bool signIn = true)
+    {
+        Player player = NewPlayer(build);
+        if (!signIn)
+        {
+            http.PostAsync(ServicesUrl + "/api.service.example/test/devices/" + SystemInfo.deviceUniqueIdentifier + "/eligible", null).Wait();
+        }
+        player.Command("click Canvas/Panel_Foreground/Button_Skip");
+        player.Command("wait 0.2");
+        player.Command("click Canvas/Panel_Splash/ScrollWindow/" + (signIn ? "Button_Login" : "Button_PlayNow"));
+        player.Command("wait 0.2");
+        player.Command("click Canvas/Panel_LoggedIn/Panel/ScrollSnap/Container/Button_Play" + build.ToUpperInvariant());
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("click Canvas/Panel_Tips_" + i + "/Button_Next");
+        }
+        player.Command("wait 1.1");
+        return player;
+    }
+
+    /// <summary>
     /// What the front end's play buttons do: the game, its sound manager and, unless left out, a
     /// log session.
     /// </summary>
