@@ -25,16 +25,6 @@ public class Controller_Chalkboards : StateMachineObject
         AddState(new State("show", null, ShowUpdate, ShowBegin, ShowEnd));
     }
 
-    protected override void Start()
-    {
-        base.Start();
-    }
-
-    protected override void Update()
-    {
-        base.Update();
-    }
-
     protected virtual void IntroBegin(State beginState, State endState)
     {
         introTimer = introDuration;

@@ -26,11 +26,6 @@ public abstract class LevelController_Countdown : LevelController
 		}
 	}
 
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	protected override void GameplayUpdate(StateMachine.State currentState)
 	{
 		base.GameplayUpdate(currentState);

@@ -8,8 +8,13 @@ using UnityEngine;
 [AddComponentMenu("WasabiWaiter/Logging/LevelEvent_LevelEnd")]
 public class LevelEvent_LevelEnd_WW : LevelEvent_LevelEnd
 {
+	/// <summary>
+	/// Only this constructor pre-fills emotionStats, and with an ArrayList, which the Hashtable
+	/// getter cannot cast. The timed constructor leaves the key empty.
+	/// </summary>
 	public LevelEvent_LevelEnd_WW()
 	{
+		message.Add("emotionStats", new ArrayList());
 	}
 
 	public LevelEvent_LevelEnd_WW(float gameTime) : base(gameTime)

@@ -129,11 +129,6 @@ namespace UnityEngine
             Runtime.Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Runtime.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's assets and rendering/audio components (Texture, Texture2D, Sprite, AudioClip,
-// Material, Font, Mesh, Camera, Renderer, SpriteRenderer, MeshRenderer, MeshFilter, TextMesh,
+// Mesh, Camera, Renderer, SpriteRenderer, MeshRenderer, MeshFilter, TextMesh,
 // LineRenderer, AudioSource, ParticleSystem): plain values, nothing drawn, nothing heard.
 namespace UnityEngine
 {
@@ -39,15 +39,6 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
     }
 
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
-    }
-
-    public class Font : Object
-    {
-    }
 
     public sealed class Mesh : Object
     {
@@ -144,21 +135,6 @@ namespace UnityEngine
 
     public class Renderer : Behaviour
     {
-        private Material shared;
-
-        public Material material
-        {
-            get
-            {
-                if ((object)shared == null)
-                {
-                    shared = new Material();
-                }
-                return shared;
-            }
-            set { shared = value; }
-        }
-
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
@@ -209,13 +185,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
-
-        public int positionCount
-        {
-            get { return points.Length; }
-            set { System.Array.Resize(ref points, value); }
-        }
 
         [System.Obsolete("Use startWidth, endWidth or widthCurve instead.")]
         public void SetWidth(float start, float end)
@@ -240,7 +209,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public int priority { get; set; } = 128;
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 

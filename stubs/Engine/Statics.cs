@@ -81,8 +81,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseDown); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
 
         internal static void EndFrame()
         {
@@ -107,15 +105,6 @@ namespace UnityEngine
         Portuguese = 28, Romanian = 29, Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33,
         Spanish = 34, Swedish = 35, Thai = 36, Turkish = 37, Ukrainian = 38, Vietnamese = 39,
         ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42, Hungarian = 18
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
     }
 
     public static class Application
@@ -183,19 +172,6 @@ namespace UnityEngine
         {
             get { return SystemLanguage.English; }
         }
-
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (System.OperatingSystem.IsWindows())
-                {
-                    return RuntimePlatform.WindowsPlayer;
-                }
-                return System.OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-            }
-        }
-
     }
 
     public class TextAsset : Object

@@ -233,11 +233,6 @@ namespace UnityEngine
         {
         }
 
-        public static string EscapeURL(string s)
-        {
-            return System.Net.WebUtility.UrlEncode(s);
-        }
-
         public static string UnEscapeURL(string s)
         {
             return System.Net.WebUtility.UrlDecode(s);
