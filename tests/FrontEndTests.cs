@@ -143,7 +143,7 @@ public class FrontEndTests
         Assert.Equal("v2.02.16", text("Canvas/Panel_Credits/ScrollWindow/ScrollContent/Text_Title2"));
         Assert.Contains("Controller: loggedIn", player.Command("key Escape"));
         Assert.Contains("Controller: otherGames", player.Command("click Canvas/Panel_LoggedIn/Button_OtherGames"));
-        Assert.Equal("Wasabi Waiter", text("Canvas/Panel_OtherGames/ScrollWindow/ScrollContent/Text_AppTitle_WW"));
+        Assert.Equal("WW", text("Canvas/Panel_OtherGames/ScrollWindow/ScrollContent/Text_AppTitle_WW"));
         Assert.Contains("Controller: loggedIn", player.Command("key Escape"));
         player.Command("click Canvas/Panel_Foreground/Button_Language");
         Assert.NotNull(GameObject.Find("Canvas/Panel_LanguagePicker"));

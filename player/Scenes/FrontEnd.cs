@@ -34,9 +34,9 @@ public static class FrontEnd
         foreach (Transform parent in new Transform[] { games, container })
         {
             // The controller shows the buttons that fit the build.
-            PlayButton("Button_PlayMM", parent, c.PlayMMButtonClicked, "Meta Maze");
-            PlayButton("Button_PlayWW", parent, c.PlayDDButtonClicked, "Wasabi Waiter");
-            PlayButton("Button_PlayBB", parent, c.PlayBBButtonClicked, "Balloon Brigade");
+            PlayButton("Button_PlayMM", parent, c.PlayMMButtonClicked, "MM");
+            PlayButton("Button_PlayWW", parent, c.PlayDDButtonClicked, "WW");
+            PlayButton("Button_PlayBB", parent, c.PlayBBButtonClicked, "BB");
         }
         Kit.Button("Button_JobCode", loggedIn, c.JobCodeButtonClicked, "Job code");
         Kit.Button("Button_Credits", loggedIn, c.CreditsButtonClicked, "Credits");

@@ -25,10 +25,10 @@ public static class IntroVertical
         }
         Kit.Button("Button_Reset", content, controller.resetGame, "Reset").gameObject.SetActive(false);
 
-        Kit.Button("Button_App_BB", panel2, () => controller.pressedLaunchApp("selbelor-bb"), "Balloon Brigade");
-        Kit.Button("Button_App_BBB", panel2, () => controller.pressedLaunchApp("selbelor-bbb"), "Brigade for Business");
-        Kit.Button("Button_App_MM", panel2, () => controller.pressedLaunchApp("selbelor-mm"), "Meta Maze");
-        Kit.Button("Button_App_WW", panel2, () => controller.pressedLaunchApp("selbelor-ww"), "Wasabi Waiter");
+        Kit.Button("Button_App_BB", panel2, () => controller.pressedLaunchApp("selbelor-bb"), "BB");
+        Kit.Button("Button_App_BBB", panel2, () => controller.pressedLaunchApp("selbelor-bbb"), "BBB");
+        Kit.Button("Button_App_MM", panel2, () => controller.pressedLaunchApp("selbelor-mm"), "MM");
+        Kit.Button("Button_App_WW", panel2, () => controller.pressedLaunchApp("selbelor-ww"), "WW");
         Kit.Button("Button_App_Hub", panel2, () => controller.pressedLaunchApp("knackapp"), "Hub");
 
         Kit.Button("Button_Login", panel3, controller.pressedLogin, "Log in");
