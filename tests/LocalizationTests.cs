@@ -20,6 +20,17 @@ public class LocalizationTests
         File.WriteAllText(Path.Combine(TestSupport.CdnPath, "localization", name), content);
     }
 
+    // Picks a language in the front end's picker; the front end's text, then the BB main menu's.
+    private static string[] pick(Player player, string button)
+    {
+        player.Command("click Canvas/Panel_Foreground/Button_Language");
+        player.Command("click Canvas/Panel_LanguagePicker/" + button);
+        string frontEnd = GameObject.Find(PlayNow).GetComponent<Text>().text;
+        Application.LoadLevel("000_01_MainMenu");
+        player.Command("wait 0.1");
+        return new string[] { frontEnd, GameObject.Find("MainMenu/Replace Me").GetComponent<tk2dTextMesh>().text };
+    }
+
     private static string bundledWith(string text)
     {
         return File.ReadAllText(Path.Combine("Resources", "LocalizedText.xml")).Replace("Skip login and play now", text);
@@ -54,5 +65,16 @@ public class LocalizationTests
         Application.LoadLevel("000_01_MainMenu");
         player.Command("wait 0.1");
         Assert.Equal("Play now", GameObject.Find("MainMenu/Replace Me").GetComponent<tk2dTextMesh>().text);
+    }
+
+    [Fact]
+    public void PickingFrenchChangesTheFrontEndAndGameTextsAndEnglishChangesThemBack()
+    {
+        Player player = TestSupport.NewPlayer();
+        frontEndText(player, PlayNow);
+        Assert.Equal(new string[] { "Jouer sans se connecter", "Jouer maintenant" }, pick(player, "Button_French"));
+        Application.LoadLevel("Login_Vertical");
+        player.Command("wait 0.2");
+        Assert.Equal(new string[] { "Skip login and play now", "Play now" }, pick(player, "Button_English"));
     }
 }

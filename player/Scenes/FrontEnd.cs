@@ -26,6 +26,7 @@ public static class FrontEnd
         Transform picker = Kit.Panel("Panel_LanguagePicker", canvas);
         Kit.Text("Text_Language", Kit.UI("Title", picker).transform, "Language");
         Kit.Button("Button_English", picker, () => c.PickLanguage("en"), "English");
+        Kit.Button("Button_French", picker, () => c.PickLanguage("French"), "Français");
 
         Transform loggedIn = Kit.Panel("Panel_LoggedIn", canvas);
         Kit.Text("Text_HelloUser", loggedIn, "");
