@@ -26,6 +26,7 @@ public static class FrontEnd
         Transform picker = Kit.Panel("Panel_LanguagePicker", canvas);
         Kit.Text("Text_Language", Kit.UI("Title", picker).transform, "Language");
         Kit.Button("Button_English", picker, () => c.PickLanguage("en"), "English");
+        Kit.Button("Button_French", picker, () => c.PickLanguage("French"), "Français");
 
         Transform loggedIn = Kit.Panel("Panel_LoggedIn", canvas);
         Kit.Text("Text_HelloUser", loggedIn, "");
@@ -34,9 +35,9 @@ public static class FrontEnd
         foreach (Transform parent in new Transform[] { games, container })
         {
             // The controller shows the buttons that fit the build.
-            PlayButton("Button_PlayMM", parent, c.PlayMMButtonClicked, "Meta Maze");
-            PlayButton("Button_PlayWW", parent, c.PlayDDButtonClicked, "Wasabi Waiter");
-            PlayButton("Button_PlayBB", parent, c.PlayBBButtonClicked, "Balloon Brigade");
+            PlayButton("Button_PlayMM", parent, c.PlayMMButtonClicked, "MM");
+            PlayButton("Button_PlayWW", parent, c.PlayDDButtonClicked, "WW");
+            PlayButton("Button_PlayBB", parent, c.PlayBBButtonClicked, "BB");
         }
         Kit.Button("Button_JobCode", loggedIn, c.JobCodeButtonClicked, "Job code");
         Kit.Button("Button_Credits", loggedIn, c.CreditsButtonClicked, "Credits");
