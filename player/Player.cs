@@ -99,6 +99,9 @@ public class Player
                 }
                 Frame(() => EngineHost.SetMouse(p.x, p.y, verb == "down", verb != "up", verb == "up"));
                 return;
+            case "pinch":
+                Pinch(words);
+                return;
             case "key":
                 KeyCode key;
                 if (words.Length < 2 || !Enum.TryParse(words[1], true, out key))
@@ -109,13 +112,18 @@ public class Player
                 Frame(() => EngineHost.PressKey(key));
                 return;
             case "show":
+                if (words.Length > 1)
+                {
+                    ShowObject(Rest(line, 1));
+                    return;
+                }
                 Show();
                 return;
             case "quit":
                 EngineHost.Quit();
                 return;
             default:
-                Print("unknown command: " + verb + " (wait, click, hold, type, tap, down, move, up, key, show, quit)");
+                Print("unknown command: " + verb + " (wait, click, hold, type, tap, down, move, up, pinch, key, show, quit)");
                 return;
         }
     }
@@ -287,6 +295,38 @@ public class Player
         }
     }
 
+    // Two fingers side by side about X Y: down FROM pixels apart, moved to TO pixels apart over ten
+    // frames, then lifted; the first finger lands a frame before the second.
+    private void Pinch(string[] words)
+    {
+        float[] v = new float[4];
+        for (int i = 0; i < 4; i++)
+        {
+            if (words.Length != 5 || !float.TryParse(words[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
+            {
+                Print("usage: pinch X Y FROM TO");
+                return;
+            }
+        }
+        float x = v[0], y = v[1], from = v[2], to = v[3];
+        Frame(() => EngineHost.SetMouse(x - from / 2f, y, true, true, false));
+        Frame(() => EngineHost.SetSecondFinger(x + from / 2f, y, true, true, false));
+        for (int i = 1; i <= 10; i++)
+        {
+            float gap = from + (to - from) * i / 10f;
+            Frame(() =>
+            {
+                EngineHost.SetMouse(x - gap / 2f, y, false, true, false);
+                EngineHost.SetSecondFinger(x + gap / 2f, y, false, true, false);
+            });
+        }
+        Frame(() =>
+        {
+            EngineHost.SetMouse(x - to / 2f, y, false, false, true);
+            EngineHost.SetSecondFinger(x + to / 2f, y, false, false, true);
+        });
+    }
+
     private static bool Point(string[] words, out Vector2 p)
     {
         float x = 0f, y = 0f;
@@ -330,10 +370,24 @@ public class Player
         {
             if (canvas.transform.parent == null || canvas.transform.parent.GetComponentInParent<Canvas>() == null)
             {
+                // What stands on the canvas itself, outside its panels.
+                List<string> parts = new List<string>();
+                Describe(canvas.transform, parts, true);
+                if (parts.Count > 0)
+                {
+                    Print(PathOf(canvas.transform) + ": " + string.Join(" ", parts));
+                }
                 ShowPanels(canvas.transform, true);
             }
         }
-        // The texts of tk2d text meshes (BB's boards and windows).
+        // The texts of text meshes (WW's timer and titles, BB's boards and windows).
+        foreach (TextMesh mesh in Object.FindObjectsOfType<TextMesh>())
+        {
+            if (!string.IsNullOrEmpty(mesh.text))
+            {
+                Print(PathOf(mesh.transform) + ": \"" + mesh.text + "\"");
+            }
+        }
         foreach (tk2dTextMesh mesh in Object.FindObjectsOfType<tk2dTextMesh>())
         {
             if (!string.IsNullOrEmpty(mesh.text))
@@ -346,6 +400,70 @@ public class Player
             string state = StateOf(smo);
             Print(smo.name + ": " + (state == "" ? "(no state)" : state));
         }
+    }
+
+    // The object at PATH and its active children, one a line: position, z rotation and what it shows.
+    private void ShowObject(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null)
+        {
+            Print("show: " + path + " not found or not active");
+            return;
+        }
+        ShowTree(go.transform, "");
+    }
+
+    private void ShowTree(Transform t, string indent)
+    {
+        Vector3 p = t.position;
+        string shows = Shows(t);
+        Print(string.Format(CultureInfo.InvariantCulture, "{0}{1} ({2:0.##}, {3:0.##}, {4:0.##}) z {5:0.#}{6}",
+            indent, t.name, p.x, p.y, p.z, t.eulerAngles.z, shows == "" ? "" : " " + shows));
+        foreach (Transform child in t)
+        {
+            if (child.gameObject.activeSelf)
+            {
+                ShowTree(child, indent + "  ");
+            }
+        }
+    }
+
+    // The text or the sprite an object shows, "hidden" when its renderer is off, or a camera's size.
+    private static string Shows(Transform t)
+    {
+        Camera camera = t.GetComponent<Camera>();
+        Renderer renderer = t.GetComponent<Renderer>();
+        Text text = t.GetComponent<Text>();
+        TextMesh textMesh = t.GetComponent<TextMesh>();
+        tk2dTextMesh tk2dText = t.GetComponent<tk2dTextMesh>();
+        tk2dAnimatedSprite animated = t.GetComponent<tk2dAnimatedSprite>();
+        tk2dBaseSprite tk2dSprite = t.GetComponent<tk2dBaseSprite>();
+        SpriteRenderer spriteRenderer = t.GetComponent<SpriteRenderer>();
+        Image image = t.GetComponent<Image>();
+        string name;
+        if (camera != null)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "size {0:0.##}", camera.orthographicSize);
+        }
+        if (renderer != null && !renderer.enabled)
+        {
+            return "hidden";
+        }
+        if (text != null || textMesh != null || tk2dText != null)
+        {
+            return "\"" + (text != null ? text.text : textMesh != null ? textMesh.text : tk2dText.text) + "\"";
+        }
+        if (animated != null && animated.CurrentClip != null)
+        {
+            return "clip " + animated.CurrentClip.name;
+        }
+        if (tk2dSprite != null && tk2dBaseSprite.SpriteNames.TryGetValue(tk2dSprite.spriteId, out name))
+        {
+            return "sprite " + name;
+        }
+        Sprite sprite = spriteRenderer != null ? spriteRenderer.sprite : image != null ? image.sprite : null;
+        return sprite != null ? "sprite " + sprite.name : "";
     }
 
     private static bool IsPanel(Transform t)

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Hands the finger gestures that begin on this object (on one of its colliders, or anywhere when
 /// it has none) to the controllers on the same object. Each handler returns whether it consumed
-/// the input. Moves, drags, holds and the release go to the listener where the finger went down.
+/// the input. Moves, drags, holds and the release go to the listener where the finger went down;
+/// a second finger down while the first is held makes a pinch.
 /// </summary>
 public class InputListener : MonoBehaviour
 {
@@ -28,7 +29,6 @@ public class InputListener : MonoBehaviour
 	public event FingerDragBeginDelegate OnFingerDragBegin;
 	public event FingerDragMoveDelegate OnFingerDragMove;
 	public event FingerDownDelegate OnFingerDragEnd;
-	// One finger only: pinches are never raised.
 	public event PinchDelegate OnPinchBegin;
 	public event PinchMoveDelegate OnPinchMove;
 	public event PinchDelegate OnPinchEnd;
@@ -49,6 +49,8 @@ public class InputListener : MonoBehaviour
 	private bool stationary;
 	private Vector2 startPos;
 	private Vector2 lastPos;
+	private bool pinching;
+	private Vector2 secondPos;
 
 	void OnEnable()
 	{
@@ -65,15 +67,16 @@ public class InputListener : MonoBehaviour
 		FingerGestures.OnFingerStationary -= HandleFingerStationary;
 		FingerGestures.OnFingerUp -= HandleFingerUp;
 		tracking = false;
+		pinching = false;
 	}
 
 	/// <summary>
 	/// Whether a ray from the main camera through the screen position hits one of this object's
-	/// colliders (its children's included). An object without colliders takes the whole screen.
+	/// own colliders. An object without colliders takes the whole screen.
 	/// </summary>
 	public bool DoesPositionImpact(Vector2 screenPos)
 	{
-		Collider[] colliders = GetComponentsInChildren<Collider>();
+		Collider[] colliders = GetComponents<Collider>();
 		if (colliders.Length == 0)
 		{
 			return true;
@@ -97,13 +100,23 @@ public class InputListener : MonoBehaviour
 
 	private void HandleFingerDown(int fingerIndex, Vector2 fingerPos)
 	{
+		if (fingerIndex != 0)
+		{
+			if (tracking && !pinching)
+			{
+				pinching = true;
+				secondPos = fingerPos;
+				Raise(OnPinchBegin, d => ((PinchDelegate)d)(lastPos, secondPos));
+			}
+			return;
+		}
 		if (!DoesPositionImpact(fingerPos))
 		{
 			return;
 		}
 		// A listener that takes the whole screen hears of the finger at the end of the frame, and
 		// only when no listener on colliders consumed it.
-		if (GetComponentsInChildren<Collider>().Length == 0)
+		if (GetComponents<Collider>().Length == 0)
 		{
 			pendingDown = true;
 			pendingIndex = fingerIndex;
@@ -141,8 +154,21 @@ public class InputListener : MonoBehaviour
 
 	private void HandleFingerMove(int fingerIndex, Vector2 fingerPos)
 	{
+		if (fingerIndex != 0)
+		{
+			if (pinching)
+			{
+				PinchMove(lastPos, fingerPos);
+			}
+			return;
+		}
 		if (!tracking)
 		{
+			return;
+		}
+		if (pinching)
+		{
+			PinchMove(fingerPos, secondPos);
 			return;
 		}
 		if (stationary)
@@ -171,7 +197,7 @@ public class InputListener : MonoBehaviour
 
 	private void HandleFingerStationary(int fingerIndex, Vector2 fingerPos, float elapsed)
 	{
-		if (!tracking)
+		if (!tracking || fingerIndex != 0)
 		{
 			return;
 		}
@@ -190,7 +216,12 @@ public class InputListener : MonoBehaviour
 
 	private void HandleFingerUp(int fingerIndex, Vector2 fingerPos, float timeHeldDown)
 	{
-		if (!tracking)
+		if (pinching)
+		{
+			pinching = false;
+			Raise(OnPinchEnd, d => ((PinchDelegate)d)(lastPos, secondPos));
+		}
+		if (!tracking || fingerIndex != 0)
 		{
 			return;
 		}
@@ -217,6 +248,15 @@ public class InputListener : MonoBehaviour
 			}
 		}
 		Raise(OnFingerUp, d => ((FingerUpDelegate)d)(fingerIndex, fingerPos, timeHeldDown));
+	}
+
+	// The pinch's fingers at their new places; delta is how much further apart they are.
+	private void PinchMove(Vector2 first, Vector2 second)
+	{
+		float delta = (second - first).magnitude - (secondPos - lastPos).magnitude;
+		lastPos = first;
+		secondPos = second;
+		Raise(OnPinchMove, d => ((PinchMoveDelegate)d)(first, second, delta));
 	}
 
 	// Calls every handler; true when one of them consumed the input.

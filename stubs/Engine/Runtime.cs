@@ -73,6 +73,14 @@ namespace UnityEngine
             Input.mouseUp = up;
         }
 
+        public static void SetSecondFinger(float x, float y, bool down, bool held, bool up)
+        {
+            Input.finger2 = new Vector3(x, y, 0f);
+            Input.finger2Down = down;
+            Input.finger2Held = held;
+            Input.finger2Up = up;
+        }
+
         public static void PressKey(KeyCode key)
         {
             Input.keysDown.Add(key);

@@ -74,6 +74,11 @@ namespace UnityEngine
         internal static bool mouseHeld;
         internal static bool mouseUp;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        // A second finger on the screen, for FingerGestures' pinches.
+        internal static Vector3 finger2;
+        internal static bool finger2Down;
+        internal static bool finger2Held;
+        internal static bool finger2Up;
 
         public static Vector3 mousePosition { get { return mouse; } }
 
@@ -86,6 +91,8 @@ namespace UnityEngine
         {
             mouseDown = false;
             mouseUp = false;
+            finger2Down = false;
+            finger2Up = false;
             keysDown.Clear();
         }
     }

@@ -1,6 +1,7 @@
-// Stand-in for the FingerGestures touch plug-in: one finger (index 0) read from the engine's mouse
-// state each frame, raised as the static finger down, move, stationary and up events. It runs
-// from one kept "FingerGestures" object, made when the first listener subscribes.
+// Stand-in for the FingerGestures touch plug-in: two fingers, index 0 read from the engine's mouse
+// state and index 1 from its second finger each frame, raised as the static finger down, move,
+// stationary and up events. It runs from one kept "FingerGestures" object, made when the first
+// listener subscribes.
 using UnityEngine;
 
 public class FingerGestures : MonoBehaviour
@@ -24,10 +25,10 @@ public class FingerGestures : MonoBehaviour
     private static FingerMoveEventHandler fingerMove;
     private static FingerStationaryEventHandler fingerStationary;
 
-    private bool down;
-    private Vector2 lastPos;
-    private float downTime;
-    private float stillSince;
+    private readonly bool[] down = new bool[2];
+    private readonly Vector2[] lastPos = new Vector2[2];
+    private readonly float[] downTime = new float[2];
+    private readonly float[] stillSince = new float[2];
 
     public static event FingerDownEventHandler OnFingerDown
     {
@@ -69,40 +70,45 @@ public class FingerGestures : MonoBehaviour
 
     void Update()
     {
-        Vector2 pos = Input.mousePosition;
-        if (Input.GetMouseButtonDown(0))
+        Step(0, Input.mousePosition, Input.GetMouseButtonDown(0), Input.GetMouseButton(0), Input.GetMouseButtonUp(0));
+        Step(1, Input.finger2, Input.finger2Down, Input.finger2Held || Input.finger2Down, Input.finger2Up);
+    }
+
+    private void Step(int finger, Vector2 pos, bool isDown, bool isHeld, bool isUp)
+    {
+        if (isDown)
         {
-            down = true;
-            lastPos = pos;
-            downTime = Time.time;
-            stillSince = Time.time;
+            down[finger] = true;
+            lastPos[finger] = pos;
+            downTime[finger] = Time.time;
+            stillSince[finger] = Time.time;
             if (fingerDown != null)
             {
-                fingerDown(0, pos);
+                fingerDown(finger, pos);
             }
         }
-        else if (down && (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)))
+        else if (down[finger] && (isHeld || isUp))
         {
-            if (pos != lastPos)
+            if (pos != lastPos[finger])
             {
-                lastPos = pos;
-                stillSince = Time.time;
+                lastPos[finger] = pos;
+                stillSince[finger] = Time.time;
                 if (fingerMove != null)
                 {
-                    fingerMove(0, pos);
+                    fingerMove(finger, pos);
                 }
             }
-            else if (!Input.GetMouseButtonUp(0) && fingerStationary != null)
+            else if (!isUp && fingerStationary != null)
             {
-                fingerStationary(0, pos, Time.time - stillSince);
+                fingerStationary(finger, pos, Time.time - stillSince[finger]);
             }
         }
-        if (down && Input.GetMouseButtonUp(0))
+        if (down[finger] && isUp)
         {
-            down = false;
+            down[finger] = false;
             if (fingerUp != null)
             {
-                fingerUp(0, pos, Time.time - downTime);
+                fingerUp(finger, pos, Time.time - downTime[finger]);
             }
         }
     }

@@ -36,9 +36,18 @@ public class tk2dBaseSprite : MonoBehaviour
         return new Bounds(Vector3.zero, new Vector3(Mathf.Abs(boundsSize.x * scale.x), Mathf.Abs(boundsSize.y * scale.y), Mathf.Abs(boundsSize.z * scale.z)));
     }
 
+    // The names of the ids handed out, for the player to show.
+    public static readonly Dictionary<int, string> SpriteNames = new Dictionary<int, string>();
+
     public int GetSpriteIdByName(string name)
     {
-        return string.IsNullOrEmpty(name) ? -1 : Mathf.Abs(name.GetHashCode());
+        if (string.IsNullOrEmpty(name))
+        {
+            return -1;
+        }
+        int id = Mathf.Abs(name.GetHashCode());
+        SpriteNames[id] = name;
+        return id;
     }
 }
 
