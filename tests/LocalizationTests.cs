@@ -20,15 +20,12 @@ public class LocalizationTests
         File.WriteAllText(Path.Combine(TestSupport.CdnPath, "localization", name), content);
     }
 
-    // Picks a language in the front end's picker; the front end's text, then the BB main menu's.
-    private static string[] pick(Player player, string button)
+    // Picks a language in the front end's picker; the front end's text.
+    private static string pick(Player player, string button)
     {
         player.Command("click Canvas/Panel_Foreground/Button_Language");
         player.Command("click Canvas/Panel_LanguagePicker/" + button);
-        string frontEnd = GameObject.Find(PlayNow).GetComponent<Text>().text;
-        Application.LoadLevel("000_01_MainMenu");
-        player.Command("wait 0.1");
-        return new string[] { frontEnd, GameObject.Find("MainMenu/Replace Me").GetComponent<tk2dTextMesh>().text };
+        return GameObject.Find(PlayNow).GetComponent<Text>().text;
     }
 
     private static string bundledWith(string text)
@@ -70,11 +67,18 @@ public class LocalizationTests
     [Fact]
     public void PickingFrenchChangesTheFrontEndAndGameTextsAndEnglishChangesThemBack()
     {
-        Player player = TestSupport.NewPlayer();
+        Player player = TestSupport.NewPlayer("mm");
         frontEndText(player, PlayNow);
-        Assert.Equal(new string[] { "Jouer sans se connecter", "Jouer maintenant" }, pick(player, "Button_French"));
-        Application.LoadLevel("Login_Vertical");
+        Assert.Equal("Jouer sans se connecter", pick(player, "Button_French"));
+        Assert.Equal("Skip login and play now", pick(player, "Button_English"));
+        pick(player, "Button_French");
+        player.Command("click Canvas/Panel_Splash/ScrollWindow/Button_Login");
         player.Command("wait 0.2");
-        Assert.Equal(new string[] { "Skip login and play now", "Play now" }, pick(player, "Button_English"));
+        player.Command("click Canvas/Panel_LoggedIn/Panel/ScrollSnap/Container/Button_PlayMM");
+        for (int i = 1; i <= 4; i++)
+        {
+            player.Command("click Canvas/Panel_Tips_" + i + "/Button_Next");
+        }
+        Assert.Contains("\"Formez un chemin pour relier Rouge et Bleu\"", player.Command("wait 1.1") + player.Command("show"));
     }
 }

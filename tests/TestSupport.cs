@@ -55,6 +55,8 @@ public static class TestSupport
             }
         }
         Localizer.Initialized = false;
+        Localizer.Language = "English";
+        Localizer.Overridden = false;
         Environment.SetEnvironmentVariable("SERVICES_URL", ServicesUrl);
         foreach (string folder in new string[] { DataPath, CdnPath })
         {
