@@ -1331,7 +1331,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
         // --- Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title1 --- //
 
         textToChange = UICanvas.Find("Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title1").GetComponent<Text>();
-        textToChange.text = Localizer.GetText("Congratulations_We_Have_Your_Knacks");
+        textToChange.text = Localizer.GetText("Congratulations_We_Have_Your_Knacks").Replace("{0}", "\n");
 
         // --- Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title2 --- //
 

@@ -42,6 +42,7 @@ public class FrontEndTests
         Player player = frontEnd();
         Assert.Equal("splash", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
         Assert.Contains("Controller: registerUpsell", player.Command(Splash + "Button_PlayNow"));
+        Assert.Equal("Congratulations!\nWe have your knacks.", text("Canvas/Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title1"));
 
         player = TestSupport.NewPlayer();
         new HttpClient().PostAsync(TestSupport.ServicesUrl + "/api.service.example/test/devices/" + SystemInfo.deviceUniqueIdentifier + "/eligible", null).Wait();
