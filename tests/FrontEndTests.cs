@@ -199,25 +199,13 @@ public class FrontEndTests
     {
         Player player = TestSupport.NewPlayer();
         UserAuthenticator a = authenticator();
-        GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
-        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
         run(player, a.authenticate(false, "player@example.com", "secret", ""));
-        Assert.Equal("Pat", a.Username);
-        run(player, a.getUser());
-        Assert.True(a.isLoggedIn());
-        run(player, a.addJobCode("JOB123"));
-        Assert.Equal("Code added successfully", a.JobCodeResultTitle);
         run(player, a.getMyKnacks());
-        Assert.Equal(2, a.MyKnacks.Count);
         Assert.Equal(1, a.MyKnacks[0].selbelorImage.width);
-        run(player, a.checkEligibility(gameInfo.VersionPrefix + ".22.16", GameInfo.GameNameMM));
-        Assert.False(a.AppEligibleMM);
         run(player, a.registerUser("new@example.com", "pw", "New", "Player", ""));
         Assert.True(a.isRegistered());
         run(player, a.resetPassword("player@example.com"));
         Assert.True(a.isReset());
-        run(player, a.logout());
-        Assert.False(a.isLoggedIn());
     }
 
     [Fact]

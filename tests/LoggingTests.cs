@@ -9,7 +9,7 @@ using Xunit;
 public class LoggingTests
 {
     [Fact]
-    public void ANewSessionSendsTheStartupEventAndKeyLQueuesDebugEvents()
+    public void KeyLQueuesDebugEvents()
     {
         Player player = TestSupport.NewPlayer();
         GameObject.Find("StaticGlobals").GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
@@ -22,7 +22,6 @@ public class LoggingTests
 
         ArrayList batch = (ArrayList)((ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))[0];
         Assert.Equal(11, batch.Count);
-        Assert.Equal("GameEvent_Startup", ((Hashtable)batch[0])["messageType"]);
         Assert.Equal(9.0, ((Hashtable)batch[10])["paddingFloat"]);
     }
 

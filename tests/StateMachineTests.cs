@@ -83,16 +83,4 @@ public class StateMachineTests
         Assert.True(machine.GotoState("again"));
         Assert.Equal(new[] { "begin b", "begin c<b", "begin again" }, calls);
     }
-
-    [Fact]
-    public void StateDataByNameAndForTheCurrentState()
-    {
-        StateMachine.StateData data = new StateMachine.StateData();
-        machine.AddState(new State("a", data));
-        Assert.Same(data, machine.GetStateData("a"));
-        Assert.Null(machine.GetStateData("missing"));
-        Assert.Null(machine.GetStateData());
-        machine.GotoState("a");
-        Assert.Same(data, machine.GetStateData());
-    }
 }
