@@ -45,7 +45,7 @@ public class FrontEndTests
         Assert.Equal("Congratulations!\nWe have your knacks.", text("Canvas/Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title1"));
 
         player = TestSupport.NewPlayer();
-        new HttpClient().PostAsync(TestSupport.ServicesUrl + "/api.service.example/test/devices/" + SystemInfo.deviceUniqueIdentifier + "/eligible", null).Wait();
+        TestSupport.MarkEligible(SystemInfo.deviceUniqueIdentifier);
         player.Command("click Canvas/Panel_Foreground/Button_Skip");
         player.Command("wait 0.2");
         Assert.Contains("Controller: loggedIn", player.Command(Splash + "Button_PlayNow"));
@@ -71,12 +71,35 @@ public class FrontEndTests
         GameDataManager gameDataManager = GameObject.Find("StaticGlobals").GetComponent<GameDataManager>();
         Assert.Equal(authenticator().JwtToken, gameDataManager.Data.loggedInUserJwtToken);
         Assert.Contains(authenticator().JwtToken, File.ReadAllText(Path.Combine(TestSupport.DataPath, authenticator().UID + "gamedata.sav")));
+        HttpRequestMessage getUser = new HttpRequestMessage(HttpMethod.Get, TestSupport.ServicesUrl + "/api.service.example/users/" + authenticator().UID);
+        getUser.Headers.Add("Authorization", "Bearer " + authenticator().JwtToken);
 
         player.Command("click Canvas/Panel_LoggedIn/Button_Logout");
         player.Command("wait 0.2");
+        Assert.Equal("splash", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
         Assert.False(authenticator().isLoggedIn());
         Assert.Equal("gamedata.sav", gameDataManager.filename);
         Assert.Equal(string.Empty, gameDataManager.Data.loggedInUserJwtToken);
+        Assert.Equal(401, (int)new HttpClient().Send(getUser).StatusCode);
+    }
+
+    [Fact]
+    public void ASecondUserHasASaveOfTheirOwn()
+    {
+        signedIn();
+        string first = authenticator().UID;
+        TestSupport.StopServices();
+        Environment.SetEnvironmentVariable("SERVICES_USER", "second.user@example.com");
+        try
+        {
+            signedIn();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SERVICES_USER", null);
+            TestSupport.StopServices();
+        }
+        Assert.NotEqual(first, authenticator().UID);
     }
 
     [Fact]
@@ -119,7 +142,7 @@ public class FrontEndTests
         logger.NewSession();
         player.Command("wait 0.1");
         logger.QueueMessage(new DebugEvent(1));
-        Environment.SetEnvironmentVariable("SERVICES_URL", "http://127.0.0.1:9");
+        TestSupport.StopServices();
         logger.forceBatch();
         player.Command("click Canvas/Panel_Foreground/Button_Skip");
         player.Command("wait 0.2");

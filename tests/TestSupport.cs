@@ -11,12 +11,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The services stand-in, started once on a free port of this machine, and players that start
-/// with an empty save folder.
+/// The services stand-in, started on a free port of this machine with a data folder of the run,
+/// and players that start with an empty save folder.
 /// </summary>
 public static class TestSupport
 {
     private static WebApplication services;
+    private static string servicesAddress = "http://127.0.0.1:0";
+    private static readonly string servicesData = Directory.CreateTempSubdirectory().FullName;
     private static readonly HttpClient http = new HttpClient();
 
     public static string ServicesUrl
@@ -25,11 +27,31 @@ public static class TestSupport
         {
             if (services == null)
             {
-                services = Services.Program.Build("http://127.0.0.1:0", CdnPath);
+                services = Services.Program.Build(servicesAddress, CdnPath, servicesData);
                 services.StartAsync().Wait();
+                servicesAddress = services.Urls.First();
             }
-            return services.Urls.First();
+            return servicesAddress;
         }
+    }
+
+    /// <summary>
+    /// Stops the services stand-in; the next use starts it again on the same address and data.
+    /// </summary>
+    public static void StopServices()
+    {
+        services?.StopAsync().Wait();
+        services?.DisposeAsync().AsTask().Wait();
+        services = null;
+    }
+
+    /// <summary>
+    /// A test's own call on the stand-in it hosts: the trial gate lets the device play.
+    /// </summary>
+    public static void MarkEligible(string deviceId)
+    {
+        _ = ServicesUrl;
+        ((Services.Accounts)services.Services.GetService(typeof(Services.Accounts))).MarkEligible(deviceId);
     }
 
     /// <summary>

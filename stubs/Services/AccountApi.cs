@@ -1,4 +1,4 @@
-// Stand-in for the account API (api.service.example): plain, in memory.
+// Stand-in for the account API (api.service.example): plain, on the stand-in's user store.
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.AspNetCore.Http.Features;
@@ -53,7 +53,11 @@ public static class AccountApi
 			return Program.Json(accounts.Describe(user));
 		});
 
-		api.MapPost("/user/logout", () => Results.StatusCode(204));
+		api.MapPost("/user/logout", (HttpContext ctx) =>
+		{
+			accounts.End(ctx.Request.Headers.Authorization);
+			return Results.StatusCode(204);
+		});
 
 		api.MapPost("/user/resetpassword", async (HttpContext ctx) =>
 		{
@@ -99,7 +103,7 @@ public static class AccountApi
 		api.MapGet("/badges/{file}", () => Results.Bytes(BlankPng, "image/png"));
 		api.MapGet("/profiles/{file}", () => Results.Bytes(BlankPng, "image/png"));
 
-		// The trial gate: a device may play without an account only once it is marked eligible.
+		// The trial gate: a device may play without an account only once a test has marked it eligible.
 		api.MapGet("/gamesessions/devices/{deviceId}/{gameName}/{version}/eligibility", (HttpContext ctx, string deviceId) =>
 		{
 			if (!SignatureOk(ctx, apiSecret))
@@ -119,13 +123,6 @@ public static class AccountApi
 			}
 			logs.Claim(deviceId, user.Id);
 			return Program.Json(new { });
-		});
-
-		// TEST-ONLY control, not a call of the real service: a test marks a device eligible.
-		api.MapPost("/test/devices/{deviceId}/eligible", (string deviceId) =>
-		{
-			accounts.MarkEligible(deviceId);
-			return Program.Json(new { deviceId = deviceId, eligible = true });
 		});
 	}
 

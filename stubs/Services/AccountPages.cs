@@ -1,5 +1,6 @@
-// Stand-in for the sign-in web pages (account.gameportal.example): plain, in memory.
-// No form: /login and /signup sign in the seeded user and send the web view on to next.
+// Stand-in for the sign-in web pages (account.gameportal.example): plain.
+// No form: /login and /signup sign in the seeded user and send the web view on to next; /logout
+// signs out and shows a page.
 namespace Services;
 
 public static class AccountPages
@@ -14,10 +15,10 @@ public static class AccountPages
 		pages.MapGet("/login", SignIn);
 		pages.MapGet("/signup", SignIn);
 
-		pages.MapGet("/logout", (HttpContext ctx) =>
+		pages.MapGet("/logout", () =>
 		{
 			accounts.SignedIn = null;
-			return Results.Redirect(Next(ctx));
+			return Results.Content("<html><body><p>You are signed out.</p></body></html>", "text/html");
 		});
 
 		pages.MapGet("/share/{userId}", (string userId) =>

@@ -1,4 +1,5 @@
-// Stand-in for the account service's user store and token signing: plain, in memory.
+// Stand-in for the account service's user store and token signing: plain, kept as a JSON file in the
+// data folder (device eligibility marks stay in memory).
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -18,25 +19,55 @@ public class Accounts
 		public List<Dictionary<string, object>> Knacks = new List<Dictionary<string, object>>();
 	}
 
+	// What the file keeps: the signing secret, the users and the signatures of ended tokens.
+	class Kept
+	{
+		public byte[] Secret = RandomNumberGenerator.GetBytes(32);
+		public List<User> Users = new List<User>();
+		public HashSet<string> EndedTokens = new HashSet<string>();
+	}
+
 	// The job codes the stand-in knows; any other code is rejected.
-	public static readonly HashSet<string> KnownJobCodes = new HashSet<string> { "JOB123" };
+	public static readonly HashSet<string> KnownJobCodes = new HashSet<string> { "JOB123", "JOB456" };
 
 	readonly object gate = new object();
+	readonly string file;
+	readonly Kept kept;
 	readonly Dictionary<string, User> users = new Dictionary<string, User>();
 	readonly HashSet<string> eligibleDevices = new HashSet<string>();
-	readonly byte[] secret = RandomNumberGenerator.GetBytes(32);
+	readonly byte[] secret;
 	int nextId = 1;
 
 	public readonly User Seeded;
 	// The user that the sign-in pages have signed in; null after /logout.
 	public User SignedIn;
 
-	public Accounts(string email, string password)
+	public Accounts(string email, string password, string folder)
 	{
-		Seeded = Register(email, password, "Pat", "Player");
-		Seeded.Knacks.Add(Knack(1, "Quick Study", "<p>Learns new rules fast &#x2013; even under pressure.</p>", 3, "1"));
-		Seeded.Knacks.Add(Knack(2, "Steady Hand", "<p>Keeps calm &#38; precise.</p>", 2, "2"));
+		file = Path.Combine(folder, "accounts.json");
+		kept = Program.Load<Kept>(file);
+		secret = kept.Secret;
+		foreach (User user in kept.Users)
+		{
+			users[user.Id] = user;
+			nextId = Math.Max(nextId, int.Parse(user.Id) + 1);
+		}
+		Seeded = FindByEmail(email);
+		if (Seeded == null)
+		{
+			Seeded = Register(email, password, "Pat", "Player");
+			Seeded.Knacks.Add(Knack(1, "Quick Study", "<p>Learns new rules fast &#x2013; even under pressure.</p>", 3, "1"));
+			Seeded.Knacks.Add(Knack(2, "Steady Hand", "<p>Keeps calm &#38; precise.</p>", 2, "2"));
+			Save();
+		}
 		SignedIn = Seeded;
+	}
+
+	/// <summary>Writes the kept data to the file.</summary>
+	void Save()
+	{
+		kept.Users = users.Values.ToList();
+		Program.Save(file, kept);
 	}
 
 	static Dictionary<string, object> Knack(int n, string title, string description, int stars, string category)
@@ -62,6 +93,7 @@ public class Accounts
 			}
 			User user = new User { Id = (nextId++).ToString(), Email = email, Password = password, FirstName = firstName ?? "", LastName = lastName ?? "" };
 			users[user.Id] = user;
+			Save();
 			return user;
 		}
 	}
@@ -93,6 +125,7 @@ public class Accounts
 			if (!user.JobCodes.Contains(code))
 			{
 				user.JobCodes.Add(code);
+				Save();
 			}
 		}
 		return true;
@@ -114,7 +147,20 @@ public class Accounts
 		}
 	}
 
-	/// <summary>An HS256 JWT whose payload holds userId, email and exp.</summary>
+	/// <summary>Ends the token of a valid "Bearer &lt;jwt&gt;" header, so that it no longer verifies.</summary>
+	public void End(string authorization)
+	{
+		if (Verify(authorization) != null)
+		{
+			lock (gate)
+			{
+				kept.EndedTokens.Add(authorization.Substring(7).Trim().Split('.')[2]);
+				Save();
+			}
+		}
+	}
+
+	/// <summary>An HS256 JWT whose payload holds userId, email, exp and a token id.</summary>
 	public string Sign(User user)
 	{
 		string head = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
@@ -123,11 +169,12 @@ public class Accounts
 			userId = user.Id,
 			email = user.Email,
 			exp = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds(),
+			jti = Guid.NewGuid().ToString("N"),
 		}));
 		return head + "." + body + "." + Base64Url(HMACSHA256.HashData(secret, Encoding.ASCII.GetBytes(head + "." + body)));
 	}
 
-	/// <summary>The user of a valid, unexpired "Bearer &lt;jwt&gt;" header, else null.</summary>
+	/// <summary>The user of a valid, unexpired, not ended "Bearer &lt;jwt&gt;" header, else null.</summary>
 	public User Verify(string authorization)
 	{
 		if (authorization == null || !authorization.StartsWith("Bearer ", StringComparison.Ordinal))
@@ -145,6 +192,13 @@ public class Accounts
 			if (!CryptographicOperations.FixedTimeEquals(expected, FromBase64Url(parts[2])))
 			{
 				return null;
+			}
+			lock (gate)
+			{
+				if (kept.EndedTokens.Contains(parts[2]))
+				{
+					return null;
+				}
 			}
 			JsonElement payload = JsonDocument.Parse(FromBase64Url(parts[1])).RootElement;
 			if (payload.GetProperty("exp").GetInt64() < DateTimeOffset.UtcNow.ToUnixTimeSeconds())

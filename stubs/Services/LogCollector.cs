@@ -1,4 +1,5 @@
-// Stand-in for the log collection service (log.service.example): plain, in memory.
+// Stand-in for the log collection service (log.service.example): plain, kept as a JSON file in the
+// data folder.
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -8,9 +9,26 @@ namespace Services;
 
 public class LogStore
 {
+	// What the file keeps: the sessions and each session's batches.
+	class Kept
+	{
+		public List<JsonObject> Sessions = new List<JsonObject>();
+		public Dictionary<string, List<JsonNode>> Batches = new Dictionary<string, List<JsonNode>>();
+	}
+
 	readonly object gate = new object();
-	readonly List<JsonObject> sessions = new List<JsonObject>();
-	readonly Dictionary<string, List<JsonNode>> batches = new Dictionary<string, List<JsonNode>>();
+	readonly string file;
+	readonly Kept kept;
+	readonly List<JsonObject> sessions;
+	readonly Dictionary<string, List<JsonNode>> batches;
+
+	public LogStore(string folder)
+	{
+		file = Path.Combine(folder, "logs.json");
+		kept = Program.Load<Kept>(file);
+		sessions = kept.Sessions;
+		batches = kept.Batches;
+	}
 
 	public string AddSession(JsonObject session)
 	{
@@ -20,6 +38,7 @@ public class LogStore
 		{
 			sessions.Add(session);
 			batches[id] = new List<JsonNode>();
+			Program.Save(file, kept);
 		}
 		return id;
 	}
@@ -37,6 +56,7 @@ public class LogStore
 		lock (gate)
 		{
 			batches[id].Add(batch);
+			Program.Save(file, kept);
 		}
 	}
 
@@ -53,6 +73,7 @@ public class LogStore
 					session["unregistered"] = false;
 				}
 			}
+			Program.Save(file, kept);
 		}
 	}
 

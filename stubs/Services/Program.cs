@@ -1,4 +1,5 @@
-// Stand-in for the game's servers on the *.example hosts: plain, in memory.
+// Stand-in for the game's servers on the *.example hosts: plain, keeping its stores as JSON files in
+// a data folder (SERVICES_DATA_PATH, default ./services-data).
 // The engine stand-in sends https://<host>/<path> as SERVICES_URL/<host>/<path>, so the first path
 // segment picks the host.
 using System.Text.Json;
@@ -23,12 +24,22 @@ public static class Program
 		Build(string.IsNullOrEmpty(url) ? DefaultUrl : url).Run();
 	}
 
-	/// <summary>Builds the server and maps its routes; the caller starts it.</summary>
-	public static WebApplication Build(string url, string filesFolder = null)
+	/// <summary>
+	/// Builds the server and maps its routes; the caller starts it. The account store is a service
+	/// of the app, for a test that hosts the stand-in.
+	/// </summary>
+	public static WebApplication Build(string url, string filesFolder = null, string dataFolder = null)
 	{
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = new string[0] });
 		builder.WebHost.UseUrls(url.TrimEnd('/'));
 		builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+		string data = dataFolder ?? Environment.GetEnvironmentVariable("SERVICES_DATA_PATH");
+		data = Directory.CreateDirectory(string.IsNullOrEmpty(data) ? "services-data" : data).FullName;
+		Accounts accounts = new Accounts(
+			Environment.GetEnvironmentVariable("SERVICES_USER") ?? "player@example.com",
+			Environment.GetEnvironmentVariable("SERVICES_PASSWORD") ?? "secret",
+			data);
+		builder.Services.AddSingleton(accounts);
 		WebApplication app = builder.Build();
 
 		// The game compares whole status lines such as "HTTP/1.1 201 CREATED", in upper case.
@@ -46,10 +57,7 @@ public static class Program
 			return next(ctx);
 		});
 
-		Accounts accounts = new Accounts(
-			Environment.GetEnvironmentVariable("SERVICES_USER") ?? "player@example.com",
-			Environment.GetEnvironmentVariable("SERVICES_PASSWORD") ?? "secret");
-		LogStore logs = new LogStore();
+		LogStore logs = new LogStore(data);
 		// Default: stubs/Services/cdn from the repo root, or cdn/ when run in stubs/Services
 		// (dotnet run starts a web project in its own folder).
 		string folder = filesFolder ?? Environment.GetEnvironmentVariable("CDN_FOLDER");
@@ -84,6 +92,19 @@ public static class Program
 			case 500: return "INTERNAL SERVER ERROR";
 			default: return null;
 		}
+	}
+
+	static readonly JsonSerializerOptions KeptOptions = new JsonSerializerOptions { IncludeFields = true };
+
+	/// <summary>What a store kept in its file, or a new T when there is no file yet.</summary>
+	public static T Load<T>(string file) where T : new()
+	{
+		return File.Exists(file) ? JsonSerializer.Deserialize<T>(File.ReadAllText(file), KeptOptions) : new T();
+	}
+
+	public static void Save(string file, object kept)
+	{
+		File.WriteAllText(file, JsonSerializer.Serialize(kept, KeptOptions));
 	}
 
 	public static IResult Json(object body, int status = 200)
