@@ -1,11 +1,12 @@
-// Stand-in for the file host (cdn.example): plain, serves files from a folder.
+// Stand-in for the file host (cdn.example): plain, serves files from a folder; when given, the
+// localization XML comes from a folder of its own (the game's src/Resources).
 using Microsoft.AspNetCore.StaticFiles;
 
 namespace Services;
 
 public static class FileHost
 {
-	public static void Map(RouteGroupBuilder cdn, string folder)
+	public static void Map(RouteGroupBuilder cdn, string folder, string localization = null)
 	{
 		string root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 		FileExtensionContentTypeProvider types = new FileExtensionContentTypeProvider();
@@ -16,6 +17,10 @@ public static class FileHost
 			if (!full.StartsWith(root, StringComparison.Ordinal))
 			{
 				return Results.Json(new { error = "outside the file folder" }, statusCode: 400);
+			}
+			if (localization != null && !File.Exists(full) && Path.GetDirectoryName(full) == root + "localization")
+			{
+				full = Path.Combine(localization, Path.GetFileName(full));
 			}
 			if (!File.Exists(full))
 			{

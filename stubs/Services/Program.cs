@@ -59,21 +59,25 @@ public static class Program
 
 		LogStore logs = new LogStore(data);
 		// Default: stubs/Services/cdn from the repo root, or cdn/ when run in stubs/Services
-		// (dotnet run starts a web project in its own folder).
+		// (dotnet run starts a web project in its own folder); its localization XML is the game's
+		// own, in src/Resources.
 		string folder = filesFolder ?? Environment.GetEnvironmentVariable("CDN_FOLDER");
+		string localization = null;
 		if (string.IsNullOrEmpty(folder))
 		{
 			folder = Path.Combine(Directory.GetCurrentDirectory(), "stubs", "Services", "cdn");
+			localization = Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources");
 			if (!Directory.Exists(folder) && Directory.Exists("cdn"))
 			{
 				folder = Path.GetFullPath("cdn");
+				localization = Path.GetFullPath(Path.Combine("..", "..", "src", "Resources"));
 			}
 		}
 
 		AccountApi.Map(app.MapGroup("/api.service.example"), accounts, logs);
 		AccountPages.Map(app.MapGroup("/account.gameportal.example"), accounts);
 		LogCollector.Map(app.MapGroup("/log.service.example"), logs);
-		FileHost.Map(app.MapGroup("/cdn.example"), folder);
+		FileHost.Map(app.MapGroup("/cdn.example"), folder, localization);
 		return app;
 	}
 
