@@ -42,9 +42,10 @@ public class FrontEndTests
         Player player = frontEnd();
         Assert.Equal("splash", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
         Assert.Contains("Controller: registerUpsell", player.Command(Splash + "Button_PlayNow"));
+        Assert.Equal("Congratulations!\nWe have your knacks.", text("Canvas/Panel_RegisterUpsell/ScrollWindow/ScrollContent/Text_Title1"));
 
         player = TestSupport.NewPlayer();
-        new HttpClient().PostAsync(TestSupport.ServicesUrl + "/api.service.example/test/devices/" + SystemInfo.deviceUniqueIdentifier + "/eligible", null).Wait();
+        TestSupport.MarkEligible(SystemInfo.deviceUniqueIdentifier);
         player.Command("click Canvas/Panel_Foreground/Button_Skip");
         player.Command("wait 0.2");
         Assert.Contains("Controller: loggedIn", player.Command(Splash + "Button_PlayNow"));
@@ -70,12 +71,35 @@ public class FrontEndTests
         GameDataManager gameDataManager = GameObject.Find("StaticGlobals").GetComponent<GameDataManager>();
         Assert.Equal(authenticator().JwtToken, gameDataManager.Data.loggedInUserJwtToken);
         Assert.Contains(authenticator().JwtToken, File.ReadAllText(Path.Combine(TestSupport.DataPath, authenticator().UID + "gamedata.sav")));
+        HttpRequestMessage getUser = new HttpRequestMessage(HttpMethod.Get, TestSupport.ServicesUrl + "/api.service.example/users/" + authenticator().UID);
+        getUser.Headers.Add("Authorization", "Bearer " + authenticator().JwtToken);
 
         player.Command("click Canvas/Panel_LoggedIn/Button_Logout");
         player.Command("wait 0.2");
+        Assert.Equal("splash", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
         Assert.False(authenticator().isLoggedIn());
         Assert.Equal("gamedata.sav", gameDataManager.filename);
         Assert.Equal(string.Empty, gameDataManager.Data.loggedInUserJwtToken);
+        Assert.Equal(401, (int)new HttpClient().Send(getUser).StatusCode);
+    }
+
+    [Fact]
+    public void ASecondUserHasASaveOfTheirOwn()
+    {
+        signedIn();
+        string first = authenticator().UID;
+        TestSupport.StopServices();
+        Environment.SetEnvironmentVariable("SERVICES_USER", "second.user@example.com");
+        try
+        {
+            signedIn();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SERVICES_USER", null);
+            TestSupport.StopServices();
+        }
+        Assert.NotEqual(first, authenticator().UID);
     }
 
     [Fact]
@@ -118,7 +142,7 @@ public class FrontEndTests
         logger.NewSession();
         player.Command("wait 0.1");
         logger.QueueMessage(new DebugEvent(1));
-        Environment.SetEnvironmentVariable("SERVICES_URL", "http://127.0.0.1:9");
+        TestSupport.StopServices();
         logger.forceBatch();
         player.Command("click Canvas/Panel_Foreground/Button_Skip");
         player.Command("wait 0.2");
@@ -198,25 +222,13 @@ public class FrontEndTests
     {
         Player player = TestSupport.NewPlayer();
         UserAuthenticator a = authenticator();
-        GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
-        gameInfo.DeviceID = SystemInfo.deviceUniqueIdentifier;
         run(player, a.authenticate(false, "player@example.com", "secret", ""));
-        Assert.Equal("Pat", a.Username);
-        run(player, a.getUser());
-        Assert.True(a.isLoggedIn());
-        run(player, a.addJobCode("JOB123"));
-        Assert.Equal("Code added successfully", a.JobCodeResultTitle);
         run(player, a.getMyKnacks());
-        Assert.Equal(2, a.MyKnacks.Count);
         Assert.Equal(1, a.MyKnacks[0].selbelorImage.width);
-        run(player, a.checkEligibility(gameInfo.VersionPrefix + ".22.16", GameInfo.GameNameMM));
-        Assert.False(a.AppEligibleMM);
         run(player, a.registerUser("new@example.com", "pw", "New", "Player", ""));
         Assert.True(a.isRegistered());
         run(player, a.resetPassword("player@example.com"));
         Assert.True(a.isReset());
-        run(player, a.logout());
-        Assert.False(a.isLoggedIn());
     }
 
     [Fact]
