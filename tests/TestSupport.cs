@@ -62,7 +62,8 @@ public static class TestSupport
     public static readonly string CdnPath = Directory.CreateTempSubdirectory().FullName;
 
     /// <summary>
-    /// The game's static events outlive the objects of the player before; they start empty.
+    /// Each player runs on a device of its own. The game's static events outlive the objects of
+    /// the player before; they start empty.
     /// </summary>
     public static Player NewPlayer(string build = "all")
     {
@@ -86,6 +87,7 @@ public static class TestSupport
             Directory.CreateDirectory(folder);
         }
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+        Environment.SetEnvironmentVariable("DEVICE_ID", Guid.NewGuid().ToString("N"));
         return new Player(build);
     }
 
@@ -99,7 +101,7 @@ public static class TestSupport
         Player player = NewPlayer(build);
         if (!signIn)
         {
-            http.PostAsync(ServicesUrl + "/api.service.example/test/devices/" + SystemInfo.deviceUniqueIdentifier + "/eligible", null).Wait();
+            MarkEligible(SystemInfo.deviceUniqueIdentifier);
         }
         player.Command("click Canvas/Panel_Foreground/Button_Skip");
         player.Command("wait 0.2");
