@@ -9,24 +9,25 @@ public class MMTests
 {
     private const string Jensen = "Canvas/JensenMinigame/";
 
-    // What the front end's MM button does, then the first level (as "RotateToHorizontal" loads it).
-    private static Player startMM()
+    // Levels of LevelController_MM's table, by their index in the level list that GameInfo holds.
+    private const int AllElbows = 9, SetShift = 5, BasicMemory = 10, TimedIntro = 39, TimedNine = 41, LinkedHowTo = 16;
+
+    // MM from the front end (signed in, or the trial's unregistered run), in its first level; the
+    // game's level list is then GameInfo's: the first level and the given ones.
+    private static Player startMM(bool signIn, params int[] later)
     {
-        Player player = TestSupport.NewPlayer("mm");
-        TestSupport.ChooseGame(GameInfo.GAME_MM, "mm");
-        GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
-        Application.LoadLevel(LevelController_MM.GetFirstLevelSceneName());
-        // The level list is built once a run of the program, when it gives its size to the run's
-        // only GameInfo; each test has a new GameInfo.
-        gameInfo.LevelListSize = LevelController_MM.GetLevelList().Count;
-        player.Command("wait 0.1");
+        Player player = TestSupport.PlayGame("mm", signIn);
+        List<int> list = new List<int> { 0 };
+        list.AddRange(later);
+        GameObject.Find("StaticGlobals").GetComponent<GameInfo>().LevelList = list;
+        LevelController_MM.Reinitialize();
         return player;
     }
 
-    // Loads a level as the scene before it would, and waits for its tiles to come in.
-    private static void load(Player player, string level)
+    // Goes on to the list's next level as a level's end does, and waits for its tiles to come in.
+    private static void next(Player player)
     {
-        Application.LoadLevel(level);
+        LevelController_MM.GoToNextLevel(Application.loadedLevelName);
         player.Command("wait 1.5");
     }
 
@@ -80,7 +81,7 @@ public class MMTests
     [Fact]
     public void APathWinsTheLevelAndTheLastLevelEndsTheRun()
     {
-        Player player = startMM();
+        Player player = startMM(true, AllElbows);
         Assert.Equal("Level_Intro_HowTo", Application.loadedLevelName);
         player.Command("wait 1.5");
         int turns = tile("1_1").Rotations;
@@ -96,7 +97,7 @@ public class MMTests
         player.Command("wait 2.5");
         Assert.Equal("Level_Intro_AllElbows", Application.loadedLevelName);
 
-        load(player, "Level_Linked_Difficult_A");
+        player.Command("wait 1.5");
         solve(player);
         Assert.Contains("game saved. MM status: True", player.Command("wait 4.5"));
         GameInfo gameInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
@@ -104,13 +105,13 @@ public class MMTests
         Assert.Equal("Common_FrontEnd", gameInfo.TransitionToScene);
         Assert.True(gameInfo.CompletedGameMM);
         Assert.Equal(0, gameInfo.LevelCount);
-        Assert.Contains("<completedGameMM>true</completedGameMM>", File.ReadAllText(Path.Combine(TestSupport.DataPath, "gamedata.sav")));
+        Assert.Contains("<completedGameMM>true</completedGameMM>", File.ReadAllText(Path.Combine(TestSupport.DataPath, GameObject.Find("StaticGlobals").GetComponent<GameDataManager>().filename)));
     }
 
     [Fact]
     public void TheSkipPopupSkipsOrStaysAndTheHintTurnsPartOfThePath()
     {
-        Player player = startMM();
+        Player player = startMM(true, AllElbows);
         Assert.Null(GameObject.Find("Canvas/SkipPopupPanel"));
         player.Command("wait 180");
         Assert.Contains("Canvas/SkipPopupPanel/SkipPopup", player.Command("show"));
@@ -148,8 +149,8 @@ public class MMTests
     [Fact]
     public void MemoryPairsTimedBlockersAndHiddenTilesFreeTheirTiles()
     {
-        Player player = startMM();
-        load(player, "Level_Intro_BasicMemory");
+        Player player = startMM(true, BasicMemory, TimedIntro);
+        next(player);
         Assert.True(tile("1_0").Frozen && tile("2_1").Frozen && tile("0_2").Frozen && tile("1_2").Frozen);
         int turns = tile("1_0").Rotations;
         player.Command("tap Tile_1_0");
@@ -170,7 +171,7 @@ public class MMTests
         player.Command("wait 1");
         Assert.False(tile("0_2").Frozen || tile("1_2").Frozen);
 
-        load(player, "Level_Timed_Intro");
+        next(player);
         Assert.NotNull(tile("2_0").GetComponentInChildren<HiddenBlocker>());
         player.Command("tap Tile_1_0");
         player.Command("tap Tile_2_1");
@@ -188,8 +189,8 @@ public class MMTests
     [Fact]
     public void AFrozenTileOpensTheJensenMinigameAndARightAnswerUnfreezesIt()
     {
-        Player player = startMM();
-        load(player, "Level_SetShift_Normal_Square_A");
+        Player player = startMM(true, SetShift);
+        next(player);
         Assert.True(tile("2_1").Frozen);
         player.Command("tap Tile_2_1");
         player.Command("wait 1.1");
@@ -240,7 +241,7 @@ public class MMTests
     [Fact]
     public void EveryTapAndTheLevelsStartAndEndReachTheLogHost()
     {
-        Player player = startMM();
+        Player player = startMM(true);
         player.Command("wait 1.5");
         int taps = solve(player);
         player.Command("wait 4.5");
@@ -256,7 +257,7 @@ public class MMTests
     [Fact]
     public void TilesTurnClockwiseAndAMirrorSwapsQuarterTurns()
     {
-        Player player = startMM();
+        Player player = startMM(true);
         // Unturned tiles read 0 turns when the level starts (and are logged so).
         Assert.DoesNotContain(",4,", GameController_MM.Instance.TileGrid.GetGridAsString());
         player.Command("wait 1.5");
@@ -279,7 +280,7 @@ public class MMTests
     [Fact]
     public void APathNeedsEveryTwoTilesOpenTowardEachOther()
     {
-        Player player = startMM();
+        Player player = startMM(true);
         player.Command("wait 1.5");
         GameController_MM game = GameController_MM.Instance;
         Dictionary<string, int> turns = solution();
@@ -308,8 +309,8 @@ public class MMTests
     [Fact]
     public void ALinkedTileTurnsItsGroupOnlyOnThePlayersTurn()
     {
-        Player player = startMM();
-        load(player, "Level_Linked_HowTo");
+        Player player = startMM(true, LinkedHowTo);
+        next(player);
         int first = tile("1_0").Rotations;
         int second = tile("2_1").Rotations;
         player.Command("tap Tile_2_1");
@@ -329,8 +330,8 @@ public class MMTests
     [Fact]
     public void TheSkipButtonWaitsForItsTimeAndACountdownLeftBehindBlocksNothing()
     {
-        Player player = startMM();
-        load(player, "Level_Timed_Intro");
+        Player player = startMM(true, TimedIntro, TimedNine);
+        next(player);
         player.Command("click Canvas/SkipTimerButton");
         player.Command("wait 3.5");
         Assert.Equal("Level_Timed_Intro", Application.loadedLevelName);
@@ -349,14 +350,13 @@ public class MMTests
     [Fact]
     public void AnUnregisteredRunEndsWithoutSavingTheCompletion()
     {
-        Player player = startMM();
-        GameObject.Find("StaticGlobals").GetComponent<UserAuthenticator>().UnregisteredSession = true;
-        load(player, "Level_Linked_Difficult_A");
+        Player player = startMM(false);
+        player.Command("wait 1.5");
         solve(player);
         Assert.DoesNotContain("game saved", player.Command("wait 4.5"));
         Assert.Equal("RotateToVertical", Application.loadedLevelName);
         Assert.True(GameObject.Find("StaticGlobals").GetComponent<GameInfo>().CompletedGameMM);
-        string save = Path.Combine(TestSupport.DataPath, "gamedata.sav");
+        string save = Path.Combine(TestSupport.DataPath, GameObject.Find("StaticGlobals").GetComponent<GameDataManager>().filename);
         Assert.DoesNotContain("<completedGameMM>true", File.Exists(save) ? File.ReadAllText(save) : "");
     }
 }

@@ -10,14 +10,18 @@ public class WWTests
 {
     private const string Panel = "click Canvas/Tutorial_Panel_";
 
-    // The WW build, after the front end's WW button: the game picked, its sound manager made,
-    // optionally a log session, then the scene.
-    private static Player start(string scene, bool session = false)
+    // The tutorial's panels as a user steps through them, from the first to the last.
+    private static readonly string[] Steps = { "1/Button_Next", "1_5/Button", "2/Button", "3/Customer", "4/HappyStation", "wait 2", "5/Dish", "6/Customer", "wait 4", "7/Dish", "8/Sink" };
+
+    // WW from the front end: its first scene, the tutorial, stepped through to its play button.
+    private static Player startGame()
     {
-        Player player = TestSupport.NewPlayer("ww");
-        TestSupport.ChooseGame(GameInfo.GAME_WW, "ww", session);
-        player.Command("wait 0.1");
-        Application.LoadLevel(scene);
+        Player player = TestSupport.PlayGame("ww");
+        foreach (string step in Steps)
+        {
+            player.Command(step.StartsWith("wait") ? step : Panel + step);
+        }
+        player.Command(Panel + "9/Button_Play");
         player.Command("wait 0.1");
         return player;
     }
@@ -53,7 +57,7 @@ public class WWTests
     [Fact]
     public void ALevelRevealsItsStationAndCustomersAreServedWashedUpOrWalkOut()
     {
-        Player player = start("Game");
+        Player player = startGame();
         Assert.True(controller().IsInState("reveal"));
         Assert.True(GameObject.Find("Stations/Fearful").GetComponent<Station>().IsInState("ready"));
         Assert.True(GameObject.Find("Stations/Disgusted").GetComponent<Station>().IsInState("closed"));
@@ -106,7 +110,7 @@ public class WWTests
     [Fact]
     public void TheTimerEndsEachLevelAndTheLastSavesTheCompletionAndGoesBackToTheFrontEnd()
     {
-        Player player = start("Game");
+        Player player = startGame();
         foreach (string level in new[] { "1", "2", "3" })
         {
             Assert.Equal(level, controller().CurrentLevel.name);
@@ -124,7 +128,7 @@ public class WWTests
         Assert.Equal("RotateToVertical", Application.loadedLevelName);
         Assert.Equal("Common_FrontEnd", gameInfo.TransitionToScene);
         Assert.True(gameInfo.CompletedGameWW);
-        Assert.Contains("<completedGameWW>true</completedGameWW>", File.ReadAllText(Path.Combine(TestSupport.DataPath, "gamedata.sav")));
+        Assert.Contains("<completedGameWW>true</completedGameWW>", File.ReadAllText(Path.Combine(TestSupport.DataPath, globals.GetComponent<GameDataManager>().filename)));
         Assert.Equal("1", globals.GetComponent<LevelManager>().getCurrentLevel().name);
         player.Command("wait 1.1");
         Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
@@ -133,14 +137,13 @@ public class WWTests
     [Fact]
     public void TheTutorialShowsEveryPanelInOrderRestartsAndPlaysTheGame()
     {
-        Player player = start("Tutorial");
-        string[] steps = { "1/Button_Next", "1_5/Button", "2/Button", "3/Customer", "4/HappyStation", "wait 2", "5/Dish", "6/Customer", "wait 4", "7/Dish", "8/Sink" };
+        Player player = TestSupport.PlayGame("ww");
         string[] panels = { "1_5", "2", "3", "4", "4_5", "5", "6", "6_5", "7", "8", "9" };
         for (int run = 0; run < 2; run++)
         {
-            for (int i = 0; i < steps.Length; i++)
+            for (int i = 0; i < Steps.Length; i++)
             {
-                string shown = player.Command(steps[i].StartsWith("wait") ? steps[i] : Panel + steps[i]);
+                string shown = player.Command(Steps[i].StartsWith("wait") ? Steps[i] : Panel + Steps[i]);
                 Assert.Contains("Controller_Tutorial: tutorial" + panels[i], shown);
                 Assert.Single(GameObject.Find("Canvas").transform.Cast<Transform>(), t => t.gameObject.activeSelf);
                 Assert.NotNull(GameObject.Find("Canvas/Tutorial_Panel_" + panels[i]));
@@ -159,7 +162,7 @@ public class WWTests
     [Fact]
     public void TheLevelsEventsReachTheLogCollectionHost()
     {
-        Player player = start("Game", true);
+        Player player = startGame();
         player.Command("tap StationReveal(Clone)");
         Customer customer = takeOrder(player);
         player.Command("tap Stations/All");
@@ -176,11 +179,11 @@ public class WWTests
             messages.AddRange(batch.Cast<Hashtable>());
         }
         List<string> types = messages.ConvertAll(m => (string)m["messageType"]);
-        Assert.Equal("1", messages.Find(m => (string)m["messageType"] == "LevelEvent_StartLevel")["levelName"]);
+        Assert.Equal("1", messages.FindLast(m => (string)m["messageType"] == "LevelEvent_StartLevel")["levelName"]);
         string[] expected = { "LevelEvent_StartLevel", "CustomerEvent_CustomerArrives", "CustomerEvent_CustomerTouched",
             "CustomerEvent_CustomerEmotionDisplayed", "LevelEvent_EmotionChosen", "LevelEvent_MakeDishBegin",
             "CustomerEvent_CustomerDishSelected", "LevelEvent_MakeDishEnd", "LevelEvent_DishTouched", "LevelEvent_PickedUpFullDish", "CustomerEvent_CustomerFailed", "LevelEvent_LevelEnd" };
-        int at = 0;
+        int at = types.LastIndexOf("LevelEvent_StartLevel");
         foreach (string type in expected)
         {
             at = types.IndexOf(type, at);
@@ -192,7 +195,7 @@ public class WWTests
     [Fact]
     public void AStationScoresTheOrderByTheEmotionScoresTier()
     {
-        Player player = start("Game");
+        Player player = startGame();
         player.Command("tap StationReveal(Clone)");
         Level.PointValues points = controller().CurrentLevel.pointValues;
         float[] expected = { points.wrongDishBonus, points.okDishBonus, points.goodDishBonus, points.greatDishBonus, 0f };
@@ -209,7 +212,7 @@ public class WWTests
     [Fact]
     public void TheWaiterCarriesAReadyDishAloneOrAStackOfEmptyOnes()
     {
-        Player player = start("Game");
+        Player player = startGame();
         Dish prefab = GameObject.Find("Stations/Happy").GetComponent<Station>().dishPrefab;
         Dish empty = Object.Instantiate(prefab), otherEmpty = Object.Instantiate(prefab), ready = Object.Instantiate(prefab);
         player.Command("wait 0.1");
