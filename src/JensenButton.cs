@@ -45,6 +45,7 @@ public class JensenButton : MonoBehaviour {
 	}
 
 	public void Reset() {
+		Correct = false;
 		ButtonLabel.gameObject.SetActive(false);
 		ButtonImage.gameObject.SetActive(false);
 	}

@@ -203,8 +203,12 @@ public class MMTests
         player.Command("wait 0.6");
         Assert.Equal("Vowel!", GameObject.Find(Jensen + "InstructionBubble/InstructionPrompt").GetComponent<Text>().text);
 
-        // A wrong answer, then running out of time, each start the round again.
+        // A wrong answer, then running out of time, each start the round again; the blank button
+        // where the vowel stood is no answer.
+        string vowel = answer(true);
         player.Command("click " + Jensen + answer(false));
+        player.Command("click " + Jensen + vowel);
+        Assert.Null(GameObject.Find(Jensen + "CorrectText"));
         Assert.NotNull(GameObject.Find(Jensen + "JensenInstructions"));
         Assert.True(GameObject.Find(Jensen + "HomeButton").GetComponent<Button>().interactable);
         player.Command("hold " + Jensen + "HomeButton 2.2");
