@@ -176,24 +176,6 @@ public class FrontEndTests
     }
 
     [Fact]
-    public void AFinishedGameComesBackThroughTheRotateScene()
-    {
-        Player player = signedIn();
-        GameObject.Find("StaticGlobals").GetComponent<GameInfo>().TransitionToScene = "Common_FrontEnd";
-        Application.LoadLevel("RotateToVertical");
-        player.Command("wait 1.2");
-        Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
-        Assert.Equal("endGame", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
-        Assert.Contains("Controller: loggedIn", player.Command("click Canvas/Panel_EndGame/Button_Cancel"));
-
-        authenticator().prepUnregisteredUser();
-        GameObject.Find("StaticGlobals").GetComponent<GameInfo>().TransitionToScene = "Common_FrontEnd";
-        Application.LoadLevel("RotateToVertical");
-        player.Command("wait 1.2");
-        Assert.Equal("registerUpsell", UnityEngine.Object.FindObjectOfType<Controller_CommonFrontEnd>().GetCurrentStateName());
-    }
-
-    [Fact]
     public void ATapOnTheTitleStartsTheFrontEnd()
     {
         Player player = TestSupport.NewPlayer();

@@ -106,6 +106,9 @@ public class MMTests
         Assert.True(gameInfo.CompletedGameMM);
         Assert.Equal(0, gameInfo.LevelCount);
         Assert.Contains("<completedGameMM>true</completedGameMM>", File.ReadAllText(Path.Combine(TestSupport.DataPath, GameObject.Find("StaticGlobals").GetComponent<GameDataManager>().filename)));
+        // The rotate scene hands back to the front end's end-game screen.
+        Assert.Contains("Controller: endGame", player.Command("wait 1.2"));
+        Assert.Contains("Controller: loggedIn", player.Command("click Canvas/Panel_EndGame/Button_Cancel"));
     }
 
     [Fact]
@@ -362,5 +365,6 @@ public class MMTests
         Assert.True(GameObject.Find("StaticGlobals").GetComponent<GameInfo>().CompletedGameMM);
         string save = Path.Combine(TestSupport.DataPath, GameObject.Find("StaticGlobals").GetComponent<GameDataManager>().filename);
         Assert.DoesNotContain("<completedGameMM>true", File.Exists(save) ? File.ReadAllText(save) : "");
+        Assert.Contains("Controller: registerUpsell", player.Command("wait 1.2"));
     }
 }
