@@ -81,6 +81,14 @@ public static class BBKit
         return lc;
     }
 
+    // The scores that earn a level's first, second and third star.
+    public static void Stars(LevelController lc, int one, int two, int three)
+    {
+        lc.star1Score = one;
+        lc.star2Score = two;
+        lc.star3Score = three;
+    }
+
     // A straight track along the ground from x0 to x1.
     public static SegmentedTrackData Track(string name, float x0, float x1)
     {

@@ -1,7 +1,9 @@
 // BB's level scenes: the first level "Tutorial_Flick_Flowers", one plain level of each level
 // controller kind, a second defense level with the player's own units and plantoids, and one level
 // each for the grabber and the slingshot. Each holds the level frame (BBKit.Level), a launcher and
-// its level's objects.
+// its level's objects, the next level of the level select's maps (none after the last, so that
+// Continue returns to the front end) and the scores of its stars: a level scores 10 a flower, 5 a
+// beaten unit, 1 to 4 a thrown balloon and up to 10 for its time.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +13,7 @@ public static class BBLevels
     public static void TutorialFlickFlowers()
     {
         LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(1, "000_01_MainMenu");
+        BBKit.Stars(lc, 20, 25, 30);
         lc.visibleName = "Tutorial_Flick_Flowers";
         lc.countdownTime = 90f;
         BBKit.Launcher();
@@ -22,7 +25,8 @@ public static class BBLevels
     // the level is won when every wave is spawned and beaten, lost when the gates fall.
     public static void Defense()
     {
-        LevelController_Defense lc = BBKit.Level<LevelController_Defense>(2, "000_01_MainMenu");
+        LevelController_Defense lc = BBKit.Level<LevelController_Defense>(2, "BB_FirePrince_01");
+        BBKit.Stars(lc, 20, 25, 30);
         lc.castleGatesObjectName = "CastleGates";
         lc.spawnerObjectName = "Spawners";
         BBKit.Launcher();
@@ -63,14 +67,15 @@ public static class BBLevels
         BBKit.Sprite(go);
         go.AddComponent<AnimController_FirePrince>();
 
-        BBKit.Level<LevelController_FirePrince>(3, "000_01_MainMenu");
+        BBKit.Stars(BBKit.Level<LevelController_FirePrince>(3, "BB_Defense_02"), 12, 16, 20);
         BBKit.Launcher();
     }
 
     // Leaky bucket: fill the leaking buckets before the clock runs out.
     public static void LeakyBucket()
     {
-        LevelController_LeakyBucket lc = BBKit.Level<LevelController_LeakyBucket>(4, "000_01_MainMenu");
+        LevelController_LeakyBucket lc = BBKit.Level<LevelController_LeakyBucket>(4, "BB_Defense_01");
+        BBKit.Stars(lc, 12, 16, 20);
         lc.countdownTime = 60f;
         BBKit.Launcher();
         Transform layer = GameObject.Find("100_GameplayLayer").transform;
@@ -97,7 +102,8 @@ public static class BBLevels
     // Flowers: two flowers to water, and a campfire whose fire spreads to the flower beside it.
     public static void Flowers()
     {
-        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(5, "000_01_MainMenu");
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(5, "BB_LeakyBucket_01");
+        BBKit.Stars(lc, 30, 35, 40);
         lc.countdownTime = 60f;
         BBKit.Launcher(true);
         Transform layer = GameObject.Find("100_GameplayLayer").transform;
@@ -116,7 +122,8 @@ public static class BBLevels
     // waves, the second sent once a fighter of the first has died.
     public static void Defense02()
     {
-        LevelController_Defense lc = BBKit.Level<LevelController_Defense>(8, "000_01_MainMenu");
+        LevelController_Defense lc = BBKit.Level<LevelController_Defense>(8, "BB_Grabber_01");
+        BBKit.Stars(lc, 20, 25, 30);
         lc.castleGatesObjectName = "CastleGates";
         lc.spawnerObjectName = "Spawners";
         BBKit.Launcher();
@@ -231,7 +238,8 @@ public static class BBLevels
     // go, the grabber throws it along the drag, and the camera follows it.
     public static void Grabber()
     {
-        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(6, "000_01_MainMenu");
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(6, "BB_Slingshot_01");
+        BBKit.Stars(lc, 10, 15, 19);
         lc.countdownTime = 60f;
         GameObject layer = GameObject.Find("100_GameplayLayer");
         BBLayer bbLayer = layer.AddComponent<BBLayer>();
@@ -255,7 +263,8 @@ public static class BBLevels
     // Flowers, with a slingshot: the balloon is pulled back from its rest point and let go.
     public static void Slingshot()
     {
-        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(7, "000_01_MainMenu");
+        LevelController_Flowers lc = BBKit.Level<LevelController_Flowers>(7);
+        BBKit.Stars(lc, 10, 15, 19);
         lc.countdownTime = 60f;
         GameObject layer = GameObject.Find("100_GameplayLayer");
         BBLayer bbLayer = layer.AddComponent<BBLayer>();

@@ -3,9 +3,9 @@
 // info panel and the main menu screen) and the "Menu" backdrop it adds; the level select
 // "000_02_LevelSelect" and "SandyBeaches" (where MenuScript goes; the same scene): the maps with
 // their level units, the level window prefab, and the units LevelSelectController loads at once;
-// "000_05_Credits" (the front end's credits screen). AddToLevel puts into a level scene the intro
-// cutscene, the pause window, the level-end boards and the track camera; "BB_LevelEnd" is a small
-// level of this file's own that holds them, "BB_Cameras" one with the free camera and the
+// "000_05_Credits" (the front end's credits screen). AddToLevel puts into a level scene the pause
+// window, the level-end boards and, with the track camera, the intro cutscene; "BB_LevelEnd" is a
+// small level of this file's own that holds them, "BB_Cameras" one with the free camera and the
 // prototype balloon thrower with its target camera.
 using System.Collections.Generic;
 using UnityEngine;
@@ -95,10 +95,11 @@ public static class BBMenus
         select.AddComponent<InputListener>();
         select.AddComponent<LevelSelectMapManager>().levelSelectWindowTemplate = LevelSelectWindowPrefab();
         select.AddComponent<Controller_LevelSelect>();
+        // The maps' units in the order of play; each level's nextLevel is the unit after it.
         string[][] maps =
         {
             new[] { "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Defense_01" },
-            new[] { "BB_FirePrince_01" },
+            new[] { "BB_FirePrince_01", "BB_Defense_02", "BB_Grabber_01", "BB_Slingshot_01" },
         };
         for (int m = 0; m < maps.Length; m++)
         {
@@ -109,7 +110,7 @@ public static class BBMenus
             map.AddComponent<BoxCollider>().size = new Vector3(26f, 20f, 1f);
             for (int i = 0; i < maps[m].Length; i++)
             {
-                LevelUnit(maps[m][i], map.transform, -6f + 6f * i, 0f);
+                LevelUnit(maps[m][i], map.transform, 6f * i - 3f * (maps[m].Length - 1), 0f);
             }
         }
 
@@ -255,8 +256,9 @@ public static class BBMenus
         lc.outroDelay = 1f;
     }
 
-    // What a BB level holds besides its play; the tutorial level also gets a tutorial panel in its
-    // intro and the finger hint over its pump.
+    // What a BB level holds besides its play. The intro cutscene runs the track camera, so only a
+    // level with one gets it; the tutorial level also gets a tutorial panel in its intro and the
+    // finger hint over its pump.
     public static void AddToLevel(bool trackCamera = true)
     {
         Add(Application.loadedLevelName.StartsWith("Tutorial"), trackCamera);
@@ -289,8 +291,8 @@ public static class BBMenus
         if (trackCamera)
         {
             TrackCamera();
+            IntroDirector(lc, gui, tutorial);
         }
-        IntroDirector(lc, gui, tutorial);
 
         GameObject pump = GameObject.Find("StagedPump");
         if (tutorial && pump != null)

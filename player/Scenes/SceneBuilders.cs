@@ -81,7 +81,7 @@ public static class SceneBuilders
     };
 
     // A BB level: its play, then what every level holds besides; the grabber's and the
-    // slingshot's levels steer their camera themselves.
+    // slingshot's levels steer their camera themselves, without the track camera and its intro.
     private static Action BBLevel(Action build, bool trackCamera = true)
     {
         return () =>
