@@ -18,7 +18,7 @@ public static class Builds
     {
         "Tutorial_Flick_Flowers", "000_01_MainMenu", "000_02_LevelSelect", "000_05_Credits", "Menu", "SandyBeaches",
         "BB_Defense_01", "BB_FirePrince_01", "BB_Flowers_01", "BB_LeakyBucket_01", "BB_Survival_01",
-        "000_00_Intro", "BB_LevelEnd", "BB_Cameras",
+        "000_00_Intro", "BB_Cameras",
         "DradetixTest", "TouchTest", "CFX_Demo",
         "BB_Defense_02", "BB_Grabber_01", "BB_Slingshot_01"
     };

@@ -1,37 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class BBMenusTests
 {
     private const string Continue = "click GUICamera/LevelCompleteRollout/Canvas/Panel_LevelComplete/Button_Continue";
     private const string Board = "LevelComplete(Clone)/Chalkboards/LevelEndChalkboard/";
-
-    // What the front end's BB button does (after signing in, if asked), then the scene (as the
-    // scene before it would load it).
-    private static Player startBB(string scene, bool signIn = false)
-    {
-        Player player = TestSupport.NewPlayer("bb");
-        // The level texts go to the UI Texts until a Latin-script language is picked.
-        Localizer.latinLanguage = false;
-        if (signIn)
-        {
-            player.Command("click Canvas/Panel_Foreground/Button_Skip");
-            player.Command("wait 0.2");
-            Assert.Contains("Controller: loggedIn", player.Command("click Canvas/Panel_Splash/ScrollWindow/Button_Login") + player.Command("wait 0.2"));
-        }
-        TestSupport.ChooseGame(GameInfo.GAME_BB, "bb");
-        if (signIn)
-        {
-            // The signed-in front end of a BB-only build starts the chosen game itself.
-            Assert.Contains("scene: GameTips", player.Command("wait 0.1"));
-        }
-        Application.LoadLevel(scene);
-        player.Command("wait 0.1");
-        return player;
-    }
 
     private static GameData data()
     {
@@ -54,10 +29,10 @@ public class BBMenusTests
         return Object.FindObjectOfType<LevelController>();
     }
 
-    // The level "BB_LevelEnd" through its intro (the tutorial panel closed by a tap) into play.
-    private static Player playing()
+    // BB's first level, the tutorial, through its intro (the tutorial panel closed by a tap) into
+    // play.
+    private static Player playing(Player player)
     {
-        Player player = startBB("BB_LevelEnd");
         player.Command("wait 4.5");
         player.Command("tap 500 300");
         player.Command("wait 0.2");
@@ -68,7 +43,7 @@ public class BBMenusTests
     [Fact]
     public void SplashMainMenuAndLevelSelectLeadToALevel()
     {
-        Player player = startBB("000_00_Intro");
+        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
         Assert.Contains("scene: 000_01_MainMenu", player.Command("tap 500 400") + player.Command("wait 1"));
         Assert.Null(GameObject.Find("BlackBG"));
         Assert.NotNull(GameObject.Find("MenuBackdrop"));
@@ -77,9 +52,16 @@ public class BBMenusTests
         player.Command("tap 500 400");
         Assert.Contains("scene: SandyBeaches", player.Command("click MainMenu/MainMenuScreen/Panel_MainMenu/Button_Play") + player.Command("wait 2"));
 
+        // An unplayed level's window; a swipe to the next map closes it.
+        player.Command("tap Unit_BB_LeakyBucket_01");
+        Assert.Equal("", mesh("LevelSelectWindow(Clone)/BestTimeText"));
+        Assert.Equal("0", mesh("LevelSelectWindow(Clone)/ScoreText"));
+        Assert.False(find<Renderer>("LevelSelectWindow(Clone)/Star1").enabled);
         player.Command("down 800 600");
         player.Command("move 200 600");
         player.Command("up 200 600");
+        player.Command("wait 0.1");
+        Assert.Null(Object.FindObjectOfType<LevelSelectWindow>());
         player.Command("wait 1");
         Assert.Equal(30f, Camera.main.transform.position.x, 2);
         player.Command("down 200 600");
@@ -108,12 +90,15 @@ public class BBMenusTests
         player.Command("tap PlayButton");
         player.Command("wait 0.1");
         Assert.Equal("BB_Flowers_01", Application.loadedLevelName);
+        // Its intro shows the level's subobjective.
+        player.Command("wait 2.8");
+        Assert.Equal("Put out the campfire", mesh("GUICamera/SubobjectiveText/Title"));
     }
 
     [Fact]
     public void TheSplashLeavesAfterTenSecondsWithoutATap()
     {
-        Player player = startBB("000_00_Intro");
+        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
         Assert.DoesNotContain("scene:", player.Command("wait 9.7"));
         Assert.Contains("scene: 000_01_MainMenu", player.Command("wait 0.5"));
     }
@@ -121,10 +106,10 @@ public class BBMenusTests
     [Fact]
     public void TheIntroRunsItsEventsInOrderAndHandsBackControl()
     {
-        Player player = startBB("BB_LevelEnd");
+        Player player = TestSupport.PlayGame("bb");
         List<string> started = new List<string>();
         Object.FindObjectOfType<SceneDirector>().NotifyTriggerEvent += e => started.Add(e.name);
-        Text overlay = find<Text>("Canvas/GlobalTextOverlay_UI");
+        tk2dTextMesh overlay = find<tk2dTextMesh>("GUICamera/GlobalTextOverlay");
         overlay.text = "level";
         Controller_CameraTrack track = Camera.main.GetComponent<Controller_CameraTrack>();
         player.Command("wait 1.1");
@@ -135,7 +120,6 @@ public class BBMenusTests
         player.Command("wait 1.5");
         Assert.Equal("level", overlay.text);
         Assert.Equal(0f, track.Alpha, 2);
-        Assert.Equal("Burst no balloon", mesh("GUICamera/SubobjectiveText/Description"));
         player.Command("wait 1.5");
         Assert.Equal("intro", level().GetCurrentStateName());
         player.Command("tap 500 300");
@@ -152,7 +136,7 @@ public class BBMenusTests
     [Fact]
     public void TheTutorialPanelAndTheFingerHintShowAndComplete()
     {
-        Player player = startBB("BB_LevelEnd");
+        Player player = TestSupport.PlayGame("bb");
         player.Command("wait 4.2");
         Assert.Contains("GUICamera/TutorialPanel/Panel_Tutorial", player.Command("show"));
         player.Command("tap 500 300");
@@ -171,7 +155,7 @@ public class BBMenusTests
     [Fact]
     public void ThePauseWindowPausesContinuesRestartsAndExits()
     {
-        Player player = playing();
+        Player player = playing(TestSupport.PlayGame("bb"));
         Assert.Contains("LevelController: paused", player.Command("tap PauseButton") + player.Command("wait 0.6"));
         Assert.Equal(204f, GameObject.Find("PauseWindow").transform.position.y, 2);
         Assert.Contains("LevelController: gameplay", player.Command("tap ContinueButton") + player.Command("wait 0.6"));
@@ -190,21 +174,16 @@ public class BBMenusTests
         Assert.Contains("scene: 000_02_LevelSelect", player.Command("tap ExitButton") + player.Command("wait 0.2"));
     }
 
+    // A signed-in player's tutorial won with its subobjective: the boards count the score up, fill
+    // the beaker, upload the data and give the hat; Continue goes on to BB's main menu, where a
+    // signed-in player sees no info panel.
     [Fact]
     public void TheLevelEndCountsUpFillsTheBeakerAndContinues()
     {
-        Player player = playing();
-        player.Command("wait 59");
-        Assert.Equal("gameplay", level().GetCurrentStateName());
-        player.Command("wait 3");
-        Assert.False(Object.FindObjectOfType<Controller_LevelComplete>().Victory);
-        Assert.Equal(Localizer.GetText("Fail"), find<Text>(Board + "Canvas/Status_Text").text);
-        Assert.Contains("scene: RotateToVertical", player.Command(Continue));
-        Assert.Contains("scene: Common_FrontEnd", player.Command("wait 1.1"));
-
-        player = playing();
+        Player player = playing(TestSupport.PlayGame("bb"));
         level().AddScore(12, LevelController.ScoreType.UNIT_KILL);
         level().AddScore(9, LevelController.ScoreType.BALLOON);
+        level().SubobjectiveComplete = true;
         player.Command("wait 2");
         level().GotoState("victory");
         List<int> shown = new List<int>();
@@ -216,25 +195,30 @@ public class BBMenusTests
                 shown.Add(int.Parse(mesh(Board + "ScoreBox/ScoreText")));
             }
         }
-        Assert.Equal(Localizer.GetText("Complete"), find<Text>(Board + "Canvas/Status_Text").text);
+        Assert.Equal(Localizer.GetText("Complete"), mesh(Board + "CompleteText"));
         Assert.Equal("0:02", mesh(Board + "Timer/TimeText"));
-        // 12 units, 9 balloons and 9 for the time, counted up one after another.
+        // 12 units, 9 balloons, 10 for the flower still unwatered at the win and 9 for the time,
+        // counted up one after another.
         Assert.Equal(shown.OrderBy(v => v), shown);
         Assert.Contains(shown, v => v > 0 && v < 12);
-        Assert.Contains(shown, v => v > 21 && v < 30);
-        Assert.Equal(30, shown[shown.Count - 1]);
+        Assert.Contains(shown, v => v > 21 && v < 31);
+        Assert.Equal(40, shown[shown.Count - 1]);
         Assert.True(find<Renderer>(Board + "BeakerAndStars/Star3").enabled);
-        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
-        Assert.Equal(3, data().getLevelData("BB_LevelEnd").stars);
+        Assert.Equal(3, data().getLevelData("Tutorial_Flick_Flowers").stars);
+        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_Uploading(Clone)"));
+        Assert.Null(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
+        tk2dSprite hat = find<tk2dSprite>(Board + "Hat");
+        Assert.Equal(hat.GetSpriteIdByName("LC_hat_success"), hat.spriteId);
 
-        level().nextLevel = "000_02_LevelSelect";
-        Assert.Contains("scene: 000_02_LevelSelect", player.Command(Continue) + player.Command("wait 0.1"));
+        Assert.Contains("scene: 000_01_MainMenu", player.Command(Continue) + player.Command("wait 0.1"));
+        Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
+        Assert.NotNull(GameObject.Find("MainMenu/MainMenuScreen"));
     }
 
     [Fact]
     public void TheCamerasFollowTheTrackTheBalloonAndTheFinger()
     {
-        Player player = playing();
+        Player player = playing(TestSupport.PlayGame("bb"));
         Controller_CameraTrack track = Camera.main.GetComponent<Controller_CameraTrack>();
         player.Command("down 300 300");
         player.Command("move 350 300");
@@ -245,7 +229,7 @@ public class BBMenusTests
         Assert.Contains("Main Camera: idle", player.Command("wait 4"));
         Assert.Equal(0f, Camera.main.transform.position.x, 2);
 
-        player = startBB("BB_Cameras");
+        player = TestSupport.NewPlayer("bb", "BB_Cameras");
         Transform targetCamera = GameObject.Find("TargetCamera").transform;
         Transform balloon = GameObject.Find("GrabberBalloon").transform;
         player.Command("wait 7");
@@ -275,62 +259,40 @@ public class BBMenusTests
         Assert.Equal("idle", free.GetCurrentStateName());
     }
 
+    // From BB's main menu back to it: its play button, the level select's tutorial unit, the
+    // tutorial won and continued. No one is signed in, so the boards ask the player to log in.
+    private static void backToTheMainMenu(Player player)
+    {
+        player.Command("click MainMenu/MainMenuScreen/Panel_MainMenu/Button_Play");
+        player.Command("wait 2");
+        player.Command("tap Unit_Tutorial_Flick_Flowers");
+        player.Command("wait 0.1");
+        playing(player);
+        level().GotoState("victory");
+        player.Command("wait 9");
+        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
+        Assert.Contains("scene: 000_01_MainMenu", player.Command(Continue) + player.Command("wait 0.1"));
+    }
+
+    // BB on its own from its splash, no one signed in.
     [Fact]
     public void TheInfoPanelShowsEveryFewVisitsUntilThePlayerSignsIn()
     {
-        Player player = startBB("000_01_MainMenu");
+        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
+        player.Command("tap 500 400");
+        player.Command("wait 1");
         Assert.NotNull(GameObject.Find("MainMenu/SelbelorInfoPanel"));
         Assert.Null(GameObject.Find("MainMenu/MainMenuScreen"));
         int delay = data().introPanelDelay;
         Assert.InRange(delay, 2, 3);
+        player.Command("tap 500 400");
         for (int visit = delay - 1; visit >= 0; visit--)
         {
-            Application.LoadLevel("000_01_MainMenu");
-            player.Command("wait 0.1");
+            backToTheMainMenu(player);
             Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
             Assert.Equal(visit, data().introPanelDelay);
         }
-        Application.LoadLevel("000_01_MainMenu");
-        player.Command("wait 0.1");
+        backToTheMainMenu(player);
         Assert.NotNull(GameObject.Find("MainMenu/SelbelorInfoPanel"));
-
-        player = startBB("000_01_MainMenu", true);
-        Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
-        Assert.NotNull(GameObject.Find("MainMenu/MainMenuScreen"));
-    }
-
-    [Fact]
-    public void SignedInPlayersSeeTheirDataUploadAndTheHatTheyEarned()
-    {
-        Player player = startBB("BB_LevelEnd", true);
-        player.Command("wait 4.5");
-        player.Command("tap 500 300");
-        level().SubobjectiveComplete = true;
-        level().GotoState("victory");
-        player.Command("wait 9");
-        Assert.NotNull(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_Uploading(Clone)"));
-        Assert.Null(GameObject.Find(Board + "EmptyBox/ScoreLabelRoot/DataLabel_LoginRequest(Clone)"));
-        tk2dSprite hat = find<tk2dSprite>(Board + "Hat");
-        Assert.Equal(hat.GetSpriteIdByName("LC_hat_success"), hat.spriteId);
-    }
-
-    [Fact]
-    public void TheLevelWindowShowsAnUnplayedLevelAndClosesWithItsMap()
-    {
-        Player player = startBB("000_02_LevelSelect");
-        player.Command("tap Unit_BB_LeakyBucket_01");
-        Assert.Equal("", mesh("LevelSelectWindow(Clone)/BestTimeText"));
-        Assert.Equal("0", mesh("LevelSelectWindow(Clone)/ScoreText"));
-        Assert.False(find<Renderer>("LevelSelectWindow(Clone)/Star1").enabled);
-        player.Command("down 800 600");
-        player.Command("move 200 600");
-        player.Command("up 200 600");
-        player.Command("wait 0.1");
-        Assert.Null(Object.FindObjectOfType<LevelSelectWindow>());
-        player.Command("wait 1");
-
-        player.Command("tap Unit_Tutorial_Flick_Flowers");
-        player.Command("wait 0.1");
-        Assert.Equal("Tutorial_Flick_Flowers", Application.loadedLevelName);
     }
 }

@@ -7,15 +7,29 @@ using Object = UnityEngine.Object;
 
 public class BBTests
 {
-    // The front end's BB button: the game, its sound manager, a log session, then the level.
+    // BB from the front end into its tutorial; another level from there as a player goes: the
+    // tutorial's pause window back to the level select, a swipe to the level's map, its unit and
+    // its window's play button. The intro cutscene runs first; the tutorial's panel waits for a tap.
     private static Player StartLevel(string scene)
     {
-        Player player = TestSupport.NewPlayer("bb");
-        TestSupport.ChooseGame(GameInfo.GAME_BB, "bb");
-        player.Command("wait 0.1");
-        Application.LoadLevel(scene);
-        player.Command("wait 0.1");
-        // The intro cutscene runs first; the tutorial's panel waits for a tap.
+        Player player = TestSupport.PlayGame("bb");
+        if (scene != "Tutorial_Flick_Flowers")
+        {
+            player.Command("tap PauseButton");
+            player.Command("wait 0.6");
+            player.Command("tap ExitButton");
+            player.Command("wait 0.1");
+            if (GameObject.Find("LevelSelect/Map_2/Unit_" + scene) != null)
+            {
+                player.Command("down 800 600");
+                player.Command("move 200 600");
+                player.Command("up 200 600");
+                player.Command("wait 1");
+            }
+            player.Command("tap Unit_" + scene);
+            player.Command("tap PlayButton");
+            player.Command("wait 0.1");
+        }
         LevelController lc = Object.FindObjectOfType<LevelController>();
         for (int i = 0; i < 100 && lc.GetCurrentStateName() != "gameplay"; i++)
         {
@@ -53,7 +67,7 @@ public class BBTests
     }
 
     [Fact]
-    public void PumpFlickExplodeAndReload()
+    public void APumpedAndFlickedBalloonWinsTheTutorialWithAStarAndLogsItsEvents()
     {
         Player player = StartLevel("Tutorial_Flick_Flowers");
         player.Command("wait 2");
@@ -66,31 +80,39 @@ public class BBTests
 
         Flick(player, 94, 40);
         Assert.True(first.GetComponent<Projectile>().IsInFlight());
-        Assert.Equal(1, Find<LevelController>("LevelController").BalloonsFlicked);
+        LevelController lc = Find<LevelController>("LevelController");
+        Assert.Equal(1, lc.BalloonsFlicked);
         player.Command("wait 1.5");
         Assert.True(first == null || first.IsInState("explode"));
         Assert.True(contraption.IsInState("loaded"));
         Assert.NotSame(first, contraption.Balloon_loaded);
-    }
 
-    [Fact]
-    public void WateredFlowerGrowsAndWinsTheTutorial()
-    {
-        Player player = StartLevel("Tutorial_Flick_Flowers");
-        player.Command("wait 2");
+        player.Command("wait 0.5");
         Character_FlowerPlantoid flower = Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower");
-        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
-        Flick(player, 94, 40);
-        player.Command("wait 2");
-
         Assert.True(flower.IsGrown());
         Assert.True(flower.IsInState("run"));
-        LevelController lc = Find<LevelController>("LevelController");
         Assert.True(lc.IsInState("victory"));
         LevelData data = Find<GameDataManager>("StaticGlobals").Data.getLevelData("Tutorial_Flick_Flowers");
         Assert.True(data.complete);
         Assert.Equal(lc.Score, data.score);
-        Assert.True(lc.Score > 0);
+        Assert.True(lc.Stars > 0, "a win earns a star");
+        Assert.Equal(lc.Stars, data.stars);
+
+        Logger logger = Find<Logger>("StaticGlobals");
+        logger.forceBatch();
+        player.Command("wait 0.2");
+        string types = "";
+        foreach (ArrayList batch in (ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))
+        {
+            foreach (Hashtable message in batch)
+            {
+                types += message["messageType"] + " ";
+            }
+        }
+        foreach (string type in new[] { "InfoEvent_LevelInfo", "LevelEvent_Open", "LevelEvent_LevelStart", "BalloonEvent_Created", "BalloonEvent_Pump", "BalloonEvent_Flick", "BalloonEvent_Explode", "LevelEvent_Score", "LevelEvent_LevelEnd" })
+        {
+            Assert.Contains(type, types);
+        }
     }
 
     [Fact]
@@ -162,35 +184,12 @@ public class BBTests
             Assert.True(lc.IsInState("gameplay"));
             player.Command("wait 61");
         }
-        Assert.True(lc.IsInState(outcome) || lc.IsInState("finish"), lc.GetCurrentStateName());
+        player.Command("wait 2");
+        Controller_LevelComplete board = Object.FindObjectOfType<Controller_LevelComplete>();
+        Assert.Equal(outcome == "victory", board.Victory);
+        Assert.Equal(Localizer.GetText(board.Victory ? "Complete" : "Fail"), board.transform.Find("Chalkboards/LevelEndChalkboard/CompleteText").GetComponent<tk2dTextMesh>().text);
         bool won = Find<GameDataManager>("StaticGlobals").Data.getLevelData(scene).complete;
         Assert.Equal(outcome == "victory", won);
-    }
-
-    [Fact]
-    public void TheLevelsEventsReachTheLogCollectionHost()
-    {
-        Player player = StartLevel("Tutorial_Flick_Flowers");
-        player.Command("wait 2");
-        player.Command("tap " + At(GameObject.Find("StagedPump").transform.position));
-        Flick(player, 94, 40);
-        player.Command("wait 2");
-        Logger logger = Find<Logger>("StaticGlobals");
-        logger.forceBatch();
-        player.Command("wait 0.2");
-
-        string types = "";
-        foreach (ArrayList batch in (ArrayList)TestSupport.Get("/log.service.example/sessions/" + logger.ActiveSession.SessionId + "/batches"))
-        {
-            foreach (Hashtable message in batch)
-            {
-                types += message["messageType"] + " ";
-            }
-        }
-        foreach (string type in new[] { "InfoEvent_LevelInfo", "LevelEvent_Open", "LevelEvent_LevelStart", "BalloonEvent_Created", "BalloonEvent_Pump", "BalloonEvent_Flick", "BalloonEvent_Explode", "LevelEvent_Score", "LevelEvent_LevelEnd" })
-        {
-            Assert.Contains(type, types);
-        }
     }
 
     [Fact]
@@ -284,28 +283,39 @@ public class BBTests
         Assert.True(flower.Attr_character.Water > 0);
     }
 
-    [Theory]
-    [InlineData("BB_Grabber_01", "GrabberBalloon", 1)]
-    [InlineData("BB_Slingshot_01", "SlingshotBalloon", -1)]
-    public void TheGrabberAndTheSlingshotThrowTheirBalloonAtTheFlower(string scene, string name, int pull)
+    // The map's last two levels: the grabber's Continue leads to the slingshot's level, the
+    // slingshot's back to the front end, whose BB button then shows the game done.
+    [Fact]
+    public void TheGrabberAndTheSlingshotThrowAtTheFlowerAndTheLastLevelLeadsBackToTheFrontEnd()
     {
-        Player player = StartLevel(scene);
-        player.Command("wait 7");
-        Balloon balloon = Find<Balloon>("100_GameplayLayer/" + name);
-        Vector3 at = balloon.transform.position;
-        player.Command("down " + At(at));
-        for (int i = 1; i <= 4; i++)
+        Player player = StartLevel("BB_Grabber_01");
+        string log = "";
+        foreach (string name in new[] { "GrabberBalloon", "SlingshotBalloon" })
         {
-            player.Command("move " + At(at, pull * 25 * i, pull * 12 * i));
+            log += player.Command("wait 7");
+            int pull = name == "GrabberBalloon" ? 1 : -1;
+            Balloon balloon = Find<Balloon>("100_GameplayLayer/" + name);
+            Vector3 at = balloon.transform.position;
+            player.Command("down " + At(at));
+            for (int i = 1; i <= 4; i++)
+            {
+                player.Command("move " + At(at, pull * 25 * i, pull * 12 * i));
+            }
+            player.Command("up " + At(at, pull * 100, pull * 50));
+            Assert.True(balloon.GetComponent<Projectile>().IsInFlight());
+            player.Command("wait 4");
+            Assert.True(Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower").IsGrown());
+            Assert.True(Find<LevelController>("LevelController").IsInState("finish"));
+            log += player.Command("click GUICamera/LevelCompleteRollout/Canvas/Panel_LevelComplete/Button_Continue") + player.Command("wait 0.1");
         }
-        player.Command("up " + At(at, pull * 100, pull * 50));
-        Assert.True(balloon.GetComponent<Projectile>().IsInFlight());
-        player.Command("wait 3");
-        Assert.True(Find<Character_FlowerPlantoid>("100_GameplayLayer/Flower").IsGrown());
-        LevelController lc = Find<LevelController>("LevelController");
-        Assert.True(lc.IsInState("victory") || lc.IsInState("finish"));
+        // Neither level has a track camera, so neither has an intro that needs one.
+        Assert.DoesNotContain("LogException", log);
+        Assert.Contains("scene: BB_Slingshot_01", log);
+        Assert.Contains("scene: RotateToVertical", log);
+        Assert.Contains("Controller: endGame", player.Command("wait 1.2"));
+        player.Command("click Canvas/Panel_EndGame/Button_Cancel");
+        Assert.NotNull(GameObject.Find("Canvas/Panel_LoggedIn/Panel/ScrollSnap/Container/Button_PlayBB/Checkmark"));
     }
-
     [Fact]
     public void ATappedBarracksSpendsItsWaterOnFightersAndOneDeathSendsTheSecondWaveOnce()
     {

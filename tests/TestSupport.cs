@@ -40,9 +40,10 @@ public static class TestSupport
     public static readonly string CdnPath = Directory.CreateTempSubdirectory().FullName;
 
     /// <summary>
-    /// The game's static events outlive the objects of the player before; they start empty.
+    /// The game's static events outlive the objects of the player before; they start empty. The
+    /// player starts at the build's first scene, or at scene where the player allows it.
     /// </summary>
-    public static Player NewPlayer(string build = "all")
+    public static Player NewPlayer(string build = "all", string scene = null)
     {
         foreach (Type type in new Type[] { typeof(Logger), typeof(UserAuthenticator) })
         {
@@ -62,7 +63,7 @@ public static class TestSupport
             Directory.CreateDirectory(folder);
         }
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
-        return new Player(build);
+        return new Player(build, scene);
     }
 
     /// <summary>

@@ -3,12 +3,10 @@ using Xunit;
 
 public class ToolTests
 {
+    // The tool scenes are where the player may start, as the editor plays an opened scene.
     private static Player Start(string scene)
     {
-        Player player = TestSupport.NewPlayer("bb");
-        Application.LoadLevel(scene);
-        player.Command("wait 0.1");
-        return player;
+        return TestSupport.NewPlayer("bb", scene);
     }
 
     private static T Find<T>(string name) where T : Component

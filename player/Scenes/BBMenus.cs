@@ -4,9 +4,9 @@
 // "000_02_LevelSelect" and "SandyBeaches" (where MenuScript goes; the same scene): the maps with
 // their level units, the level window prefab, and the units LevelSelectController loads at once;
 // "000_05_Credits" (the front end's credits screen). AddToLevel puts into a level scene the pause
-// window, the level-end boards and, with the track camera, the intro cutscene; "BB_LevelEnd" is a
-// small level of this file's own that holds them, "BB_Cameras" one with the free camera and the
-// prototype balloon thrower with its target camera.
+// window, the level-end boards and, with the track camera, the intro cutscene; "BB_Cameras" is a
+// small level of this file's own with the free camera and the prototype balloon thrower with its
+// target camera.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -151,19 +151,6 @@ public static class BBMenus
         });
     }
 
-    // A level of this file's own: the frame of Frame(), a pump, and the objects AddToLevel adds,
-    // the tutorial's included.
-    public static void LevelEnd()
-    {
-        Frame();
-
-        GameObject pump = Obj("StagedPump", null, -11f, -7f);
-        pump.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-        pump.AddComponent<InputListener>();
-        pump.AddComponent<Controller_StagedPump>();
-        Add(true);
-    }
-
     // A level frame whose main camera is the free camera, with the prototype thrower: a balloon
     // moved by touch (Controller_Grabber) in its layer, and the camera that follows it.
     public static void Cameras()
@@ -217,7 +204,7 @@ public static class BBMenus
 
     // The frame a level's controller needs (globals, cameras, HUD with its progress bar and pause
     // button, text overlay), a flowers controller without flowers (its countdown ends in a defeat)
-    // and a subobjective. It is the game's last level: Continue returns to the front end.
+    // and a subobjective.
     static void Frame()
     {
         Kit.StaticGlobals();

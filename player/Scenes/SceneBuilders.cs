@@ -69,7 +69,6 @@ public static class SceneBuilders
         { "000_02_LevelSelect", BBMenus.LevelSelect },
         { "SandyBeaches", BBMenus.LevelSelect },
         { "000_05_Credits", FrontEnd.Credits },
-        { "BB_LevelEnd", BBMenus.LevelEnd },
         { "BB_Cameras", BBMenus.Cameras },
         { "BB_Survival_01", ToolScenes.Survival },
         { "DradetixTest", ToolScenes.DradetixTest },
