@@ -63,9 +63,10 @@ public static class TestSupport
 
     /// <summary>
     /// Each player runs on a device of its own. The game's static events outlive the objects of
-    /// the player before; they start empty.
+    /// the player before; they start empty. The player starts at the build's first scene, or at
+    /// scene where the player allows it.
     /// </summary>
-    public static Player NewPlayer(string build = "all")
+    public static Player NewPlayer(string build = "all", string scene = null)
     {
         foreach (Type type in new Type[] { typeof(Logger), typeof(UserAuthenticator) })
         {
@@ -88,7 +89,7 @@ public static class TestSupport
         }
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("DEVICE_ID", Guid.NewGuid().ToString("N"));
-        return new Player(build);
+        return new Player(build, scene);
     }
 
     /// <summary>
@@ -114,22 +115,6 @@ public static class TestSupport
         }
         player.Command("wait 1.1");
         return player;
-    }
-
-    /// <summary>
-    /// What the front end's play buttons do: the game, its sound manager and, unless left out, a
-    /// log session.
-    /// </summary>
-    public static void ChooseGame(int game, string soundManager, bool session = true)
-    {
-        GameObject globals = GameObject.Find("StaticGlobals");
-        globals.GetComponent<GameInfo>().switchGame(game);
-        globals.GetComponent<SoundSingletonInitializer>().CreateSoundManager(soundManager);
-        if (session)
-        {
-            globals.GetComponent<GameInfo>().DeviceID = SystemInfo.deviceUniqueIdentifier;
-            globals.GetComponent<Logger>().NewSession();
-        }
     }
 
     /// <summary>

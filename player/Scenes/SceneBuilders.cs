@@ -69,7 +69,6 @@ public static class SceneBuilders
         { "000_02_LevelSelect", BBMenus.LevelSelect },
         { "SandyBeaches", BBMenus.LevelSelect },
         { "000_05_Credits", FrontEnd.Credits },
-        { "BB_LevelEnd", BBMenus.LevelEnd },
         { "BB_Cameras", BBMenus.Cameras },
         { "BB_Survival_01", ToolScenes.Survival },
         { "DradetixTest", ToolScenes.DradetixTest },
@@ -81,7 +80,7 @@ public static class SceneBuilders
     };
 
     // A BB level: its play, then what every level holds besides; the grabber's and the
-    // slingshot's levels steer their camera themselves.
+    // slingshot's levels steer their camera themselves, without the track camera and its intro.
     private static Action BBLevel(Action build, bool trackCamera = true)
     {
         return () =>
