@@ -213,6 +213,8 @@ public class BBMenusTests
         Assert.Contains("scene: 000_01_MainMenu", player.Command(Continue) + player.Command("wait 0.1"));
         Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
         Assert.NotNull(GameObject.Find("MainMenu/MainMenuScreen"));
+        // Its LocalizeComponent translates the label's key.
+        Assert.Equal("Play now", mesh("MainMenu/Replace Me"));
     }
 
     [Fact]
@@ -250,12 +252,11 @@ public class BBMenusTests
         Assert.Equal("move", free.GetCurrentStateName());
         Assert.True(Camera.main.transform.position.x > x + 3f);
         player.Command("up 500 600");
-        free.Input_OnPinchBegin(new Vector2(400, 300), new Vector2(600, 300));
-        free.Input_OnPinchMove(new Vector2(380, 300), new Vector2(620, 300), 20f);
-        Assert.Equal(8f, Camera.main.orthographicSize, 2);
-        free.Input_OnPinchMove(new Vector2(300, 300), new Vector2(700, 300), 200f);
+        // Two fingers spread apart zoom in, brought together zoom out, within the camera's sizes.
+        Assert.Contains("Main Camera: zoom", player.Command("pinch 512 384 100 600"));
         Assert.Equal(5f, Camera.main.orthographicSize, 2);
-        free.Input_OnPinchEnd(new Vector2(300, 300), new Vector2(700, 300));
+        player.Command("pinch 512 384 600 50");
+        Assert.Equal(15f, Camera.main.orthographicSize, 2);
         Assert.Equal("idle", free.GetCurrentStateName());
     }
 

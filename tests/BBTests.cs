@@ -327,7 +327,10 @@ public class BBTests
         Building_Barracks barracks = Find<Building_Barracks>("100_GameplayLayer/Barracks");
         barracks.GetComponent<WaterAbsorber>().Absorb(9, null);
         string tap = "tap " + At(barracks.transform.position);
-        player.Command(tap);
+        // The launcher's loaded balloon in front of the barracks: the tap is the barracks' alone.
+        player.Command("wait 2");
+        Find<Contraption>("Contraption").Balloon_loaded.transform.position = barracks.transform.position;
+        Assert.DoesNotContain("Contraption: flick", player.Command(tap));
         Assert.Equal(5, barracks.Attr_character.Water);
         Assert.True(Find<Character>("100_GameplayLayer/Friend(Clone)").GetAscending());
         player.Command(tap);

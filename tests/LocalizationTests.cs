@@ -55,16 +55,6 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void ALocalizeComponentTranslatesItsText()
-    {
-        Player player = TestSupport.NewPlayer();
-        frontEndText(player, PlayNow);
-        Application.LoadLevel("000_01_MainMenu");
-        player.Command("wait 0.1");
-        Assert.Equal("Play now", GameObject.Find("MainMenu/Replace Me").GetComponent<tk2dTextMesh>().text);
-    }
-
-    [Fact]
     public void PickingFrenchChangesTheFrontEndAndGameTextsAndEnglishChangesThemBack()
     {
         Player player = TestSupport.NewPlayer("mm");
