@@ -178,9 +178,7 @@ public class FrontEndTests
     [Fact]
     public void ATapOnTheTitleStartsTheFrontEnd()
     {
-        Player player = TestSupport.NewPlayer();
-        Application.LoadLevel("Title");
-        player.Command("wait 0.1");
+        Player player = TestSupport.NewPlayer("all", "Title");
         player.Command("tap 100 100");
         player.Command("wait 0.1");
         Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
@@ -189,10 +187,7 @@ public class FrontEndTests
     [Fact]
     public void TheCreditsSceneGoesBackToTheFrontEnd()
     {
-        Player player = signedIn();
-        GameObject.Find("StaticGlobals").GetComponent<GameInfo>().switchGame(GameInfo.GAME_WW);
-        Application.LoadLevel("Credits");
-        player.Command("wait 0.1");
+        Player player = TestSupport.NewPlayer("ww", "Credits");
         Assert.Equal("v1.15.08", text("Canvas/Panel_Credits/ScrollWindow/ScrollContent/Text_Title2"));
         player.Command("click Canvas/Panel_Credits/Button_Cancel");
         player.Command("wait 0.1");
