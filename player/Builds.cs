@@ -44,11 +44,11 @@ public static class Builds
 
     public static readonly string[] Names = { "all", "ww", "bb", "mm" };
 
-    // Where --scene may start: the scenes that no scene of a build loads by name (the title, the
-    // credits, BB's splash and the test scenes). Every other scene is reached through the front end.
+    // Where --scene may start: the scenes that no scene of a build loads by name and that hold no
+    // game (the title, the credits and the test scenes). Every game is reached through the front end.
     public static readonly string[] Starts =
     {
-        "Title", "Credits", "CombinedCredits", "000_05_Credits", "000_00_Intro",
+        "Title", "Credits", "CombinedCredits", "000_05_Credits",
         "DradetixTest", "TouchTest", "CFX_Demo", "BB_Survival_01", "BB_Cameras"
     };
 

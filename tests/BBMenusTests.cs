@@ -40,16 +40,24 @@ public class BBMenusTests
         return player;
     }
 
+    // BB's splash, which no scene of the build loads: behind the front end's gate, loaded by name.
+    private static Player splash()
+    {
+        Player player = TestSupport.PlayGame("bb");
+        Application.LoadLevel("000_00_Intro");
+        Assert.Contains("scene: 000_00_Intro", player.Command("wait 0.1"));
+        return player;
+    }
+
     [Fact]
     public void SplashMainMenuAndLevelSelectLeadToALevel()
     {
-        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
+        Player player = splash();
         Assert.Contains("scene: 000_01_MainMenu", player.Command("tap 500 400") + player.Command("wait 1"));
         Assert.Null(GameObject.Find("BlackBG"));
         Assert.NotNull(GameObject.Find("MenuBackdrop"));
-        Assert.Contains("Panel_Info", player.Command("show"));
-        Assert.DoesNotContain("Button_Play", player.Command("show"));
-        player.Command("tap 500 400");
+        // Signed in, the main menu screen shows without the info panel.
+        Assert.Null(GameObject.Find("MainMenu/SelbelorInfoPanel"));
         Assert.Contains("scene: SandyBeaches", player.Command("click MainMenu/MainMenuScreen/Panel_MainMenu/Button_Play") + player.Command("wait 2"));
 
         // An unplayed level's window; a swipe to the next map closes it.
@@ -98,7 +106,7 @@ public class BBMenusTests
     [Fact]
     public void TheSplashLeavesAfterTenSecondsWithoutATap()
     {
-        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
+        Player player = splash();
         Assert.DoesNotContain("scene:", player.Command("wait 9.7"));
         Assert.Contains("scene: 000_01_MainMenu", player.Command("wait 0.5"));
     }
@@ -275,11 +283,13 @@ public class BBMenusTests
         Assert.Contains("scene: 000_01_MainMenu", player.Command(Continue) + player.Command("wait 0.1"));
     }
 
-    // BB on its own from its splash, no one signed in.
+    // BB's splash behind the gate, the player then signed out (as the front end's Log Out leaves
+    // the authenticator).
     [Fact]
     public void TheInfoPanelShowsEveryFewVisitsUntilThePlayerSignsIn()
     {
-        Player player = TestSupport.NewPlayer("bb", "000_00_Intro");
+        Player player = splash();
+        GameObject.Find("StaticGlobals").GetComponent<UserAuthenticator>().clearUserInfo();
         player.Command("tap 500 400");
         player.Command("wait 1");
         Assert.NotNull(GameObject.Find("MainMenu/SelbelorInfoPanel"));

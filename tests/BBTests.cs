@@ -297,6 +297,9 @@ public class BBTests
             Balloon balloon = Find<Balloon>("100_GameplayLayer/" + name);
             Vector3 at = balloon.transform.position;
             player.Command("down " + At(at));
+            // A press on the grabber's attached balloon fills it; the drag then tethers it.
+            player.Command("wait 0.5");
+            Assert.True(pull < 0 || balloon.IsInState("fill"));
             for (int i = 1; i <= 4; i++)
             {
                 player.Command("move " + At(at, pull * 25 * i, pull * 12 * i));

@@ -250,7 +250,11 @@ public static class BBLevels
         cameraTarget.maxCameraSize = 12f;
 
         GameObject go = BBKit.Obj("GrabberBalloon", layer.transform, -9f, -4f, 0f);
-        BBKit.BalloonParts(go, "attached", "fill", "free");
+        // A press fills the balloon: the fill stage's bonus takes it past the attached stage's
+        // volume. Thrown, it does not burst.
+        Balloon balloon = BBKit.BalloonParts(go, "attached", "fill", "free");
+        balloon.balloonStageData[1].volumeBonus = 6f;
+        balloon.balloonStageData[2].burstChance = 0f;
         SphereCollider grip = go.AddComponent<SphereCollider>();
         grip.radius = 0.8f;
         grip.isTrigger = true;

@@ -49,7 +49,6 @@ public static class BBMenus
 
     public static void Splash()
     {
-        Kit.StaticGlobals();
         Camera cam = Kit.MainCamera();
         cam.gameObject.AddComponent<CameraFader>();
         cam.gameObject.AddComponent<Intro>().cameraFader = cam.GetComponent<CameraFader>();
