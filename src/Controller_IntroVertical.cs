@@ -246,7 +246,7 @@ public class Controller_IntroVertical : StateMachineObject
         //change all tiles to start off with a clean palette
         for (int i = 1; i <= 16; i++)
         {
-            toggleButton(gameGrid.Find("Button_" + i).GetComponent<Button>());
+            gameGrid.Find("Button_" + i).GetComponent<Button>().image.color = Color.white;
         }
 
         //apply and random tile flip to make it interesting

@@ -84,6 +84,12 @@ public class GameDataManager : MonoBehaviour
 		
     }
 
+    protected virtual void OnDestroy()
+    {
+        UserAuthenticator.OnGetUser -= reinitializeOnLogin;
+        UserAuthenticator.OnLogout -= resetFilenameOnLogout;
+    }
+
     private void reinitializeOnLogin()
     {
         Debug.Log("getUser called - reinitializing Save File");
@@ -103,6 +109,8 @@ public class GameDataManager : MonoBehaviour
     private void resetFilenameOnLogout()
     {
         Debug.Log("logged out = resetting filename on logout");
+        // The user's progress is written to their own file before the unprefixed one is loaded.
+        saveGame();
         filename = defaultFilename;
         initialized = false;
         data = null;

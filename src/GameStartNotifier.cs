@@ -18,6 +18,11 @@ public class GameStartNotifier : MonoBehaviour {
 		Logger.OnCreateSession += sessionCreated;
 	}
 
+	protected virtual void OnDestroy ()
+	{
+		Logger.OnCreateSession -= sessionCreated;
+	}
+
 	// Update is called once per frame
 	protected virtual void Update ()
 	{

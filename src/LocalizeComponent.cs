@@ -36,7 +36,7 @@ public class LocalizeComponent : MonoBehaviour
             case "Text":
                 {
                     UnityEngine.UI.Text textMesh = base.transform.parent.Find(TextObjectName).GetComponent<UnityEngine.UI.Text>();
-                    textMesh.text = !Localizer.latinLanguage ? Localizer.GetText(textMesh.text).Replace("\\n", "\n") : string.Empty;
+                    textMesh.text = Localizer.latinLanguage ? Localizer.GetText(textMesh.text).Replace("\\n", "\n") : string.Empty;
                     break;
                 }
         }

@@ -23,7 +23,7 @@ public class Localizer {
     /// <summary>
     /// Only the Language setter changes this.
     /// </summary>
-    static public bool latinLanguage = false;
+    static public bool latinLanguage = true;
 
     /// <summary>
     /// Gets or sets the preferred language.

@@ -21,7 +21,7 @@ public struct UniWebViewMessage
 
         // With no "://" there are fewer than two parts. An error is logged and scheme, path and
         // args stay null.
-        string[] components = rawMessage.Split(new string[]{"://"}, System.StringSplitOptions.None);
+        string[] components = rawMessage.Split(new string[]{"://"}, 2, System.StringSplitOptions.None);
         if (components.Length >= 2)
         {
             scheme = components[0];

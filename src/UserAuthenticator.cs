@@ -382,11 +382,11 @@ public class UserAuthenticator : MonoBehaviour {
 		logout();
 
 		// The call only stops early when both a credential field is empty and the token is empty.
-		// An empty exit here leaves loggingIn set to true.
 		if (newEmail == string.Empty || newPassword == string.Empty)
 		{
 			if (newToken == string.Empty)
 			{
+				loggingIn = false;
 				yield break;
 			}
 		}
@@ -441,9 +441,10 @@ public class UserAuthenticator : MonoBehaviour {
         Hashtable authenticationHeadersHashtable = helper.GetResponseHeadersTable();
 
 		// The success value is cast to string, so a JSON boolean here would throw instead of
-		// failing the comparison. On either exit loggingIn stays true.
+		// failing the comparison.
 		if (authenticationHashtable == null || (string)authenticationHashtable["success"] != "true")
 		{
+			loggingIn = false;
 			yield break;
 		}
 
@@ -501,6 +502,7 @@ public class UserAuthenticator : MonoBehaviour {
 		// A login is accepted only when it has a non-empty userId and success is not "false".
 		if (newUID == null || newUID == string.Empty || successStatus == "false")
 		{
+			loggingIn = false;
 			yield break;
 		}
 

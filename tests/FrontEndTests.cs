@@ -73,6 +73,8 @@ public class FrontEndTests
         Assert.Contains(authenticator().JwtToken, File.ReadAllText(Path.Combine(TestSupport.DataPath, authenticator().UID + "gamedata.sav")));
         HttpRequestMessage getUser = new HttpRequestMessage(HttpMethod.Get, TestSupport.ServicesUrl + "/api.service.example/users/" + authenticator().UID);
         getUser.Headers.Add("Authorization", "Bearer " + authenticator().JwtToken);
+        string save = Path.Combine(TestSupport.DataPath, authenticator().UID + "gamedata.sav");
+        gameDataManager.Data.completedGameMM = true;
 
         player.Command("click Canvas/Panel_LoggedIn/Button_Logout");
         player.Command("wait 0.2");
@@ -81,6 +83,16 @@ public class FrontEndTests
         Assert.Equal("gamedata.sav", gameDataManager.filename);
         Assert.Equal(string.Empty, gameDataManager.Data.loggedInUserJwtToken);
         Assert.Equal(401, (int)new HttpClient().Send(getUser).StatusCode);
+        Assert.Contains("<completedGameMM>true</completedGameMM>", File.ReadAllText(save));
+    }
+
+    [Fact]
+    public void AWebViewMessageKeepsALinkInItsArguments()
+    {
+        UniWebViewMessage message = new UniWebViewMessage("uniwebview://open?next=https://example.com/a&jwtToken=abc");
+        Assert.Equal("open", message.path);
+        Assert.Equal("https://example.com/a", message.args["next"]);
+        Assert.Equal("abc", message.args["jwtToken"]);
     }
 
     [Fact]
@@ -216,6 +228,8 @@ public class FrontEndTests
         run(player, a.authenticate(false, "player@example.com", "wrong", ""));
         Assert.False(a.isLoggedIn());
         Assert.NotEqual(string.Empty, a.ErrorString);
+        run(player, a.authenticate(false, "", "", ""));
+        Assert.False(a.isLoggingIn());
 
         Environment.SetEnvironmentVariable("SERVICES_URL", "http://127.0.0.1:9");
         run(player, a.authenticate(false, "player@example.com", "secret", ""));

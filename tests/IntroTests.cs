@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,6 +46,22 @@ public class IntroTests
 
         Assert.Contains("Game is reset", player.Command("click " + Content + "Button_Reset"));
         Assert.Null(GameObject.Find(Content + "Button_Reset"));
+    }
+
+    [Fact]
+    public void EnteringThePuzzleAgainDealsItFromAWhiteBoard()
+    {
+        Player player = TestSupport.NewPlayer();
+        player.Command(Foreground + "Button_Next");
+        for (int i = 1; i <= 16; i++)
+        {
+            tile(i).image.color = i == 1 ? Color.yellow : Color.white;
+        }
+        player.Command(Foreground + "Button_Back");
+        player.Command(Foreground + "Button_Next");
+        // A click turns two or none of the diagonal's tiles, so a deal from a white board leaves
+        // an even number of them yellow.
+        Assert.Equal(0, new[] { 1, 6, 11, 16 }.Count(i => tile(i).image.color == Color.yellow) % 2);
     }
 
     private static Button tile(int number)

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using Selbelor.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,6 +46,48 @@ public class LocalizationTests
     }
 
     [Fact]
+    public void TwoNewerFilesAreEachFetchedAndTheUpdateReportedOnce()
+    {
+        Player player = TestSupport.NewPlayer();
+        serve("index.txt", "LocalizedText.xml|2\nGameLocalizedText.xml|2\n");
+        serve("LocalizedText.xml", bundledWith("Play right away"));
+        serve("GameLocalizedText.xml", File.ReadAllText(Path.Combine("Resources", "GameLocalizedText.xml")));
+        int reports = 0;
+        DownloadManager.OnComplete count = () => reports++;
+        DownloadManager.Instance.Listeners += count;
+        try
+        {
+            Assert.Equal("Play right away", frontEndText(player, PlayNow));
+            player.Command("wait 0.3");
+        }
+        finally
+        {
+            DownloadManager.Instance.Listeners -= count;
+        }
+        Assert.Equal(1, reports);
+        Assert.Contains("GameLocalizedText.xml|2", File.ReadAllText(Path.Combine(TestSupport.DataPath, "index.txt")));
+    }
+
+    [Fact]
+    public void ANewerVersionIsFetchedWhereTheCommaIsTheDecimalSeparator()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Player player = TestSupport.NewPlayer();
+            File.WriteAllText(Path.Combine(TestSupport.DataPath, "index.txt"), "LocalizedText.xml|1.5\n");
+            serve("index.txt", "LocalizedText.xml|2\n");
+            serve("LocalizedText.xml", bundledWith("Play right away"));
+            Assert.Equal("Play right away", frontEndText(player, PlayNow));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void TheFrontEndShowsTheBundledTextsWhenTheIndexOrAFileIsMissing()
     {
         Assert.Equal("Skip login and play now", frontEndText(TestSupport.NewPlayer(), PlayNow));
@@ -52,6 +96,20 @@ public class LocalizationTests
         serve("index.txt", "LocalizedText.xml|2\n");
         Assert.Equal("Skip login and play now", frontEndText(player, PlayNow));
         Assert.DoesNotContain("LocalizedText.xml|2", File.ReadAllText(Path.Combine(TestSupport.DataPath, "index.txt")));
+    }
+
+    [Fact]
+    public void AUILabelWithALocalizeComponentShowsItsEnglishText()
+    {
+        Player player = TestSupport.NewPlayer();
+        frontEndText(player, PlayNow);
+        GameObject labels = Kit.Obj("Labels");
+        Text label = Kit.Text("Label", labels.transform, "Play_now");
+        LocalizeComponent localize = Kit.Obj("LocalizeComponent", labels.transform).AddComponent<LocalizeComponent>();
+        localize.TextObjectName = "Label";
+        localize.TextObjectType = "Text";
+        player.Command("wait 0.1");
+        Assert.Equal("Play now", label.text);
     }
 
     [Fact]

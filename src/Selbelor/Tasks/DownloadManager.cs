@@ -174,11 +174,11 @@ namespace Selbelor.Tasks
 				FileEntry remoteEntry = pair.Value;
 				FileEntry localEntry;
 				if (mLocalList.TryGetValue(remoteEntry.Name, out localEntry)) {
-					// float.Parse uses the current culture, so a version like "1.5" can fail to
-					// parse where the comma is the decimal separator. The comparison is numeric:
-					// "1.10" parses as 1.1, which is lower than "1.9".
-					float remoteVersion = float.Parse(remoteEntry.Version);
-					float localVersion = float.Parse(localEntry.Version);
+					// Versions are parsed with the invariant culture, so "1.5" reads the same on
+					// every device. The comparison is numeric: "1.10" parses as 1.1, which is
+					// lower than "1.9".
+					float remoteVersion = float.Parse(remoteEntry.Version, System.Globalization.CultureInfo.InvariantCulture);
+					float localVersion = float.Parse(localEntry.Version, System.Globalization.CultureInfo.InvariantCulture);
 					if (localVersion < remoteVersion) {
 						DownloadTask task = new DownloadTask(remoteEntry);
 						task.MaxRetryCount = MAX_RETRIES;
@@ -190,8 +190,8 @@ namespace Selbelor.Tasks
 					mTaskExecutor.AddTask(task);
 				}
 			}
-			// With nothing to download, ExecuteAsync does nothing. No null callback fires, so the
-			// local index is not saved and Listeners are not raised.
+			// With nothing to download, ExecuteAsync does nothing; the index task's completion then
+			// reports the end of the list, so the local index is saved and Listeners are raised.
 			mTaskExecutor.ExecuteAsync();
 		}
 		
@@ -524,7 +524,7 @@ namespace Selbelor.Tasks
 		private void OnLocalTaskComplete(ITask task)
 		{
 			task.Listeners -= OnLocalTaskComplete;
-			mNumTasksCompleted++;
+			int completed = ++mNumTasksCompleted;
 			if (Listeners != null) {
 				Listeners(task);
 			}
@@ -532,7 +532,11 @@ namespace Selbelor.Tasks
 			if (mStopOnTaskFailed && !task.Success) {
 				return;
 			} else if (mNumTasksCompleted < mNumTasks) {
-				ExecuteNextTask();
+				// A listener that restarted the executor reset the count and has already started
+				// the new list's first task.
+				if (mNumTasksCompleted == completed) {
+					ExecuteNextTask();
+				}
 			} else if (Listeners != null) {
 				Listeners(null);
 			}
