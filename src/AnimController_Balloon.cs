@@ -309,14 +309,13 @@ public class AnimController_Balloon : AnimController {
 	}
 	
 	public AnimationData GetAnimationDataForStage(string stageName) {
-		// Matches the cached entry by stageName, but the list search matches name, so lookups rely
-		// on both being configured to line up.
+		// Matches the cached entry and the list entries by stageName; their name is the state name.
 		if (currentAnimationData != null && stageName == currentAnimationData.stageName) {
 			return currentAnimationData;
 		}
 		
 		foreach(AnimationData data in animationData) {
-			if (data.name.Equals(stageName)) {				
+			if (data.stageName.Equals(stageName)) {				
 				return data;
 			}
 		}
@@ -494,14 +493,14 @@ public class AnimController_Balloon : AnimController {
 	}
 	
 	private IEnumerator playFillBounce() {
-		// Jumps by the offset, then tweens back by the same amount; an unfinished bounce is
-		// completed first so its target does not reflect a displaced start.
-		transform.localPosition = transform.localPosition + pumpBounceOffset;
-			
+		// An unfinished bounce is completed first, so the jump starts from its rest position; then
+		// jumps by the offset and tweens back by the same amount.
 		if (bounceTweener != null && !bounceTweener.isComplete) {
 			bounceTweener.Complete();
 		}
 		
+		transform.localPosition = transform.localPosition + pumpBounceOffset;
+			
 		bounceTweener = HOTween.To(transform, pumpBounceDuration, new TweenParms().Prop("localPosition", transform.localPosition - pumpBounceOffset).Ease(EaseType.EaseInQuint));
 
 		yield return StartCoroutine(bounceTweener.WaitForCompletion());		

@@ -63,11 +63,11 @@ public class Balloon : StateMachineObject
                 return 1;
             }
 
-            // A negative volumeMaximum means an open-ended final stage, which always sorts after
-            // the other.
+            // A negative volumeMaximum means an open-ended final stage, which sorts after any
+            // other and level with another open-ended one.
             if (volumeMaximum < 0f)
             {
-                return 1;
+                return (other.volumeMaximum < 0f) ? 0 : 1;
             }
             if (other.volumeMaximum < 0f)
             {
@@ -373,8 +373,9 @@ public class Balloon : StateMachineObject
             // the previous stage.
             float previousMaximum = (previousStage == null) ? 0f : previousStage.volumeMaximum;
             // Stage volume is the width of this stage's band: its maximum minus the previous
-            // stage's maximum. With maxima 10 and 25, the second stage spans 15.
-            stage.stageVolume = stage.volumeMaximum - previousMaximum;
+            // stage's maximum. With maxima 10 and 25, the second stage spans 15. An open-ended
+            // final stage spans as much as the stage before it, or the default volume when alone.
+            stage.stageVolume = (stage.volumeMaximum >= 0f) ? stage.volumeMaximum - previousMaximum : (previousStage != null) ? previousStage.stageVolume : defaultVolume;
 
             // A zero or negative minimum is raised to 1 so the pump-volume division below never
             // divides by zero. The maximum is then kept at least equal to the minimum.
@@ -660,10 +661,11 @@ public class Balloon : StateMachineObject
         float pumpVolume = currentStage.pumpVolume;
         // Remaining room in the stage is its span minus progress past the stage's lower bound. A
         // pump is clamped to that room so one pump cannot skip past the next stage's boundary. The
-        // next pump then crosses it, because the upper bound is exclusive.
+        // next pump then crosses it, because the upper bound is exclusive. An open-ended stage has
+        // no boundary to clamp to.
         float stageVolumeRemaining = GetCurrentStageVolume() - GetCurrentStageProgress();
 
-        if(stageVolumeRemaining < pumpVolume)
+        if(currentStage.volumeMaximum >= 0f && stageVolumeRemaining < pumpVolume)
         {
             pumpVolume = stageVolumeRemaining;
         }

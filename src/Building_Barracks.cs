@@ -77,7 +77,7 @@ public class Building_Barracks : Building
 		//------------------------
 		// Add water to health
 		//------------------------
-		attr_character.Health += attr_character.Water;
+		attr_character.Health += waterDelta;
 
 	}
 

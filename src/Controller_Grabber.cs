@@ -247,8 +247,8 @@ public class Controller_Grabber : MonoBehaviour
   }
   void FingerGestures_OnFingerUp(int fingerIndex, Vector2 fingerPos, float timeHeldDown)
   { 
-    // Any finger going up ends a fill, not only the tethered one.
-    if (IsInState(GrabberState.Fill))
+    // Only the finger that holds the balloon ends a fill.
+    if (IsInState(GrabberState.Fill)&&fingerIndex == FingerIndex_Tether)
     {
       GotoState(GrabberState.Idle);
       balloon.GotoState("attached");

@@ -35,9 +35,11 @@ public class LevelData
 			return a;	
 		}
 		
-		// The name is not copied, and complete and subObjectiveComplete are not merged. The result
-		// has an empty name and both flags false.
+		// The name is kept, and a level is complete, or its subobjective, if either record says so.
 		LevelData ans = new LevelData();
+		ans.name = a.name;
+		ans.complete = (a.complete || b.complete);
+		ans.subObjectiveComplete = (a.subObjectiveComplete || b.subObjectiveComplete);
 		// The level stays locked only if both records are locked. Score and stars keep the higher
 		// value, and time keeps the lower. For times 42.5 and 999999, the result is 42.5.
 		ans.locked = (a.locked && b.locked);

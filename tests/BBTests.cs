@@ -116,6 +116,18 @@ public class BBTests
     }
 
     [Fact]
+    public void TwoResultsOfALevelCombineIntoOneThatKeepsItsNameAndCompletion()
+    {
+        LevelData first = new LevelData { name = "BB_Flowers_01", complete = true, score = 5 };
+        LevelData second = new LevelData { name = "BB_Flowers_01", subObjectiveComplete = true, score = 9 };
+        LevelData sum = first + second;
+        Assert.Equal("BB_Flowers_01", sum.name);
+        Assert.True(sum.complete);
+        Assert.True(sum.subObjectiveComplete);
+        Assert.Equal(9, (sum + first).score);
+    }
+
+    [Fact]
     public void WavesOfEnemiesFightTheDefensesAndDie()
     {
         Player player = StartLevel("BB_Defense_01");
@@ -203,6 +215,11 @@ public class BBTests
         {
             stage.burstChance = stage.volumeMaximum < 0f ? 1f : 0f;
         }
+        // The next balloon names its anim states apart from its stages, as the defaults do.
+        foreach (AnimController_Balloon.AnimationData data in contraption.balloon_template.GetComponent<AnimController_Balloon>().animationData)
+        {
+            data.name = "anim_" + data.stageName;
+        }
         string pump = "tap " + At(GameObject.Find("StagedPump").transform.position);
         string stages = "";
         while (!balloon.IsExploded())
@@ -217,6 +234,31 @@ public class BBTests
         player.Command("wait 2");
         Assert.True(contraption.IsInState("loaded"));
         Assert.Equal(3f, contraption.Balloon_loaded.Volume);
+        Assert.True(contraption.Balloon_loaded.GetComponent<AnimController_Balloon>().IsInState("anim_small"));
+    }
+
+    [Fact]
+    public void QuickPumpsGrowTheBalloonInItsOpenEndedLastStageAndLeaveItWhereItRests()
+    {
+        Player player = StartLevel("Tutorial_Flick_Flowers");
+        player.Command("wait 2");
+        Balloon balloon = Find<Contraption>("Contraption").Balloon_loaded;
+        foreach (Balloon.StageData stage in balloon.balloonStageData)
+        {
+            stage.burstChance = 0f;
+        }
+        Vector3 rest = balloon.transform.localPosition;
+        while (balloon.CurrentStage.name != "large")
+        {
+            balloon.PumpBalloon(1f);
+            player.Command("wait 0.05");
+        }
+        float volume = balloon.Volume;
+        balloon.PumpBalloon(1f);
+        Assert.True(balloon.Volume > volume);
+        Assert.Equal("large", balloon.CurrentStage.name);
+        player.Command("wait 0.5");
+        Assert.Equal(rest.y, balloon.transform.localPosition.y, 3);
     }
 
     [Fact]
@@ -328,7 +370,11 @@ public class BBTests
         Character.KilledDelegate died = (c, killer) => enemiesDied += c.Attr_character.team == Attribute_Character.Team.Combustible ? 1 : 0;
         Character.OnCharacterDeath += died;
         Building_Barracks barracks = Find<Building_Barracks>("100_GameplayLayer/Barracks");
-        barracks.GetComponent<WaterAbsorber>().Absorb(9, null);
+        // Each gain heals by itself: 10 + 4 + 5.
+        barracks.Attr_character.Health = 10f;
+        barracks.GetComponent<WaterAbsorber>().Absorb(4, null);
+        barracks.GetComponent<WaterAbsorber>().Absorb(5, null);
+        Assert.Equal(19f, barracks.Attr_character.Health);
         string tap = "tap " + At(barracks.transform.position);
         // The launcher's loaded balloon in front of the barracks: the tap is the barracks' alone.
         player.Command("wait 2");
