@@ -112,9 +112,9 @@ public class Character_FirePrince : Character
     // handleBalloonImpact
     protected override void handleBalloonImpact( Balloon balloon ) {
         // Small balloons still hurt; only stages at or above the threshold interrupt with a hit
-        // reaction.
+        // reaction, and never the spawn, whose end starts growth.
         attr_character.Health -= balloon.GetDamage();
-        if( balloon.GetCurrentStageIndex() >= minBalloonStageForHitReact ) {
+        if( balloon.GetCurrentStageIndex() >= minBalloonStageForHitReact && !IsInState( "spawn" ) ) {
             GotoState( "hitreact" );
         }
     }

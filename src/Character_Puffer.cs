@@ -24,6 +24,7 @@ public class Character_Puffer : Character {
 	/// </summary>
 	private const float dyingTime = 0.5f;
 	private float dyingTimer;
+	private Tweener diveTweener;
 	
 	
 	public class StateData_Spit: StateMachine.StateData {
@@ -207,7 +208,7 @@ public class Character_Puffer : Character {
 		// Tweens toward the gates over one second, easing in sharply so the dive speeds up near
 		// impact. The gates' world position is assigned to localPosition, so the target matches
 		// only while the puffer has no offset parent.
-		HOTween.To (transform, 1.0f, 
+		diveTweener = HOTween.To (transform, 1.0f, 
 			new TweenParms().
 				Prop ("localPosition", castleGates.transform.position).
 				Ease (EaseType.EaseInQuint).
@@ -227,6 +228,7 @@ public class Character_Puffer : Character {
 	
 	protected void DiveEnd(StateMachine.State beginState, StateMachine.State endState) {
 		AIEnabled = false;
+		diveTweener.Kill();
 	}
 	
 	protected void DiveUpdate(StateMachine.State currentState) {

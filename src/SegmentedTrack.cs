@@ -9,7 +9,8 @@ public class SegmentedTrack : MonoBehaviour
 	
 	protected virtual void Awake()
 	{
-		segments = new List<TrackSegment>();
+		if(segments == null)
+			segments = new List<TrackSegment>();
 	}
 
 	protected virtual void Start(){}

@@ -185,6 +185,7 @@ public class SoundManager_BB : MonoBehaviour
 
     public AudioClip backgroundBattleMusic;
     public AudioClip backgroundMenuMusic;
+    public AudioClip backgroundEndLevelMusic;
 
     // VERSION F
 
@@ -424,6 +425,12 @@ public class SoundManager_BB : MonoBehaviour
         // 0 anyway.
         backgroundMusicSource.volume = 0.5f;
 
+        backgroundEndLevelMusicSource = gameObject.AddComponent<AudioSource>();
+        backgroundEndLevelMusicSource.clip = backgroundEndLevelMusic;
+        backgroundEndLevelMusicSource.loop = true;
+        backgroundEndLevelMusicSource.priority = 1;
+        backgroundEndLevelMusicSource.volume = 0.5f;
+
         menuMusicSource = gameObject.AddComponent<AudioSource>();
         menuMusicSource.clip = backgroundMenuMusic;
         menuMusicSource.loop = true;
@@ -535,21 +542,25 @@ public class SoundManager_BB : MonoBehaviour
 
     /// <summary>
     /// The isPlaying check keeps the menu track from restarting at its beginning when this is
-    /// called again.
+    /// called again. Fades still running are stopped first, and the menu track gets back the
+    /// volume that a fade-out took.
     /// </summary>
     public void StartMenuMusic()
     {
+        StopAllCoroutines();
         StopBackgroundMusic();
+        menuMusicSource.volume = musicVolume;
         if (playBackgroundMusic && !menuMusicSource.isPlaying)
             menuMusicSource.Play();
     }
 
     /// <summary>
     /// The fades run as coroutines, so the outgoing tracks overlap with the incoming one until each
-    /// fade finishes.
+    /// fade finishes. Fades still running from an earlier call are stopped first.
     /// </summary>
     public void StartBackgroundMusic()
     {
+        StopAllCoroutines();
         if(menuMusicSource != null)
             StartCoroutine(fadeOut(menuMusicSource, 0f, true));
 
@@ -748,7 +759,7 @@ public class SoundManager_BB : MonoBehaviour
         {
             ++loopRefs;
 
-            if (loopRefs > 0 || !sources[0].isPlaying)
+            if (loopRefs == 1 || !sources[0].isPlaying)
             {
                 sources[0].loop = true;
                 sources[0].Play();
@@ -769,6 +780,7 @@ public class SoundManager_BB : MonoBehaviour
             if (loopRefs <= 0)
             {
                 sources[0].Stop();
+                sources[0].loop = false;
                 loopRefs = 0;
             }
         }

@@ -197,10 +197,12 @@ public class TrackPoints : MonoBehaviour
             roots = solveLinearRoot(C, D);
         }
 		
+        // Roots off the segment (u outside 0..1) are dropped; the rest are segment-local u values.
+        roots.RemoveAll(u => u < 0 || u > 1);
+
         // Because we're in segment space, have to convert it back
         for (int i = 0; i < roots.Count; ++i)
         {
-            // Roots are segment-local u values; they are not clamped to 0..1 before conversion.
             roots[i] = getSplineTime(t, roots[i]);
         }
 		

@@ -115,6 +115,55 @@ public class BBTests
         }
     }
 
+    // The sound manager with clips of a second: a second PlayLoop keeps the running loop, a loop
+    // stopped softly leaves its channel to one-shots, and music faded out plays again at its
+    // volume when it starts again, however soon.
+    [Fact]
+    public void TheSoundManagerKeepsItsLoopsAndStartsFadedMusicAgain()
+    {
+        Player player = TestSupport.NewPlayer("bb");
+        SoundManager_BB sound = new GameObject("Sounds").AddComponent<SoundManager_BB>();
+        sound.playEffects = true;
+        sound.playBackgroundMusic = true;
+        sound.CON_Fill = new AudioClip();
+        sound.backgroundMenuMusic = new AudioClip();
+        sound.backgroundBattleMusic = new AudioClip();
+        sound.backgroundEndLevelMusic = new AudioClip();
+        player.Command("wait 0.1");
+        SoundManager_BB.SoundType fill = SoundManager_BB.SoundType.CON_Fill;
+        AudioSource loop = sound.PlayLoop(fill);
+        player.Command("wait 0.5");
+        sound.PlayLoop(fill);
+        Assert.True(loop.time > 0.4f, "the loop plays on");
+        sound.StopLoop(fill);
+        sound.StopLoop(fill);
+        Assert.False(loop.isPlaying);
+        sound.PlaySound(fill);
+        player.Command("wait 1.5");
+        Assert.False(loop.isPlaying, "a one-shot ends");
+
+        AudioSource[] sources = sound.GetComponents<AudioSource>();
+        AudioSource menu = Array.Find(sources, s => s.clip == sound.backgroundMenuMusic);
+        AudioSource battle = Array.Find(sources, s => s.clip == sound.backgroundBattleMusic);
+        AudioSource end = Array.Find(sources, s => s.clip == sound.backgroundEndLevelMusic);
+        sound.StartMenuMusic();
+        player.Command("wait 1.5");
+        sound.StartBackgroundMusic();
+        player.Command("wait 1.5");
+        Assert.False(menu.isPlaying);
+        sound.StartMenuMusic();
+        Assert.True(menu.isPlaying);
+        Assert.Equal(0.5f, menu.volume);
+        sound.StartBackgroundMusic();
+        player.Command("wait 1.5");
+        Assert.True(battle.isPlaying, "a fade-out begun before the start ends with it");
+        Assert.Equal(0.5f, battle.volume);
+        sound.StartBackgroundEndLevelMusic();
+        player.Command("wait 1.5");
+        Assert.False(battle.isPlaying);
+        Assert.True(end.isPlaying);
+    }
+
     [Fact]
     public void WavesOfEnemiesFightTheDefensesAndDie()
     {
@@ -132,6 +181,26 @@ public class BBTests
         Assert.True(tower.Attr_character.Health < 20, "the charger blew up on the tower");
         Assert.Equal(20f, Find<CastleGates>("CastleGates").Attr_character.Health);
         Assert.True(Find<LevelController>("LevelController").IsInState("finish"));
+    }
+
+    [Fact]
+    public void APufferPutOutInItsDiveDoesNotHurtTheGates()
+    {
+        Player player = StartLevel("BB_Defense_01");
+        Character_Puffer puffer = null;
+        for (int i = 0; i < 150 && (puffer == null || !puffer.IsInState("dive")); i++)
+        {
+            player.Command("wait 0.1");
+            puffer = Object.FindObjectOfType<Character_Puffer>();
+        }
+        player.Command("wait 0.6");
+        CastleGates gates = Find<CastleGates>("CastleGates");
+        float health = gates.Attr_character.Health;
+        puffer.Attr_character.Water += 10;
+        Assert.True(puffer.IsInState("dying"));
+        player.Command("wait 1");
+        Assert.True(puffer == null);
+        Assert.Equal(health, gates.Attr_character.Health);
     }
 
     [Fact]
@@ -393,6 +462,46 @@ public class BBTests
         Character_FirePrince prince = Find<Character_FirePrince>("FirePrince");
         player.Command("wait 5");
         Assert.InRange(prince.GetTrackAlpha(), 0.65f, 0.75f);
+    }
+
+    // A hit that sets off a hit reaction still lets the prince end his spawn and grow.
+    [Fact]
+    public void AHitWhileTheFirePrinceSpawnsLetsHimGrow()
+    {
+        Player player = StartLevel("BB_FirePrince_01");
+        Character_FirePrince prince = Find<Character_FirePrince>("FirePrince");
+        Assert.True(prince.IsInState("spawn"));
+        prince.minBalloonStageForHitReact = 0;
+        Contraption contraption = Find<Contraption>("Contraption");
+        while (contraption.Balloon_loaded == null)
+        {
+            player.Command("wait 0");
+        }
+        Balloon balloon = contraption.Balloon_loaded;
+        Assert.True(prince.IsInState("spawn"));
+        prince.GetComponentInChildren<BalloonCollisionData>().handleCollisionWithBalloon(balloon);
+        player.Command("wait 2");
+        Assert.Equal(1, prince.GrowthStage);
+    }
+
+    // The survival scene's track pieces: a curve's crossings of a line are those on its own
+    // segment, and a track's segments set before it wakes are kept.
+    [Fact]
+    public void TrackPiecesKeepTheirSegmentsAndFindCrossingsOnTheirOwnSegment()
+    {
+        TestSupport.NewPlayer("bb", "BB_Survival_01");
+        TrackPoints points = Find<TrackPoints>("100_GameplayLayer/TrackPoints");
+        // The first segment's y dips from -6 to about -6.28 and back: -6.1 is crossed twice.
+        var times = points.getAxisIntersections(0, 0, 6.1f);
+        Assert.Equal(2, times.Count);
+        Assert.All(times, t => Assert.InRange(t, 0.0, 1 / 3.0));
+
+        GameObject go = new GameObject("Track");
+        go.SetActive(false);
+        SegmentedTrack track = go.AddComponent<SegmentedTrack>();
+        track.segments = new System.Collections.Generic.List<TrackSegment> { go.AddComponent<TrackSegment>() };
+        go.SetActive(true);
+        Assert.Single(track.segments);
     }
 
     [Fact]

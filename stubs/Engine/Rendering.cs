@@ -218,6 +218,12 @@ namespace UnityEngine
             get { return playing && (object)clip != null && (loop || Time.unscaledTimeD - playStart < clip.length); }
         }
 
+        // The playback position in seconds; 0 when not playing.
+        public float time
+        {
+            get { return isPlaying ? (float)((Time.unscaledTimeD - playStart) % clip.length) : 0f; }
+        }
+
         public void Play()
         {
             playing = (object)clip != null;
