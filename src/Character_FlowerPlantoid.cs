@@ -201,8 +201,8 @@ public class Character_FlowerPlantoid : Character
     }
 
     /// <summary>
-    /// Leaves dance for run after two seconds, although DanceTransitionOutAllowed returns false for
-    /// every target state.
+    /// Leaves dance for run after two seconds; run is the one state DanceTransitionOutAllowed lets
+    /// dance go to.
     /// </summary>
     IEnumerator DanceDelay()
     {
@@ -522,7 +522,7 @@ public class Character_FlowerPlantoid : Character
 
     protected bool DanceTransitionOutAllowed(StateMachine.State newState)
     {
-        return false;
+        return "run" == newState.Name;
     }
 
 

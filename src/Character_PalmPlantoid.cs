@@ -90,7 +90,7 @@ public class Character_PalmPlantoid : Character
 
         if(progressBar != null)
         {
-            progressBar.Initialize(attr_character.waterMax, 0.0f, null);
+            progressBar.Initialize(attr_character.waterMax, attr_character.Water, null);
         }
 
         GotoState("idle");

@@ -97,8 +97,7 @@ public class MovementController : StateMachineObject
 	
 	protected virtual void CheckForBlocking()
 	{
-		// Both flags reset each call and nothing below sets them, so after this call movement is
-		// not blocked.
+		// Both flags reset each call; a bigger object of another team ahead blocks forward movement.
 		enemy_blocked_forward = false;
 		friendly_blocked_forward = false;
 		GameObject trackdata = trackObject.GetTrackDataObject();
@@ -118,6 +117,7 @@ public class MovementController : StateMachineObject
 				if  (((pair.Value.GetTrackAlpha() > alpha) && ascending ) || 
 					((pair.Value.GetTrackAlpha() < alpha) && !ascending ) )
 				{
+					enemy_blocked_forward = true;
 					break;
 				}
 			}

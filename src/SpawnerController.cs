@@ -70,7 +70,8 @@ public class SpawnerController : MonoBehaviour
 	/// </summary>
 	public void addProgressBarEvents()
 	{
-		LevelController_Defense controller = GameObject.Find("LevelController").GetComponent<LevelController_Defense>();
+		GameObject levelObject = GameObject.Find("LevelController");
+		LevelController_Defense controller = levelObject != null ? levelObject.GetComponent<LevelController_Defense>() : null;
 		if(controller == null)
 		{
 			Debug.LogWarning("Spawner Controller could not find level controller defense");

@@ -168,9 +168,10 @@ public class TrackObject : LayerObject
         if (levelController == null)
         {
             Debug.LogError("No Level Controller found!");
+            // Without the controller there is no victory to hear of and no location logging.
+            return;
         }
 
-        // Runs even when the controller was not found, right after the error is logged.
         levelController.NotifyVictory += handleVictory;
 
 		// Keep track of when objects log their locations
@@ -289,9 +290,9 @@ public class TrackObject : LayerObject
             Debug.LogError(name + ":TrackObject:Init: Unable to find SpatialQueryManager to register with.");
         }
 
-        if (logger == null)
+        if (logger == null && staticGlobalsObject != null)
         {
-            // Retries the lookup with no null check on the globals object.
+            // Retries the lookup where the globals object exists.
             logger = staticGlobalsObject.GetComponent<Logger>();
         }
 
@@ -612,9 +613,9 @@ public class TrackObject : LayerObject
             // steps despite frame jitter.
             positionLogCounter += positionLogTickTime;
 
-            // A log is only sent if the object moved more than 0.01 since the last logged
-            // position.
-            if (Vector3.Distance(lastLoggedPosition, transform.position) > 0.01f)
+            // A log is only sent with a tracker, and if the object moved more than 0.01 since the
+            // last logged position.
+            if (locLogTracker != null && Vector3.Distance(lastLoggedPosition, transform.position) > 0.01f)
             {
                 locLogTracker.UpdateLocation(ObjectID, transform.position);
                 lastLoggedPosition = transform.position;
