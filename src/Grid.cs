@@ -407,9 +407,9 @@ public class Grid : MonoBehaviour
 	
 	private string coordinateToKey(Vector2 coord)
 	{
-		// Coordinates are floored, so a value just under a whole number, such as 1.9999, goes to
-		// the cell below.
-		return coordinateToKey(Mathf.FloorToInt(coord.x), Mathf.FloorToInt(coord.y));
+		// Coordinates are rounded, so a value just under a whole number, such as 1.9999, still
+		// goes to its own cell.
+		return coordinateToKey(Mathf.RoundToInt(coord.x), Mathf.RoundToInt(coord.y));
 	}
 
 	private Vector2 keyToCoordinate(string key)

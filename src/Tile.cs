@@ -30,7 +30,7 @@ public class Tile : MonoBehaviour {
     public bool CannotRotate = false;
 
     //Helpers
-    private int cachedRotations;
+    private int cachedRotations = -1;
     List<Direction> cachedEntrances = null;
     private int tweenID;
     private string id;
@@ -135,14 +135,16 @@ public class Tile : MonoBehaviour {
     void OnMouseUpAsButton() {
         if (!GameController_MM.Instance.Locked && !Frozen) {
             if (CannotRotate) {
-                SoundManager_MM soundManager = GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>();
+                GameObject soundObject = GameObject.Find("SoundManager_MM");
+                SoundManager_MM soundManager = soundObject != null ? soundObject.GetComponent<SoundManager_MM>() : null;
                 if (soundManager != null) {
                     soundManager.PlaySound(SoundManager_MM.SoundType.RotateFail);
                 }
 
                 GoKitLite.instance.localRotationTo(this.transform, 0.5f, new Vector3(0, 0, 25), 0, GoKitLiteEasing.Elastic.Punch, true);
             } else {
-                SoundManager_MM soundManager = GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>();
+                GameObject soundObject = GameObject.Find("SoundManager_MM");
+                SoundManager_MM soundManager = soundObject != null ? soundObject.GetComponent<SoundManager_MM>() : null;
                 if (soundManager != null) {
                     soundManager.PlaySound(SoundManager_MM.SoundType.Rotate_01);
                 }
@@ -265,6 +267,8 @@ public class Tile : MonoBehaviour {
         // Turning off the collider stops the tile from receiving taps.
         this.Frozen = true;
         (this.GetComponent<BoxCollider2D>() as BoxCollider2D).enabled = false;
+        // Entrances read before freezing must not be returned from the cache.
+        cachedRotations = -1;
     }
 
     public void Unfreeze() {

@@ -35,7 +35,8 @@ public class TimedBlocker : Blocker {
             this.TimerSprite.localScale = (this.TimerSprite.localScale * 0.9f) + (Vector3.one * 0.5f) * 0.1f;
             if (timer <= 0)
             {
-                SoundManager_MM soundManager = GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>();
+                GameObject soundObject = GameObject.Find("SoundManager_MM");
+                SoundManager_MM soundManager = soundObject != null ? soundObject.GetComponent<SoundManager_MM>() : null;
                 if (soundManager != null) {
                     soundManager.PlaySound(SoundManager_MM.SoundType.MultiTileRotate);
                 }
@@ -60,7 +61,8 @@ public class TimedBlocker : Blocker {
     {
         if (!GameController_MM.Instance.Locked && this.blocked && !this.timerActive && !BlockOtherTiles)
         {
-            SoundManager_MM soundManager = GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>();
+            GameObject soundObject = GameObject.Find("SoundManager_MM");
+            SoundManager_MM soundManager = soundObject != null ? soundObject.GetComponent<SoundManager_MM>() : null;
             if (soundManager != null) {
                 soundManager.PlaySound(SoundManager_MM.SoundType.Match_ALT);
             }

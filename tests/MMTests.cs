@@ -183,9 +183,14 @@ public class MMTests
         player.Command("wait 0.2");
         Assert.False(tile("1_0").Frozen);
         Assert.True(tile("2_1").Frozen);
+        // The second timer, and a tile's turn, in a scene without the sound manager.
+        Object.Destroy(GameObject.Find("SoundManager_MM"));
         player.Command("tap Tile_2_1");
         player.Command("wait 8");
         Assert.False(tile("2_1").Frozen);
+        turns = tile("2_1").Rotations;
+        player.Command("tap Tile_2_1");
+        Assert.Equal((turns + 1) % 4, tile("2_1").Rotations);
         Assert.Null(tile("2_0").GetComponentInChildren<HiddenBlocker>());
     }
 
@@ -282,6 +287,13 @@ public class MMTests
         Assert.Equal(1, elbow.GetFlippedRotation(3, false, true));
         Assert.Equal(1, elbow.GetFlippedRotation(1, true, true));
         Assert.Equal(2, elbow.GetFlippedRotation(2, true, false));
+
+        // Frozen, a tile whose entrances were read has none open; a new unturned tile has its own.
+        elbow.Freeze();
+        Assert.Empty(elbow.GetEntrances());
+        Tile fresh = new GameObject("Tile").AddComponent<Tile>();
+        fresh.Entrances = new List<Tile.Direction> { Tile.Direction.North, Tile.Direction.East };
+        Assert.Equal(fresh.Entrances, fresh.GetEntrances());
     }
 
     [Fact]
@@ -311,6 +323,27 @@ public class MMTests
         Assert.Equal(game.TileGrid.transformToCoord(game.StartPoint), path.PointsOnPath[4]);
         player.Command("wait 0.1");
         Assert.True(game.Victory);
+    }
+
+    [Fact]
+    public void TilesOnAFractionalSpacingKeepTheirCells()
+    {
+        Player player = startMM(true);
+        player.Command("wait 1.5");
+        // The tiles laid out again, unmirrored, one cell up and right at 0.9 spacing: 2.7 / 0.9
+        // comes out just under 3.
+        Grid grid = GameController_MM.Instance.TileGrid;
+        grid.HorizontalFlip = grid.VerticalFlip = false;
+        grid.TileSpacing = new Vector2(0.9f, 0.9f);
+        foreach (Transform t in grid.transform)
+        {
+            string[] xy = t.name.Substring(5).Split('_');
+            t.localPosition = new Vector3((int.Parse(xy[0]) + 1) * 0.9f, (int.Parse(xy[1]) + 1) * 0.9f, 0f);
+        }
+        grid.BeginLevel();
+        string cells = grid.GetGridAsString();
+        Assert.Equal(9, cells.Split('|').Length);
+        Assert.Contains("3_3,", cells);
     }
 
     [Fact]
