@@ -1010,10 +1010,11 @@ public class GameController : StateMachineObject
 		/// </summary>
 		public static void ChangeLanguage ()
 		{
-			Transform stationsT = GameObject.Find("Stations").transform;
+			GameObject stations = GameObject.Find("Stations");
+			Transform stationsT = stations != null ? stations.transform : null;
 			
 			// If we do not have stations at all, then it's probably not the game level, so bail.
-			if(stationsT.Find("All/Text")==null) { return; }
+			if(stationsT==null || stationsT.Find("All/Text")==null) { return; }
 			
 			TextMesh text = stationsT.Find("All/Text").GetComponent<TextMesh>();
 			if(text!=null) text.text = Localizer.GetText("Any_Mood");

@@ -9,12 +9,12 @@ using UnityEngine;
 public class LevelEvent_LevelEnd_WW : LevelEvent_LevelEnd
 {
 	/// <summary>
-	/// Only this constructor pre-fills emotionStats, and with an ArrayList, which the Hashtable
-	/// getter cannot cast. The timed constructor leaves the key empty.
+	/// Only this constructor pre-fills emotionStats, with an empty table. The timed constructor
+	/// leaves the key empty.
 	/// </summary>
 	public LevelEvent_LevelEnd_WW()
 	{
-		message.Add("emotionStats", new ArrayList());
+		message.Add("emotionStats", new Hashtable());
 	}
 
 	public LevelEvent_LevelEnd_WW(float gameTime) : base(gameTime)
@@ -96,8 +96,8 @@ public class LevelEvent_LevelEnd_WW : LevelEvent_LevelEnd
 		TotalClicks = totalClicks;
 		TotalMisclicks  = totalMisclicks;
 		// The incoming table is copied so later changes by the caller do not alter this message.
-		// Add throws if emotionStats is already present, so this may be called only once.
-		message.Add("emotionStats", new Hashtable( emotionStats));
+		// It replaces any table already present.
+		message["emotionStats"] = new Hashtable( emotionStats);
 		return this;
 	}
 }

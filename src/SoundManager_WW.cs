@@ -231,7 +231,8 @@ public class SoundManager_WW : MonoBehaviour {
 
 	public void StartBackgroundMusic() {
 		// Fades run in parallel coroutines; fading out with stop ends playback once volume reaches
-		// 0.
+		// 0. Earlier fades are stopped first, so one still running cannot stop this music.
+		StopAllCoroutines ();
 		StartCoroutine (fadeOut(menuMusicSource, 0f, true));
 		StartCoroutine (fadeOut(backgroundEndLevelMusicSource, 0f, true));
 		StartCoroutine (fadeIn (backgroundMusicSource, musicVolume, true));
@@ -369,9 +370,8 @@ public class SoundManager_WW : MonoBehaviour {
 		public AudioSource PlayLoop() {
 			loopRefs++;
 
-			// loopRefs is always above 0 after the increment, so every call restarts the loop from
-			// its start.
-			if (loopRefs > 0 || !sources [0].isPlaying) {
+			// Only the first reference starts the loop, unless it is not playing.
+			if (loopRefs == 1 || !sources [0].isPlaying) {
 				sources [0].loop = true;
 				sources [0].Play ();
 			}
@@ -384,6 +384,8 @@ public class SoundManager_WW : MonoBehaviour {
 
 			if (loopRefs <= 0) {
 				sources [0].Stop();
+				// Play reuses this source for one-shots, so it must not loop any more.
+				sources [0].loop = false;
 				// Clamped so that extra StopLoop calls cannot make the count negative.
 				loopRefs = 0;
 			}

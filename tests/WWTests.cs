@@ -132,6 +132,39 @@ public class WWTests
         Assert.Equal("1", globals.GetComponent<LevelManager>().getCurrentLevel().name);
         player.Command("wait 1.1");
         Assert.Equal("Common_FrontEnd", Application.loadedLevelName);
+        // The game's language change, where no stations are, changes nothing.
+        GameController.ChangeLanguage();
+    }
+
+    [Fact]
+    public void TheMusicStartsAgainAfterAStopAndAStoppedLoopLeavesItsSoundPlayingOnce()
+    {
+        Player player = TestSupport.NewPlayer("ww");
+        SoundManager_WW sound = new GameObject("Sounds").AddComponent<SoundManager_WW>();
+        sound.playEffects = true;
+        sound.backgroundLevelMusic = new AudioClip();
+        sound.TimerTick = new AudioClip();
+        player.Command("wait 0.1");
+        AudioSource music = sound.GetComponents<AudioSource>().First(s => s.clip == sound.backgroundLevelMusic);
+        AudioSource tick = sound.GetComponents<AudioSource>().First(s => s.clip == sound.TimerTick);
+
+        // The level music stopped and at once started again plays on at its volume.
+        sound.StartBackgroundMusic();
+        player.Command("wait 1.5");
+        sound.StopBackgroundMusic();
+        player.Command("wait 0.2");
+        sound.StartBackgroundMusic();
+        player.Command("wait 2");
+        Assert.True(music.isPlaying);
+        Assert.Equal(0.5f, music.volume);
+
+        // After a loop of the tick is stopped, the tick played once ends with its clip.
+        sound.PlayLoop(SoundManager_WW.SoundType.TimerTick);
+        sound.StopLoop(SoundManager_WW.SoundType.TimerTick);
+        sound.PlaySound(SoundManager_WW.SoundType.TimerTick);
+        Assert.True(tick.isPlaying);
+        player.Command("wait 1.5");
+        Assert.False(tick.isPlaying);
     }
 
     [Fact]
@@ -190,6 +223,15 @@ public class WWTests
             Assert.True(at >= 0, type + " missing or out of order in " + string.Join(", ", types));
         }
         Assert.Contains("GameEvent_Touch", types);
+
+        // An end event made empty holds a table of emotion stats, filled in once or again.
+        LevelEvent_LevelEnd_WW end = new LevelEvent_LevelEnd_WW();
+        Assert.Empty(end.EmotionStats);
+        foreach (int served in new[] { 1, 2 })
+        {
+            end.addLevelEndParams(10f, 2f, 1, served, "won", 3, 1, new Hashtable { { "Happy", served } });
+        }
+        Assert.Equal(2, end.EmotionStats["Happy"]);
     }
 
     [Fact]

@@ -104,6 +104,11 @@ namespace UnityEngine
             Runtime.StopCoroutines(this, c => ReferenceEquals(c, routine));
         }
 
+        public void StopAllCoroutines()
+        {
+            Runtime.StopCoroutines(this, c => true);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Runtime.AddInvoke(this, methodName, time, -1f);
