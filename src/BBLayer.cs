@@ -71,7 +71,7 @@ public class BBLayer : MonoBehaviour {
 
 	/// <summary>
 	/// Lays child layers out along z in name order, each starting where the previous one's children
-	/// ended. The returned value is the z span used plus one.
+	/// ended. The returned value is the z span used plus one, as a step down z (always negative).
 	/// </summary>
 	protected float UpdateLayerDepths () {
 		foreach (Transform childTransform in transform) {
@@ -82,14 +82,14 @@ public class BBLayer : MonoBehaviour {
 			}
 		}
 		// With a layer at z 0 and two child layers each returning -1, children sit at 0 and -1 and
-		// this returns 1.
+		// this returns -3.
 		float currentDepth = this.transform.localPosition.z;
 		foreach(BBLayer childLayer in childLayers) {
 			childLayer.transform.localPosition = new Vector3(childLayer.transform.localPosition.x, childLayer.transform.localPosition.y, currentDepth);
 			//y is downward
 			currentDepth += childLayer.UpdateLayerDepths();
 		}
-		return (this.transform.localPosition.z - currentDepth -1); //offset z by one
+		return (currentDepth - this.transform.localPosition.z -1); //offset z by one
 
 
 	}
@@ -126,10 +126,8 @@ public class BBLayer : MonoBehaviour {
 		return transform.InverseTransformPoint(screenPos);
 	}
 	public Vector3 WorldToScreenLocal (Vector3 worldPosition) {
-			Vector3 screenPos = viewCamera.WorldToScreenPoint(worldPosition);
-			// Converts screen coordinates through this layer's transform as if they were local
-			// positions.
-			return transform.TransformPoint(screenPos);
+			// Takes a point in this layer's local space, as ScreenToWorldLocal gives it, to the screen.
+			return viewCamera.WorldToScreenPoint(transform.TransformPoint(worldPosition));
 	}
 
 	//passes thru to the primary camera

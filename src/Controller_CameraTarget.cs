@@ -59,7 +59,12 @@ public class Controller_CameraTarget : MonoBehaviour {
 		}
 
 		// Position and zoom tweens run separately with their own durations, so Update waits for
-		// both isComplete flags before it leaves Intro or Reset.
+		// both isComplete flags before it leaves Intro or Reset. Those of an earlier Intro or
+		// Reset stop first, so they don't fight the new ones.
+		if (tweener_position != null) {
+			tweener_position.Kill();
+			tweener_zoom.Kill();
+		}
 		tweener_position = HOTween.To( this.transform, time_position, new TweenParms()
 			                              	 .Prop( "position", toPosition ).Ease(EaseType.EaseInOutCubic) );
 
@@ -85,6 +90,15 @@ public class Controller_CameraTarget : MonoBehaviour {
 				return false;
 			}
 			InterpToTarget( 2.0f, 2.0f );
+			break;
+
+		case CameraTargetState.TrackFar:
+		case CameraTargetState.TrackClose:
+			// Tracking takes over position and size from an Intro or Reset tween still running.
+			if (tweener_position != null) {
+				tweener_position.Kill();
+				tweener_zoom.Kill();
+			}
 			break;
 
 		case CameraTargetState.Idle:

@@ -268,6 +268,26 @@ public class BBMenusTests
         Assert.Equal("idle", free.GetCurrentStateName());
     }
 
+    // A balloon thrown while the target camera's intro still runs: the camera follows it, zoomed out.
+    [Fact]
+    public void TheTargetCameraFollowsABalloonThrownDuringItsIntro()
+    {
+        Player player = TestSupport.NewPlayer("bb", "BB_Cameras");
+        Camera targetCamera = GameObject.Find("TargetCamera").GetComponent<Camera>();
+        Transform balloon = GameObject.Find("GrabberBalloon").transform;
+        player.Command("wait 1");
+        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
+        player.Command("down " + p.x + " " + p.y);
+        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
+        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("wait 2");
+        Assert.Equal(12f, targetCamera.orthographicSize, 2);
+        player.Command("wait 6");
+        Assert.Equal(12f, targetCamera.orthographicSize, 2);
+        Assert.InRange(targetCamera.transform.position.x - balloon.position.x, -1f, 1f);
+    }
+
     // From BB's main menu back to it: its play button, the level select's tutorial unit, the
     // tutorial won and continued. No one is signed in, so the boards ask the player to log in.
     private static void backToTheMainMenu(Player player)

@@ -95,6 +95,31 @@ public class ToolTests
         Assert.Equal(Vector3.zero, gameplay.position);
     }
 
+    // Layers within layers are laid out one way along z, each after the one before with all it holds;
+    // a layer's local point goes to the screen point that it came from.
+    [Fact]
+    public void NestedLayersStackOneWayAndMapTheirPointsToTheScreen()
+    {
+        Player player = Start("BB_Survival_01");
+        Transform root = Kit.Obj("Root").transform;
+        Transform a = Kit.Obj("A", root).transform;
+        foreach (Transform layer in new[] { root, a, Kit.Obj("A1", a).transform, Kit.Obj("A2", a).transform, Kit.Obj("B", root).transform, Kit.Obj("C", root).transform })
+        {
+            layer.gameObject.AddComponent<BBLayer>();
+        }
+        player.Command("wait 0.1");
+        root.Find("C").GetComponent<BBLayer>().UpdateLayerRoot();
+        Assert.Equal(-1f, a.Find("A2").localPosition.z);
+        Assert.Equal(-3f, root.Find("B").localPosition.z);
+        Assert.Equal(-4f, root.Find("C").localPosition.z);
+
+        BBLayer hills = Find<BBLayer>("050_Hills");
+        hills.transform.position = new Vector3(3f, 2f, 10f);
+        Vector3 screen = hills.WorldToScreenLocal(hills.ScreenToWorldLocal(new Vector2(300f, 200f)));
+        Assert.Equal(300f, screen.x, 2);
+        Assert.Equal(200f, screen.y, 2);
+    }
+
     [Fact]
     public void TheTerrainConstructorChainsItsPieces()
     {
