@@ -22,15 +22,16 @@ public class CameraFader : MonoBehaviour {
 	}
 
     void OnGUI(){
-		if(fadeState == FadeState.IDLE)
+		// OnGUI runs for several events a frame; the fade draws and advances in the repaint pass alone.
+		if(fadeState == FadeState.IDLE || Event.current.type != EventType.Repaint)
 			return;
 		else if(fadeState == FadeState.BLACK){
 			DrawFade();
 			return;
 		}
 
-		// OnGUI can run several times per frame, and each call advances alpha. Example: a fade
-		// time of 1 s at 60 fps adds about 0.017 per call.
+		// Alpha advances once a frame. Example: a fade time of 1 s at 60 fps adds about 0.017 per
+		// frame.
 		if(fadeState == FadeState.FADING_IN)
 			alphaFadeValue -= Mathf.Clamp01(Time.deltaTime / timeToFade);
 		else if(fadeState == FadeState.FADING_OUT)

@@ -53,7 +53,7 @@ public class Controller_CameraMovement : Controller {
 		{
 			// Half the vertical bound span, so a fully zoomed out view fits the level height. With
 			// bounds -10 and 10 this gives 10.
-			maxCameraSize = ( Mathf.Abs( cameraBound_LowerLeft.y ) + Mathf.Abs( cameraBound_UpperRight.y ) ) * 0.5f;
+			maxCameraSize = ( cameraBound_UpperRight.y - cameraBound_LowerLeft.y ) * 0.5f;
 		}
 
 	}	

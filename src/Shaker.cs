@@ -32,6 +32,10 @@ public class Shaker : MonoBehaviour {
             target.position = originalPosition + shake;
             shakeFrames -= 1.0f;
             timeCounter = TIME_DIVISION;
+            // The last step ends at the rest position.
+            if (shakeFrames <= 0.0f) {
+                target.position = originalPosition;
+            }
         }
 	}
 	

@@ -111,6 +111,21 @@ public class BBMenusTests
         Assert.Contains("scene: 000_01_MainMenu", player.Command("wait 0.5"));
     }
 
+    // The splash camera's fade to black takes its fade time, and tells its listeners once.
+    [Fact]
+    public void TheSplashFadeTakesItsFadeTime()
+    {
+        Player player = splash();
+        CameraFader fader = Object.FindObjectOfType<CameraFader>();
+        int completed = 0;
+        fader.NotifyFadeComplete += () => completed++;
+        fader.fadeOut();
+        player.Command("wait 0.8");
+        Assert.Equal(0, completed);
+        player.Command("wait 0.4");
+        Assert.Equal(1, completed);
+    }
+
     [Fact]
     public void TheIntroRunsItsEventsInOrderAndHandsBackControl()
     {

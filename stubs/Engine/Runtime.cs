@@ -1135,7 +1135,13 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(0);
             RunPhase("LateUpdate");
-            RunPhase("OnGUI");
+            // OnGUI runs once for the layout event and once for the repaint event, as the engine calls it.
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current = new Event { type = type };
+                RunPhase("OnGUI");
+            }
+            Event.current = null;
             RunDestroys();
             // Loads asked for during these loads wait for the next frame.
             KeyValuePair<string, AsyncOperation>[] loads = loadQueue.ToArray();

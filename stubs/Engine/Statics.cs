@@ -1,6 +1,6 @@
 // Stand-in for Unity's static services: Time, Input (KeyCode), Screen, Application (scene loading,
 // persistentDataPath, OpenURL), SceneManagement.SceneManager, Resources and TextAsset, Debug,
-// SystemInfo, Handheld and GUI: plain, driven by the player through EngineHost.
+// SystemInfo, Handheld, GUI and its Event: plain, driven by the player through EngineHost.
 using System.Collections.Generic;
 using System.IO;
 
@@ -380,6 +380,19 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image)
         {
         }
+    }
+
+    public enum EventType
+    {
+        Repaint = 7,
+        Layout = 8
+    }
+
+    // The GUI event that OnGUI is called for: each frame a layout pass, then a repaint pass.
+    public class Event
+    {
+        public static Event current { get; internal set; }
+        public EventType type { get; internal set; }
     }
 }
 
