@@ -111,6 +111,21 @@ public class BBMenusTests
         Assert.Contains("scene: 000_01_MainMenu", player.Command("wait 0.5"));
     }
 
+    // The splash camera's fade to black takes its fade time, and tells its listeners once.
+    [Fact]
+    public void TheSplashFadeTakesItsFadeTime()
+    {
+        Player player = splash();
+        CameraFader fader = Object.FindObjectOfType<CameraFader>();
+        int completed = 0;
+        fader.NotifyFadeComplete += () => completed++;
+        fader.fadeOut();
+        player.Command("wait 0.8");
+        Assert.Equal(0, completed);
+        player.Command("wait 0.4");
+        Assert.Equal(1, completed);
+    }
+
     [Fact]
     public void TheIntroRunsItsEventsInOrderAndHandsBackControl()
     {
@@ -266,6 +281,26 @@ public class BBMenusTests
         player.Command("pinch 512 384 600 50");
         Assert.Equal(15f, Camera.main.orthographicSize, 2);
         Assert.Equal("idle", free.GetCurrentStateName());
+    }
+
+    // A balloon thrown while the target camera's intro still runs: the camera follows it, zoomed out.
+    [Fact]
+    public void TheTargetCameraFollowsABalloonThrownDuringItsIntro()
+    {
+        Player player = TestSupport.NewPlayer("bb", "BB_Cameras");
+        Camera targetCamera = GameObject.Find("TargetCamera").GetComponent<Camera>();
+        Transform balloon = GameObject.Find("GrabberBalloon").transform;
+        player.Command("wait 1");
+        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
+        player.Command("down " + p.x + " " + p.y);
+        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
+        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("wait 2");
+        Assert.Equal(12f, targetCamera.orthographicSize, 2);
+        player.Command("wait 6");
+        Assert.Equal(12f, targetCamera.orthographicSize, 2);
+        Assert.InRange(targetCamera.transform.position.x - balloon.position.x, -1f, 1f);
     }
 
     // From BB's main menu back to it: its play button, the level select's tutorial unit, the
