@@ -13,7 +13,8 @@ public class SkipTimerButton : MonoBehaviour {
 	}
 	
 	public void OnClick() {
-		SoundManager_MM soundManager = GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>();
+		GameObject soundObject = GameObject.Find("SoundManager_MM");
+		SoundManager_MM soundManager = soundObject != null ? soundObject.GetComponent<SoundManager_MM>() : null;
 		if ( soundManager != null ) {
 			soundManager.PlaySound(SoundManager_MM.SoundType.GenClick_01);
 		}

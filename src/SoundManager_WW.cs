@@ -222,7 +222,11 @@ public class SoundManager_WW : MonoBehaviour {
 	}
 
 	public void StartMenuMusic() {
+		// Fades still running are stopped first, and the menu track gets back the volume that a
+		// fade-out took.
+		StopAllCoroutines ();
 		StopBackgroundMusic ();
+		menuMusicSource.volume = musicVolume;
 
 		if (playBackgroundMusic && !menuMusicSource.isPlaying) {
 			menuMusicSource.Play ();

@@ -258,11 +258,7 @@ public class BBMenusTests
         Transform targetCamera = GameObject.Find("TargetCamera").transform;
         Transform balloon = GameObject.Find("GrabberBalloon").transform;
         player.Command("wait 7");
-        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
-        player.Command("down " + p.x + " " + p.y);
-        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
-        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
-        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
+        throwBalloon(player, balloon);
         player.Command("wait 1");
         Assert.True(balloon.position.x > -7f);
         Assert.Equal(balloon.position.x, targetCamera.position.x, 0);
@@ -291,16 +287,22 @@ public class BBMenusTests
         Camera targetCamera = GameObject.Find("TargetCamera").GetComponent<Camera>();
         Transform balloon = GameObject.Find("GrabberBalloon").transform;
         player.Command("wait 1");
-        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
-        player.Command("down " + p.x + " " + p.y);
-        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
-        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
-        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
+        throwBalloon(player, balloon);
         player.Command("wait 2");
         Assert.Equal(12f, targetCamera.orthographicSize, 2);
         player.Command("wait 6");
         Assert.Equal(12f, targetCamera.orthographicSize, 2);
         Assert.InRange(targetCamera.transform.position.x - balloon.position.x, -1f, 1f);
+    }
+
+    // The grabber's balloon dragged up and to the right, and let go.
+    private static void throwBalloon(Player player, Transform balloon)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(balloon.position);
+        player.Command("down " + p.x + " " + p.y);
+        player.Command("move " + (p.x + 40) + " " + (p.y + 40));
+        player.Command("move " + (p.x + 100) + " " + (p.y + 100));
+        player.Command("up " + (p.x + 100) + " " + (p.y + 100));
     }
 
     // From BB's main menu back to it: its play button, the level select's tutorial unit, the

@@ -142,10 +142,13 @@ public class WWTests
         Player player = TestSupport.NewPlayer("ww");
         SoundManager_WW sound = new GameObject("Sounds").AddComponent<SoundManager_WW>();
         sound.playEffects = true;
+        sound.playBackgroundMusic = true;
         sound.backgroundLevelMusic = new AudioClip();
+        sound.backgroundMenuMusic = new AudioClip();
         sound.TimerTick = new AudioClip();
         player.Command("wait 0.1");
         AudioSource music = sound.GetComponents<AudioSource>().First(s => s.clip == sound.backgroundLevelMusic);
+        AudioSource menu = sound.GetComponents<AudioSource>().First(s => s.clip == sound.backgroundMenuMusic);
         AudioSource tick = sound.GetComponents<AudioSource>().First(s => s.clip == sound.TimerTick);
 
         // The level music stopped and at once started again plays on at its volume.
@@ -157,6 +160,11 @@ public class WWTests
         player.Command("wait 2");
         Assert.True(music.isPlaying);
         Assert.Equal(0.5f, music.volume);
+
+        // The menu music faded out by the level music plays at its volume when the menu starts again.
+        sound.StartMenuMusic();
+        Assert.True(menu.isPlaying);
+        Assert.Equal(0.5f, menu.volume);
 
         // After a loop of the tick is stopped, the tick played once ends with its clip.
         sound.PlayLoop(SoundManager_WW.SoundType.TimerTick);
