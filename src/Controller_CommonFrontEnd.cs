@@ -548,10 +548,9 @@ public class Controller_CommonFrontEnd : StateMachineObject
             }
         }
 
-        // Each button passes its own number to switchGame: 1 here, 4 for WW, 3 for MM. Each also
-        // creates the matching sound manager before NewSession, which leads to sessionCreated or
-        // sessionCreationError.
-        gInfo.switchGame(1);
+        // Each button passes its own game to switchGame. Each also creates the matching sound
+        // manager before NewSession, which leads to sessionCreated or sessionCreationError.
+        gInfo.switchGame(GameInfo.GAME_BB);
         GameObject.Find("StaticGlobals").GetComponent<SoundSingletonInitializer>().CreateSoundManager("bb");
 
         Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
@@ -570,7 +569,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
             }
         }
 
-        gInfo.switchGame(4);
+        gInfo.switchGame(GameInfo.GAME_WW);
         GameObject.Find("StaticGlobals").GetComponent<SoundSingletonInitializer>().CreateSoundManager("ww");
 
         Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
@@ -589,7 +588,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
             }
         }
 
-        gInfo.switchGame(3);
+        gInfo.switchGame(GameInfo.GAME_MM);
         GameObject.Find("StaticGlobals").GetComponent<SoundSingletonInitializer>().CreateSoundManager("mm");
 
         Logger logger = GameObject.Find("StaticGlobals").GetComponent<Logger>();
@@ -800,27 +799,27 @@ public class Controller_CommonFrontEnd : StateMachineObject
                     break;
             }
         }
-        string dataReviewText = string.Empty;
+        string reviewText = string.Empty;
         if (!detailed)
         {
             // Example: with 2 MetaMaze posts and 1 other post queued, "{0}" becomes "3". The
             // connection hint follows only when that total is above 0.
-            dataReviewText = Localizer.GetText("Remaining_Messages_In_Queue").Replace("{0}", (mm_count + dd_count + bb_count + other_count).ToString()) + "\n";
+            reviewText = Localizer.GetText("Remaining_Messages_In_Queue").Replace("{0}", (mm_count + dd_count + bb_count + other_count).ToString()) + "\n";
             if (mm_count + dd_count + bb_count + other_count > 0)
-                dataReviewText += Localizer.GetText("Please_Check_Your_Connection").Replace("{0}", "\n").Replace("{1}", "\"");
+                reviewText += Localizer.GetText("Please_Check_Your_Connection").Replace("{0}", "\n").Replace("{1}", "\"");
             else
-                dataReviewText += Localizer.GetText("All_messages_sent");
-            return dataReviewText;
+                reviewText += Localizer.GetText("All_messages_sent");
+            return reviewText;
         }
 
 
 
         // The detailed view lists per-game counts and each post's creation time, and only when
         // something is still queued. Otherwise it holds just the sent and failed totals.
-        dataReviewText = "Total Messages Sent: " + logger.SuccessfulBatchCount + "\nTotal Failed Attempts: " + logger.FailedBatchCount;
+        reviewText = "Total Messages Sent: " + logger.SuccessfulBatchCount + "\nTotal Failed Attempts: " + logger.FailedBatchCount;
         if (mm_count + dd_count + bb_count + other_count > 0)
         {
-            dataReviewText = dataReviewText + "\nRemaining Messages in Queue: " + (mm_count + dd_count + bb_count + other_count) + 
+            reviewText = reviewText + "\nRemaining Messages in Queue: " + (mm_count + dd_count + bb_count + other_count) + 
                 "\n    BalloonBrigade4Business: " + bb_count + 
                 "\n    WasabiWaiterMobile: " + dd_count + 
                 "\n    MetaMaze: " + mm_count +
@@ -828,7 +827,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
                 "\n\nDetailed Messages: " + dataMessages;
         }
 
-        return dataReviewText;
+        return reviewText;
     }
 
     public void UploadButtonPressed()
@@ -1205,7 +1204,7 @@ public class Controller_CommonFrontEnd : StateMachineObject
         }
 
         Transform UICanvas;
-        Text textToChange, otherText2, otherText3;
+        Text textToChange, versionText, disclaimerText;
         GameInfo gInfo = GameObject.Find("StaticGlobals").GetComponent<GameInfo>();
 
         if (GameObject.Find("Canvas") == null)
@@ -1268,8 +1267,8 @@ public class Controller_CommonFrontEnd : StateMachineObject
         // --- Panel_Credits/ScrollWindow/ScrollContent/Text_Title* ---//
 
         textToChange = UICanvas.Find("Panel_Credits/ScrollWindow/ScrollContent/Text_Title1").GetComponent<Text>();
-        otherText2 = UICanvas.Find("Panel_Credits/ScrollWindow/ScrollContent/Text_Title2").GetComponent<Text>();
-        otherText3 = UICanvas.Find("Panel_Credits/ScrollWindow/ScrollContent/Text_Title3").GetComponent<Text>();
+        versionText = UICanvas.Find("Panel_Credits/ScrollWindow/ScrollContent/Text_Title2").GetComponent<Text>();
+        disclaimerText = UICanvas.Find("Panel_Credits/ScrollWindow/ScrollContent/Text_Title3").GetComponent<Text>();
 
         // GameName values with no match here leave the title text unchanged.
         if (gInfo.GameName == "WasabiWaiterMobile")
@@ -1278,9 +1277,9 @@ public class Controller_CommonFrontEnd : StateMachineObject
             textToChange.text = Localizer.GetText("BB_Title");
         else if (gInfo.GameName == "MetaMaze")
             textToChange.text = Localizer.GetText("Meta_Maze");
-        otherText2.text = "v" + gInfo.Version;
+        versionText.text = "v" + gInfo.Version;
 
-        otherText3.text = Localizer.GetText("All_are_trademarks_owned_by_Selbelor").Replace("{0}", "\n");
+        disclaimerText.text = Localizer.GetText("All_are_trademarks_owned_by_Selbelor").Replace("{0}", "\n");
 
         // --- Panel_OtherGames/Button_Cancel/Text ---//
 
