@@ -143,7 +143,7 @@ public class GameDataManager : MonoBehaviour
 		    }
 			
         } else {
-			Logger l = (GameObject.Find("StaticGlobals").GetComponent<Logger>() as Logger);
+			Logger l = GameObject.Find("StaticGlobals").GetComponent<Logger>();
             if (l != null)
             {
                 l.autoSendBatches = true;
@@ -171,7 +171,7 @@ public class GameDataManager : MonoBehaviour
         }
         if (stream != null)
         {
-            Logger l = (GameObject.Find("StaticGlobals").GetComponent<Logger>() as Logger);
+            Logger l = GameObject.Find("StaticGlobals").GetComponent<Logger>();
             // Forces the logger to batch its active session before the game data is written.
             if (l != null && l.ActiveSession != null)
             {
@@ -228,10 +228,10 @@ public class GameDataManager : MonoBehaviour
         }
         if (stream != null)
         {
-            Logger l = (GameObject.Find("StaticGlobals").GetComponent<Logger>() as Logger);
+            Logger l = GameObject.Find("StaticGlobals").GetComponent<Logger>();
 
-            string serializedGameData = serializeBatchData(l.QueuedBatchPosts);
-            byte[] buffer = (new UTF8Encoding(true).GetBytes(serializedGameData));
+            string serializedBatchData = serializeBatchData(l.QueuedBatchPosts);
+            byte[] buffer = (new UTF8Encoding(true).GetBytes(serializedBatchData));
             stream.Write(buffer, 0, buffer.Length);
             stream.Flush();
             stream.Close();

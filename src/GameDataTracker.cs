@@ -60,8 +60,7 @@ public class GameDataTracker : MonoBehaviour
 	/// </summary>
 	public static GameDataTracker Get()
 	{
-		GameDataTracker tracker = GameObject.Find("StaticGlobals").GetComponent<GameDataTracker>();
-		return tracker;
+		return GameObject.Find("StaticGlobals").GetComponent<GameDataTracker>();
 	}
 	
 	protected virtual void Start()
@@ -202,7 +201,7 @@ public class GameDataTracker : MonoBehaviour
 			// Float division: when totalServed is 0, the average comes out NaN (0/0) or Infinity
 			// rather than throwing.
 			float averageMakingDrinkTime = stats.totalTimeToSelectDrink/ stats.totalServed;
-			float averageServingTime = stats.totalTimeToServeCustomer/stats.totalServed;;
+			float averageServingTime = stats.totalTimeToServeCustomer/stats.totalServed;
 			string data = "{ averageTimeToServeCustomer : " + averageServingTime + ", averageTimeToSelectDrink : " + averageMakingDrinkTime + "} ";
 			emotionTotals[emotion.ToString()] =  data;
 		}

@@ -48,7 +48,7 @@ public class TerrainConstructor : MonoBehaviour
         {
             // The template, not the clone, is passed to getNextHeight, because the name of the
             // clone may have gained a suffix.
-            Transform piece = (Transform)Instantiate(pieceTemplate, transform.position, transform.rotation);
+            Transform piece = Instantiate(pieceTemplate, transform.position, transform.rotation);
             piece.transform.parent = transform;
             piece.localPosition = nextPosition;
             Debug.Log("next height: " + getNextHeight(pieceTemplate));

@@ -147,19 +147,19 @@ namespace Selbelor.Tasks
 		{
 			Dictionary<string, FileEntry> list = new Dictionary<string, FileEntry>();
 			if (data.Trim() != string.Empty) {
-				string[] arr1 = data.Split(new char[]{'\r', '\n'});
-				int len1 = arr1.Length;
-				for (int i1 = 0; i1 < len1; i1++) {
-					if (arr1[i1].Trim() != string.Empty) {
-						string[] arr2 = arr1[i1].Split(new char[]{'|'});
-						// A line with one field throws IndexOutOfRange on arr2[1]. A repeated name
+				string[] lines = data.Split(new char[]{'\r', '\n'});
+				int lineCount = lines.Length;
+				for (int i = 0; i < lineCount; i++) {
+					if (lines[i].Trim() != string.Empty) {
+						string[] fields = lines[i].Split(new char[]{'|'});
+						// A line with one field throws IndexOutOfRange on fields[1]. A repeated name
 						// throws on Add.
-						if (arr2.Length > 2 && arr2[2].Trim() != string.Empty) {
-							list.Add(arr2[0].Trim(), new FileEntry(arr2));
+						if (fields.Length > 2 && fields[2].Trim() != string.Empty) {
+							list.Add(fields[0].Trim(), new FileEntry(fields));
 						} else {
 							// Falls back to root + name when the third field is missing or blank.
-							string[] arr = new string[]{arr2[0], arr2[1], mRemoteIndexUrlRoot+arr2[0].Trim()};
-							list.Add(arr2[0].Trim(), new FileEntry(arr));
+							string[] arr = new string[]{fields[0], fields[1], mRemoteIndexUrlRoot+fields[0].Trim()};
+							list.Add(fields[0].Trim(), new FileEntry(arr));
 						}
 					}
 				}
