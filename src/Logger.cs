@@ -201,7 +201,7 @@ public class Logger : MonoBehaviour
         Hashtable headers = new Hashtable();
         headers.Add("Content-Type", "application/json");
         WebHelper helper = new WebHelper();
-        yield return StartCoroutine(helper.APIPost2(loggingURL + "/sessions", Encoding.UTF8.GetBytes(MiniJSON.JsonEncode(session)), headers, new string[] { "HTTP/1.1 201 CREATED" }));
+        yield return StartCoroutine(helper.APIPost(loggingURL + "/sessions", Encoding.UTF8.GetBytes(MiniJSON.JsonEncode(session)), headers, new string[] { "HTTP/1.1 201 CREATED" }));
 
         Hashtable reply = helper.GetResponseTable();
         if (helper.GetStatus() == (uint)WebHelper.Status.FAILED || reply == null || reply["sessionId"] == null)

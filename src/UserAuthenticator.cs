@@ -327,7 +327,7 @@ public class UserAuthenticator : MonoBehaviour {
 		}
 		// This coroutine is started without being awaited, so the status checked on the next line
 		// is read before the request has finished.
-		StartCoroutine(helper.APIPost2(request, requestBytes, requestHeaders, new string[] { "HTTP/1.1 204 NO CONTENT" }));
+		StartCoroutine(helper.APIPost(request, requestBytes, requestHeaders, new string[] { "HTTP/1.1 204 NO CONTENT" }));
         if (helper.GetStatus() == (uint)WebHelper.Status.FAILED)
         {
 
@@ -426,7 +426,7 @@ public class UserAuthenticator : MonoBehaviour {
         {
             requestBytes = System.Text.Encoding.UTF8.GetBytes("null");
         }
-        yield return StartCoroutine(helper.APIPost2("https://api.service.example/user/login", requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
+        yield return StartCoroutine(helper.APIPost("https://api.service.example/user/login", requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
         while (helper.GetStatus() == (uint)WebHelper.Status.IN_PROGRESS)
         {
             yield return 0;
@@ -574,7 +574,7 @@ public class UserAuthenticator : MonoBehaviour {
 			string encodedCredentials = "Bearer " + jwtToken;
 			requestHeaders.Add("Authorization", encodedCredentials);
 		}
-		StartCoroutine(helper.APIPost2(url, requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
+		StartCoroutine(helper.APIPost(url, requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
 		yield return true;
 	}
 	
@@ -770,7 +770,7 @@ public class UserAuthenticator : MonoBehaviour {
 		// The job code goes into the URL path without encoding, so characters such as '/' or '?'
 		// change the path.
 		string url = "https://api.service.example/users/" + uid + "/jobcodes/" + jobCode;
-		yield return StartCoroutine(helper.APIPost2(url, requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
+		yield return StartCoroutine(helper.APIPost(url, requestBytes, requestHeaders, new string[] { "HTTP/1.1 200 OK" }));
         while (helper.GetStatus() == (uint)WebHelper.Status.IN_PROGRESS)
         {
             yield return 0;
@@ -860,7 +860,7 @@ public class UserAuthenticator : MonoBehaviour {
         {
             requestBytes = System.Text.Encoding.UTF8.GetBytes("null");
         }
-		yield return StartCoroutine(helper.APIPost2("https://api.service.example/users", requestBytes, requestHeaders, new string[] { "HTTP/1.1 201 CREATED" }));
+		yield return StartCoroutine(helper.APIPost("https://api.service.example/users", requestBytes, requestHeaders, new string[] { "HTTP/1.1 201 CREATED" }));
         while (helper.GetStatus() == (uint)WebHelper.Status.IN_PROGRESS)
         {
             yield return 0;
@@ -934,7 +934,7 @@ public class UserAuthenticator : MonoBehaviour {
         {
             requestBytes = System.Text.Encoding.UTF8.GetBytes("null");
         }
-        yield return StartCoroutine(helper.APIPost2("https://api.service.example/user/resetpassword", requestBytes, requestHeaders, new string[] { "HTTP/1.1 204 NO CONTENT" }));
+        yield return StartCoroutine(helper.APIPost("https://api.service.example/user/resetpassword", requestBytes, requestHeaders, new string[] { "HTTP/1.1 204 NO CONTENT" }));
         while (helper.GetStatus() == (uint)WebHelper.Status.IN_PROGRESS)
         {
             yield return 0;
@@ -1133,7 +1133,7 @@ public class UserAuthenticator : MonoBehaviour {
 	{
 		// The callback runs when the response arrives and replaces selbelorImage with the decoded
 		// bytes. response can be null on failure, which is not checked.
-		HTTPRequest request = new HTTPRequest(new Uri(selbelorInfo.selbelorURL), (request1, response) =>
+		HTTPRequest request = new HTTPRequest(new Uri(selbelorInfo.selbelorURL), (originalRequest, response) =>
 			{
 				selbelorInfo.selbelorImage = new Texture2D(0, 0);
 				selbelorInfo.selbelorImage.LoadImage(response.Data);

@@ -31,7 +31,7 @@ public class WebHelper
         readResponse(www, acceptedStatusLines);
     }
 
-    public IEnumerator APIPost2(string url, byte[] body, Hashtable headers, string[] acceptedStatusLines)
+    public IEnumerator APIPost(string url, byte[] body, Hashtable headers, string[] acceptedStatusLines)
     {
         WWW www = new WWW(url, body, toDictionary(headers));
         yield return www;
