@@ -14,7 +14,7 @@ public class JensenMinigame : MinigameController {
 	public float ButtonTimeMin;
 	public float ButtonTimeMax;
 	public float AnswerTime;
-	float answerTime;
+	float answerTimeLeft;
 	bool promptActive;
 	float buttonTime;
 
@@ -41,16 +41,16 @@ public class JensenMinigame : MinigameController {
 	// Update is called once per frame
 	void Update () {
 		if(promptActive) {
-			answerTime -= Time.deltaTime;
+			answerTimeLeft -= Time.deltaTime;
 			// Timeout restarts the whole round, including a new hold.
-			if(answerTime <= 0) {
+			if(answerTimeLeft <= 0) {
 				restartJensenGame();
 			}
 		}
 	}
 
-	public override void StartMinigameTransition(FrozenBlocker tile) {
-		base.StartMinigameTransition(tile);
+	public override void StartMinigameTransition(FrozenBlocker blocker) {
+		base.StartMinigameTransition(blocker);
 		InstructionBubble.transform.localScale = Vector3.zero;
 		InstructionBubbleBackground.transform.localScale = Vector3.one * 0.15f;
 	}
@@ -79,7 +79,7 @@ public class JensenMinigame : MinigameController {
 		JensenInstructions.gameObject.SetActive(true);
 
 		promptActive = false;
-		answerTime = AnswerTime;
+		answerTimeLeft = AnswerTime;
 	}
 
 	public override void Complete() {
@@ -134,7 +134,7 @@ public class JensenMinigame : MinigameController {
 	}
 
 	public float GetTimePercentageRemaining() {
-		return answerTime / AnswerTime;
+		return answerTimeLeft / AnswerTime;
 	}
 
 	public void StartJensenMinigame() {
@@ -203,7 +203,7 @@ public class JensenMinigame : MinigameController {
 		Prime31.GoKitLite.GoKitLite.instance.scaleTo(InstructionBubbleBackground.transform, .5f, Vector3.zero, 0, null, false);
 
 		promptActive = false;
-		answerTime = AnswerTime;
+		answerTimeLeft = AnswerTime;
 		// Disabling the buttons stops a second press during the delay before Complete.
 		for(int i=0;i<Choices;i++) {
 			var jensenButton = Buttons[i];

@@ -10,8 +10,8 @@ public class MinigameController : MonoBehaviour {
 	protected FrozenBlocker associatedBlocker;
 	public Image FadeImage;
 
-	public virtual void StartMinigameTransition(FrozenBlocker tile) {
-		associatedBlocker = tile;
+	public virtual void StartMinigameTransition(FrozenBlocker blocker) {
+		associatedBlocker = blocker;
 		gameObject.SetActive(true);
 		// Children stay hidden during the fade-in. Begin reveals all but FadeImage.
 		foreach(Transform child in transform) {
