@@ -427,24 +427,24 @@ public class Grid : MonoBehaviour
     
     public  string GetGridAsString( )
     {
-        string json = string.Empty;
+        string gridString = string.Empty;
         foreach (string key in TileGrid.Keys)
         {
             Tile tile = TileGrid[key];
-            if (json.Length > 0)
+            if (gridString.Length > 0)
             {
-                json += "|";
+                gridString += "|";
             }
-            json += key + "," + tile.Rotations + "," + tile.GetTileType();
+            gridString += key + "," + tile.Rotations + "," + tile.GetTileType();
         }
         
-        return json;
+        return gridString;
     }
     
-    public void GetGridAsStringForHintSystem(List<Vector2> SolutionPath)
+    public void GetGridAsStringForHintSystem(List<Vector2> pointsOnPath)
     {
-        string json = string.Empty;
-        foreach (Vector2 vector in SolutionPath)
+        string solution = string.Empty;
+        foreach (Vector2 vector in pointsOnPath)
         {
             Tile tile = getTile(vector);
             Vector2 Coord;
@@ -454,10 +454,10 @@ public class Grid : MonoBehaviour
             
             // Every entry starts with "|", which is why Hint skips the empty first element when it
             // splits the string.
-            json += "|" + key + ":" + tile.Rotations;
+            solution += "|" + key + ":" + tile.Rotations;
         }
     
-        Solution = json;
+        Solution = solution;
     }
     
     private class SolutionPath
@@ -489,10 +489,10 @@ public class Grid : MonoBehaviour
         
         for (int i = 1; i < SolutionSplit.Length; i++)
         {
-            string[] path = SolutionSplit[i].Split(':');
+            string[] keyAndRotation = SolutionSplit[i].Split(':');
             
             Vector2 Coord;
-            Coord = keyToCoordinate(path[0]);
+            Coord = keyToCoordinate(keyAndRotation[0]);
 
             // The mirroring is applied again so that keys saved for the current layout line up
             // with the tiles after AlignChildren has flipped them.
@@ -506,7 +506,7 @@ public class Grid : MonoBehaviour
                 Coord.y *= -1;
             }
             
-            PathArray.Add( new SolutionPath(Coord, int.Parse(path[1])));
+            PathArray.Add( new SolutionPath(Coord, int.Parse(keyAndRotation[1])));
         }
         
         
@@ -557,32 +557,32 @@ public class Grid : MonoBehaviour
     {
         float percentageToHint = 0.5f;
         
-        List<MemoryBlocker> mem =  new List<MemoryBlocker> ( FindObjectsOfType<MemoryBlocker>());
-        List<MemoryBlocker> mBlockers = new List<MemoryBlocker>();
+        List<MemoryBlocker> allBlockers =  new List<MemoryBlocker> ( FindObjectsOfType<MemoryBlocker>());
+        List<MemoryBlocker> frozenBlockers = new List<MemoryBlocker>();
         List<MemoryBlocker> unfrozenBlockers = new List<MemoryBlocker>();
         Dictionary<int, List<MemoryBlocker>> BlockersBySymbol = new Dictionary<int, List<MemoryBlocker>>();
         
-        foreach (MemoryBlocker ma in mem)
+        foreach (MemoryBlocker blocker in allBlockers)
         {
-            if (ma.IsFrozen())
+            if (blocker.IsFrozen())
             {
-                if (BlockersBySymbol.ContainsKey(ma.SymbolIndex))
+                if (BlockersBySymbol.ContainsKey(blocker.SymbolIndex))
                 {
-                    BlockersBySymbol[ma.SymbolIndex].Add(ma);
+                    BlockersBySymbol[blocker.SymbolIndex].Add(blocker);
                 }
                 else
                 {
-                    BlockersBySymbol[ma.SymbolIndex] = new List<MemoryBlocker>();
-                    BlockersBySymbol[ma.SymbolIndex].Add(ma);
+                    BlockersBySymbol[blocker.SymbolIndex] = new List<MemoryBlocker>();
+                    BlockersBySymbol[blocker.SymbolIndex].Add(blocker);
                 }
-                mBlockers.Add(ma);
+                frozenBlockers.Add(blocker);
             }
         }
     
         // Frozen blockers are unfrozen in same-symbol pairs until at least half have been freed.
-        for (int i = 0; unfrozenBlockers.Count < mBlockers.Count * percentageToHint && i < mBlockers.Count; i++)
+        for (int i = 0; unfrozenBlockers.Count < frozenBlockers.Count * percentageToHint && i < frozenBlockers.Count; i++)
         {
-            MemoryBlocker m1 = mBlockers[i];
+            MemoryBlocker m1 = frozenBlockers[i];
             if (m1.IsFrozen())
             {
                 MemoryBlocker m2;
@@ -600,11 +600,11 @@ public class Grid : MonoBehaviour
         }
         
         string Hint = string.Empty;
-        foreach (MemoryBlocker ubb in unfrozenBlockers)
+        foreach (MemoryBlocker unfrozen in unfrozenBlockers)
         {
             if (Hint.Length > 0)
                 Hint += "|";
-            Hint += ubb.GetParent().GetID();
+            Hint += unfrozen.GetParent().GetID();
         }
         return Hint;
     }
