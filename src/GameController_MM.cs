@@ -174,10 +174,10 @@ public class GameController_MM : MonoBehaviour
 
 			GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>().StartBackgroundOverlayMusic();
 
-			SoundManager_MM script = GameObject.Find ("SoundManager_MM").GetComponent<SoundManager_MM>();
+			SoundManager_MM soundManager = GameObject.Find ("SoundManager_MM").GetComponent<SoundManager_MM>();
 
-			if (script != null)
-				script.PlaySound (SoundManager_MM.SoundType.SmallVictory_01_nl);
+			if (soundManager != null)
+				soundManager.PlaySound (SoundManager_MM.SoundType.SmallVictory_01_nl);
 		}
 	}
 
