@@ -266,14 +266,14 @@ public class Tile : MonoBehaviour {
     public void Freeze() {
         // Turning off the collider stops the tile from receiving taps.
         this.Frozen = true;
-        (this.GetComponent<BoxCollider2D>() as BoxCollider2D).enabled = false;
+        this.GetComponent<BoxCollider2D>().enabled = false;
         // Entrances read before freezing must not be returned from the cache.
         cachedRotations = -1;
     }
 
     public void Unfreeze() {
         this.Frozen = false;
-        (this.GetComponent<BoxCollider2D>() as BoxCollider2D).enabled = true;
+        this.GetComponent<BoxCollider2D>().enabled = true;
         // GetEntrances does not cache the empty frozen result. The reset is kept so a fresh list
         // is built after unfreezing.
         cachedRotations = -1;
