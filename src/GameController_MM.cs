@@ -183,8 +183,7 @@ public class GameController_MM : MonoBehaviour
 
     public void DoLevelOutro()
     {
-        GameObject canvas = GameObject.Find("Canvas");
-        Transform tfCanvas = canvas.transform;
+        Transform tfCanvas = GameObject.Find("Canvas").transform;
         if (tfCanvas.Find("Tutorial_Panel") != null)
         {
             tfCanvas.Find("Tutorial_Panel").transform.gameObject.SetActive(false);
@@ -376,8 +375,7 @@ public class GameController_MM : MonoBehaviour
     
     public static void ChangeLanguage()
     {
-        GameObject canvas = GameObject.Find("Canvas");
-        Transform tfCanvas = canvas.transform;
+        Transform tfCanvas = GameObject.Find("Canvas").transform;
         if (tfCanvas.Find("SkipPopupPanel") == null)
         {
             tfCanvas = GameObject.Find("Canvas").transform;

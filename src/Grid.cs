@@ -447,10 +447,7 @@ public class Grid : MonoBehaviour
         foreach (Vector2 vector in pointsOnPath)
         {
             Tile tile = getTile(vector);
-            Vector2 Coord;
-            
-            Coord = vector;
-            string key = coordinateToKey(Coord);
+            string key = coordinateToKey(vector);
             
             // Every entry starts with "|", which is why Hint skips the empty first element when it
             // splits the string.

@@ -21,7 +21,6 @@ public class JensenAnswerTimer : MonoBehaviour {
 	/// Fill drains from 1 to 0 as the answer window runs out.
 	/// </summary>
 	void Update(){
-		Image image = GetComponent<Image>();
-		image.fillAmount = parent.GetTimePercentageRemaining();
+		GetComponent<Image>().fillAmount = parent.GetTimePercentageRemaining();
 	}
 }
