@@ -126,7 +126,7 @@ public static class LevelController_MM {
 		// Splits the list into ten bands by floor(index / count * 10). A level ends a section when
 		// the next index falls in a new band. With 21 levels, index 2 gives 0.95 -> 0 and index 3
 		// gives 1.43 -> 1, so index 2 ends section 1. The last level always ends one.
-		if(Mathf.FloorToInt(index / (levels.Count * 1f) * 10) != Mathf.FloorToInt((index + 1) / (levels.Count * 1f) * 10) 
+		if(Mathf.FloorToInt(index / (levels.Count * 1f) * NUM_SECTIONS) != Mathf.FloorToInt((index + 1) / (levels.Count * 1f) * NUM_SECTIONS) 
 		   || index == (levels.Count - 1)) {
 			return true;
 		}
@@ -141,7 +141,7 @@ public static class LevelController_MM {
 		if(NUM_SECTIONS > levels.Count) {
 			return index + 1;
 		}
-		return Mathf.FloorToInt(index / (levels.Count * 1f) * 10 + 1);
+		return Mathf.FloorToInt(index / (levels.Count * 1f) * NUM_SECTIONS + 1);
 	}
 	
 	public static int GetTotalSections() {
