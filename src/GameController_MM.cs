@@ -174,17 +174,16 @@ public class GameController_MM : MonoBehaviour
 
 			GameObject.Find("SoundManager_MM").GetComponent<SoundManager_MM>().StartBackgroundOverlayMusic();
 
-			SoundManager_MM script = GameObject.Find ("SoundManager_MM").GetComponent<SoundManager_MM>();
+			SoundManager_MM soundManager = GameObject.Find ("SoundManager_MM").GetComponent<SoundManager_MM>();
 
-			if (script != null)
-				script.PlaySound (SoundManager_MM.SoundType.SmallVictory_01_nl);
+			if (soundManager != null)
+				soundManager.PlaySound (SoundManager_MM.SoundType.SmallVictory_01_nl);
 		}
 	}
 
     public void DoLevelOutro()
     {
-        GameObject canvas = GameObject.Find("Canvas");
-        Transform tfCanvas = canvas.transform;
+        Transform tfCanvas = GameObject.Find("Canvas").transform;
         if (tfCanvas.Find("Tutorial_Panel") != null)
         {
             tfCanvas.Find("Tutorial_Panel").transform.gameObject.SetActive(false);
@@ -376,8 +375,7 @@ public class GameController_MM : MonoBehaviour
     
     public static void ChangeLanguage()
     {
-        GameObject canvas = GameObject.Find("Canvas");
-        Transform tfCanvas = canvas.transform;
+        Transform tfCanvas = GameObject.Find("Canvas").transform;
         if (tfCanvas.Find("SkipPopupPanel") == null)
         {
             tfCanvas = GameObject.Find("Canvas").transform;
