@@ -210,17 +210,17 @@ public class Controller_Tutorial : StateMachineObject
 		GotoState ("tutorial1_5");
 		// GameObject.Find returns null if the object is missing, and GetComponent would then
 		// throw before the null check.
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
     }
 
 	public void Tut1_5ButtonClicked ()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW> ();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW> ();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("1.5");
 		GotoState ("tutorial2");
@@ -228,9 +228,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut2ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("2");
         GotoState("tutorial3");
@@ -238,9 +238,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut3ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("3");
         GotoState("tutorial4");
@@ -248,12 +248,12 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut4ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
-			if (soundManager1 != null) {
-				soundManager1.PlaySound(SoundManager_WW.SoundType.SushiPrep);
+			if (soundManager != null) {
+				soundManager.PlaySound(SoundManager_WW.SoundType.SushiPrep);
 			}
         GameDataTracker.Get().onTutorialInteraction("4");
 			// The coroutine and the state change both start here: the state moves to tutorial4_5
@@ -276,9 +276,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut5ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("5");
         GotoState("tutorial6");
@@ -286,12 +286,12 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut6ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
-			if (soundManager1 != null) {
-				soundManager1.PlaySound(SoundManager_WW.SoundType.CustomerEat);
+			if (soundManager != null) {
+				soundManager.PlaySound(SoundManager_WW.SoundType.CustomerEat);
 			}
         GameDataTracker.Get().onTutorialInteraction("6");
 			// Same pattern as step 4: tutorial6_5 is entered at once and the coroutine moves on to
@@ -311,9 +311,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut7ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("7");
         GotoState("tutorial8");
@@ -321,9 +321,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut8ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("8");
         // Goes straight to tutorial9, skipping tutorial8_5; T9Begin hides tutorial8, which only
@@ -337,9 +337,9 @@ public class Controller_Tutorial : StateMachineObject
 	/// </summary>
 	public void Tut8_5ButtonClicked()
 	{
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("8.5");
 		GotoState ("tutorial9");
@@ -347,9 +347,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void Tut9ButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         GameDataTracker.Get().onTutorialInteraction("9");
 
@@ -367,9 +367,9 @@ public class Controller_Tutorial : StateMachineObject
 
     public void RestartButtonClicked()
     {
-		SoundManager_WW soundManager1 = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
-		if (soundManager1 != null) {
-			soundManager1.PlaySound(SoundManager_WW.SoundType.GenClick_01);
+		SoundManager_WW soundManager = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW>();
+		if (soundManager != null) {
+			soundManager.PlaySound(SoundManager_WW.SoundType.GenClick_01);
 		}
         // "0" is the interaction tag used for a restart, apart from the step numbers "1" to "9".
         GameDataTracker.Get().onTutorialInteraction("0");
