@@ -193,8 +193,7 @@ public class Controller_Tutorial : StateMachineObject
 
 		// Menu music starts after the first state is entered; if SoundManager_WW is not in the
 		// scene this line throws.
-		SoundManager_WW t = GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW> ();
-		t.StartMenuMusic ();
+		GameObject.Find ("SoundManager_WW").GetComponent<SoundManager_WW> ().StartMenuMusic ();
     }
 
     // Called every frame

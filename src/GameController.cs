@@ -912,8 +912,6 @@ public class GameController : StateMachineObject
 				/* Get Relavent Info */
 				Customer.Emotion customerEmotion = 
 						customer.getCurrentEmotion();
-				Customer.Emotion dishEmotion = 
-						station.emotion;
 				// Uses the two emotions as indices into emotionScores, so a MAX-valued emotion
 				// must still fit inside the 8-by-8 table.
 				int compatibility = 
