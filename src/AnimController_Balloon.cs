@@ -527,7 +527,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Flight)state.data);
 	}
 	
-	protected bool Flight_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Flight_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	
@@ -557,7 +557,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Explode)state.data);
 	}
 	
-	protected bool Explode_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Explode_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	
@@ -582,7 +582,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Burst)state.data);
 	}
 	
-	protected bool Burst_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Burst_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	

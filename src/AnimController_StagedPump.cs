@@ -110,7 +110,7 @@ public class AnimController_StagedPump : AnimController
 	
 	
 	// Attach back from detach
-	protected bool Attach_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool Attach_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -133,7 +133,7 @@ public class AnimController_StagedPump : AnimController
 	{
 	}
 
-	protected bool AttachedIdle_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool AttachedIdle_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -167,7 +167,7 @@ public class AnimController_StagedPump : AnimController
 		
 	
 	// Prime enter
-	protected bool PrimedEnter_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool PrimedEnter_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -203,7 +203,7 @@ public class AnimController_StagedPump : AnimController
 	
 	
 	// Prime idle
-	protected bool PrimedIdle_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool PrimedIdle_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -237,7 +237,7 @@ public class AnimController_StagedPump : AnimController
 	
 	
 	// Prime cancel
-	protected bool PrimedCancel_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool PrimedCancel_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -275,7 +275,7 @@ public class AnimController_StagedPump : AnimController
 	
 	
 	// Prime inject
-	protected bool PrimedInject_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool PrimedInject_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -323,7 +323,7 @@ public class AnimController_StagedPump : AnimController
 	
 	
 	// Detach
-	protected bool Detach_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool Detach_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}
@@ -359,7 +359,7 @@ public class AnimController_StagedPump : AnimController
 	
 
 	// Detached idle
-	protected bool DetachedIdle_IsTransitionInAllowed(StateMachine.State newState) 
+	protected bool DetachedIdle_IsTransitionInAllowed(StateMachine.State oldState) 
 	{ 
 		return true; 
 	}

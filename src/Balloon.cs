@@ -1022,7 +1022,7 @@ public class Balloon : StateMachineObject
     {
         return (StateData_Explode)state.data;
     }
-    protected bool Explode_IsTransitionInAllowed(State newState)
+    protected bool Explode_IsTransitionInAllowed(State oldState)
     {
         return true;
     }

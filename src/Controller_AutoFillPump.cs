@@ -127,7 +127,7 @@ public class Controller_AutoFillPump : Controller {
 	}		
 	
 	// [ IDLE ] =============
-	protected bool Idle_IsTransitionInAllowed(StateMachine.State newState)
+	protected bool Idle_IsTransitionInAllowed(StateMachine.State oldState)
 	{
 		return true;
 	}
@@ -147,7 +147,7 @@ public class Controller_AutoFillPump : Controller {
 	// ======================
 
 	// [ PUMP ] =============
-	protected bool Pump_IsTransitionInAllowed(StateMachine.State newState)
+	protected bool Pump_IsTransitionInAllowed(StateMachine.State oldState)
 	{
 		return true;
 	}

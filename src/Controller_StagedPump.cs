@@ -81,7 +81,7 @@ public class Controller_StagedPump : Controller
         return (StateData_Idle)state.data;
     }
 
-    protected bool Idle_IsTransitionInAllowed(State newState) { return true; }
+    protected bool Idle_IsTransitionInAllowed(State oldState) { return true; }
 
     protected bool Idle_IsTransitionOutAllowed(State newState) { return true; }
 
@@ -91,7 +91,7 @@ public class Controller_StagedPump : Controller
     
     //TOUCH
 
-    protected bool Touch_IsTransitionInAllowed(State newState) { return true; }
+    protected bool Touch_IsTransitionInAllowed(State oldState) { return true; }
 
     protected bool Touch_IsTransitionOutAllowed(State newState) { return true; }
 
@@ -118,7 +118,7 @@ public class Controller_StagedPump : Controller
 
     //CANCEL
 
-    protected bool Cancel_IsTransitionInAllowed(State newState) { return true; }
+    protected bool Cancel_IsTransitionInAllowed(State oldState) { return true; }
 
     protected bool Cancel_IsTransitionOutAllowed(State newState) { return true; }
 
@@ -135,7 +135,7 @@ public class Controller_StagedPump : Controller
 
     //PUMP
 
-    protected bool Pump_IsTransitionInAllowed(State newState) { return true; }
+    protected bool Pump_IsTransitionInAllowed(State oldState) { return true; }
 
     protected bool Pump_IsTransitionOutAllowed(State newState) { return true; }
 
