@@ -60,7 +60,7 @@ public class AnimController_Balloon : AnimController {
 	private SphereCollider sphereCollider;	
 	private SphereCollider triggerCollider;
 	
-	private float idleSpeed = 0.8f;	
+	private float idleSwayDuration = 0.8f;	
 	private float idleAngle = 4f;
 	
 	private Tweener bounceTweener;
@@ -444,7 +444,7 @@ public class AnimController_Balloon : AnimController {
 	protected void StartIdleTween(float angle) {		
 		// The rotation is relative, added to the current angle, which is why IdleEnd resets the
 		// angles to zero.
-		idleAngleTweener = HOTween.To(spriteRoot, idleSpeed, new TweenParms().Prop("localEulerAngles", new Vector3(0, 0, angle), true).Ease(EaseType.EaseInOutQuad).OnComplete(ReverseTweenAngle));
+		idleAngleTweener = HOTween.To(spriteRoot, idleSwayDuration, new TweenParms().Prop("localEulerAngles", new Vector3(0, 0, angle), true).Ease(EaseType.EaseInOutQuad).OnComplete(ReverseTweenAngle));
 	}
 	
 	protected void IdleEnd(StateMachine.State beginState, StateMachine.State endState) {
