@@ -107,10 +107,10 @@ public class BBLayer : MonoBehaviour {
 	public Vector3 ScreenToWorld (Vector2 screenPosition) {
 			// The returned z is replaced by this layer's world z so the point lies on the layer's
 			// plane.
-			Vector3 screenPos = viewCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
+			Vector3 worldPos = viewCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
 			//the point is currently inverted.
-			screenPos.z = transform.position.z;
-			return screenPos;
+			worldPos.z = transform.position.z;
+			return worldPos;
 	}
 	
 	public Vector3 WorldToScreen (Vector3 worldPosition) {
@@ -119,15 +119,15 @@ public class BBLayer : MonoBehaviour {
 	
 	//converts the supplied screenPosition to a point in local space (position relative to the BBLayer parent)
 	public Vector3 ScreenToWorldLocal (Vector2 screenPosition) {
-		Vector3 screenPos = viewCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0)); //gives us position in World point (Relative to world
+		Vector3 worldPos = viewCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0)); //gives us position in World point (Relative to world
 		//the point is currently inverted.
-		screenPos.z = transform.position.z;
-		Debug.Log("Raw WorldPosition: "+screenPos);
-		return transform.InverseTransformPoint(screenPos);
+		worldPos.z = transform.position.z;
+		Debug.Log("Raw WorldPosition: "+worldPos);
+		return transform.InverseTransformPoint(worldPos);
 	}
-	public Vector3 WorldToScreenLocal (Vector3 worldPosition) {
+	public Vector3 WorldToScreenLocal (Vector3 localPosition) {
 			// Takes a point in this layer's local space, as ScreenToWorldLocal gives it, to the screen.
-			return viewCamera.WorldToScreenPoint(transform.TransformPoint(worldPosition));
+			return viewCamera.WorldToScreenPoint(transform.TransformPoint(localPosition));
 	}
 
 	//passes thru to the primary camera

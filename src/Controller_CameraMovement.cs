@@ -127,15 +127,15 @@ public class Controller_CameraMovement : Controller {
 	{		
 		// ensures that the camera cannot pass the edge of the level.
 		// the camera bounds are defined in the editor; the screen aspect and orthoSize are taken into account
-		float lowerBound = cameraBound_LowerLeft.x + orthoSize * GetComponent<Camera>().aspect;
+		float leftBound = cameraBound_LowerLeft.x + orthoSize * GetComponent<Camera>().aspect;
 		float rightBound = cameraBound_UpperRight.x - orthoSize * GetComponent<Camera>().aspect;
 		
 		// Vertical half height is orthoSize itself.
-		float lowerBound_newIndex = cameraBound_LowerLeft.y + orthoSize;
-		float rightBound_newIndex = cameraBound_UpperRight.y - orthoSize;
+		float bottomBound = cameraBound_LowerLeft.y + orthoSize;
+		float topBound = cameraBound_UpperRight.y - orthoSize;
 		
-		return new Vector3(Mathf.Clamp (desiredPosition.x, lowerBound, rightBound),
-			Mathf.Clamp (desiredPosition.y, lowerBound_newIndex, rightBound_newIndex),
+		return new Vector3(Mathf.Clamp (desiredPosition.x, leftBound, rightBound),
+			Mathf.Clamp (desiredPosition.y, bottomBound, topBound),
 			desiredPosition.z);
 	}
 	

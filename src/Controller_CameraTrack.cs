@@ -88,15 +88,15 @@ public class Controller_CameraTrack : Controller
 		{
 			// With alphaClamped the track position stays in 0..1. Unclamped values make the path
 			// tween scrub beyond its own ends.
-			float depth = alphaClamped ? Mathf.Clamp(value, 0f, 1f) : value;					// offset alpha to allow wiggle room
-			float delta = depth - _alpha;														// determine movement amount
+			float newAlpha = alphaClamped ? Mathf.Clamp(value, 0f, 1f) : value;					// offset alpha to allow wiggle room
+			float delta = newAlpha - _alpha;														// determine movement amount
 			// The speed estimate is fed from the clamped delta, so pushing against either end
 			// gives zero speed and no coasting.
 			UpdateSpeedApproximation(delta);													// Calculate "artificial speed" by keeping both instantaneous and
 																								// previous speeds.  Instantaneous speed is typically much more
 																								// abnormal, and is mixed with sampled speeds.
 
-			_alpha = depth;																		// record previous alpha
+			_alpha = newAlpha;																		// record previous alpha
 
 			// Both tweens are created with duration 1 and AutoKill(false), so alpha scales into
 			// their time and they stay alive for repeated GoTo calls.
@@ -129,17 +129,17 @@ public class Controller_CameraTrack : Controller
 		Transform controlPointParent = GameObject.Find(controlPointContainerPath).GetComponent<Transform>();
 			
 		// Get the camera landmarks from the named container, which is a series of GameObjects, each having a transform, (later a Camera_Target component).
-		List<Transform> conts = new List<Transform>(controlPointParent.GetComponentsInChildren<Transform>());
+		List<Transform> controlPoints = new List<Transform>(controlPointParent.GetComponentsInChildren<Transform>());
 			// Control points are ordered by name with string.CompareTo, not by hierarchy order.
 			// Names therefore decide the path order, and "10" sorts before "2".
-			conts.Sort((t1, t2) =>   
+			controlPoints.Sort((t1, t2) =>   
 			{
 				// Comparison delegate lamba expression, sorts the control points by name.
 				return (t1.name.CompareTo(t2.name)); 
 			}); 
 			// GetComponentsInChildren also returns the parent itself. It is removed so only child
 			// points become targets.
-			conts.Remove(controlPointParent);
+			controlPoints.Remove(controlPointParent);
 		
 		/*
 		 * Note: This assumes that the supplied list of camera targets is a valid path. Please be careful when entering contents in the inspector!!!
@@ -166,14 +166,14 @@ public class Controller_CameraTrack : Controller
 		 * We generate the camera target coordinates now to save some work when we use HOTween.To later.
 		 */
 
-		// Note: we could fail this if control_points.Count is zero, but let's allow the intentional lack of camera tweeners as a means of turning off
+		// Note: we could fail this if controlPoints.Count is zero, but let's allow the intentional lack of camera tweeners as a means of turning off
 		// the camera, perhaps to keep the level still during development
-		Vector3[] arrayOfControlTargets = new Vector3[conts.Count + 1];							// path's first element is the viewRect position, and the last element is the last target
+		Vector3[] arrayOfControlTargets = new Vector3[controlPoints.Count + 1];							// path's first element is the viewRect position, and the last element is the last target
 		// put the first in...plus one offset
 		arrayOfControlTargets[0] = controlledCamera.transform.position;
 
 		int arrayPosIndex = 1;	// arrayOfControlTargets[0] is player
-		foreach(Transform controlPointTransform in conts)
+		foreach(Transform controlPointTransform in controlPoints)
 		{
 			// For some reason this is allowed in Unity
 			if(controlPointTransform == null)
@@ -495,10 +495,10 @@ public class Controller_CameraTrack : Controller
 				// Compute difference in motion...this is across previous frames to achieve smooth camera motion
 				// otherwise FixedUpdate asserts, and camera misses frames
 				Vector2 diff = fingerPos - input_previousPosition;
-				Vector3 deltaScreenSpace = ScreenToWorldVector( diff );
+				Vector3 deltaWorldSpace = ScreenToWorldVector( diff );
 	
 				// Note the the component is inverted to achieve proper scroll direction
-				float x = deltaScreenSpace.x;
+				float x = deltaWorldSpace.x;
 				x *= input_invertX ? -1f : 1f;
 				
 				// Divide by input distance to normalize it with continuous distance.  Ultimately the Alpha setter
@@ -633,7 +633,7 @@ public class Controller_CameraTrack : Controller
 
 			// The coast target projects the smoothed speed forward. With speed 0.01, modifier 10
 			// and a rest time of 1, that is Alpha + 0.1 before clamping.
-			float settle = Alpha + alpha_settleSpeedModifier * alpha_approxSpeed * alpha_timeToRest;			
+			float settleTarget = Alpha + alpha_settleSpeedModifier * alpha_approxSpeed * alpha_timeToRest;			
 
 		// modify the tween
 		StateData_Settle data = GetData_Settle(beginState);
@@ -646,7 +646,7 @@ public class Controller_CameraTrack : Controller
 		// Create the new one
 		data.tweener_alpha = HOTween.To(this, alpha_timeToRest,
 		                                new TweenParms() // must create a complete TweenParms in each tween, this is like initial state
-		                                .Prop("Alpha", settle, false)
+		                                .Prop("Alpha", settleTarget, false)
 		                                .Ease(EaseType.EaseOutCirc)
 		                                .AutoKill(true)
 		                                .OnComplete(SettleComplete));
