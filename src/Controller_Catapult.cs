@@ -196,29 +196,29 @@ public class Controller_Catapult : Controller
 			// Releases under 2 world units from the start are taken as taps and fire nothing.
 			if( (flickAttributes.flick_StartPosition - flick_EndPosition).magnitude >= 2)
 			{
-				Vector2 vector;
+				Vector2 trajectory;
 				if(flickAttributes.bUseVelocityApproximation)
-					vector = flickAttributes.vel_approx;
+					trajectory = flickAttributes.vel_approx;
 				else
-					vector = flickAttributes.flick_TetherPosition - flickAttributes.flick_BasePosition;
+					trajectory = flickAttributes.flick_TetherPosition - flickAttributes.flick_BasePosition;
 				
 				// Launch strength is worked out from the length before normalizing, then clamped,
 				// e.g. length 0.5 at strength 50 gives 25, raised to the 100 minimum.
-				float accel = vector.magnitude * flickAttributes.flick_LaunchStrength;
+				float accel = trajectory.magnitude * flickAttributes.flick_LaunchStrength;
 				
-				vector.Normalize();
+				trajectory.Normalize();
 				
 				accel = Mathf.Clamp(accel, launch_SpeedMin, launch_SpeedMax);
 				
-				catapult.LaunchProjectile(vector, accel);
+				catapult.LaunchProjectile(trajectory, accel);
 			}
 		}
 		else if(IsInState ("drag"))
 		{
-			Vector2 vector = new Vector2(0,-1);
+			Vector2 trajectory = new Vector2(0,-1);
 			float accel = dragAttributes.drag_LaunchStrength;
 			
-			catapult.LaunchProjectile(vector, accel);
+			catapult.LaunchProjectile(trajectory, accel);
 		}
 		
 		// Any release ends the gesture, even when no shot was taken.

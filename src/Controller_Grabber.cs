@@ -136,11 +136,11 @@ public class Controller_Grabber : MonoBehaviour
         diff.Normalize();
         float speed = distance*tetherStrength;
         speed = Mathf.Clamp(speed, 0, maxSpeed);
-        Vector3 strength = diff * speed;
+        Vector3 velocity = diff * speed;
         // Setting velocity on a kinematic rigidbody has no effect, so that case is skipped.
         if (!GetComponent<Rigidbody>().isKinematic)
         {
-          GetComponent<Rigidbody>().velocity = strength;
+          GetComponent<Rigidbody>().velocity = velocity;
         }
         break;
     }
