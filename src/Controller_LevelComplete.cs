@@ -126,14 +126,14 @@ public class Controller_LevelComplete : Controller_Chalkboards
     {
         // Get the end chalkboard
         Transform chalkboard = transform.Find("Chalkboards/LevelEndChalkboard").transform;
-        Text menuName = transform.Find("Chalkboards/LevelEndChalkboard/Canvas/Title_Text").GetComponent<Text>();
+        Text titleText = transform.Find("Chalkboards/LevelEndChalkboard/Canvas/Title_Text").GetComponent<Text>();
         Text endText = transform.Find("Chalkboards/LevelEndChalkboard/Canvas/Status_Text").GetComponent<Text>();
         if (Localizer.latinLanguage) {
             setChildText(chalkboard, "LevelName", Localizer.GetText(levelController.visibleName));
-            menuName.text = string.Empty;
+            titleText.text = string.Empty;
         } else {
             setChildText(chalkboard, "LevelName", string.Empty);
-            menuName.text = Localizer.GetText(levelController.visibleName);
+            titleText.text = Localizer.GetText(levelController.visibleName);
         }
         // Set the proper title and icon based on if we won or not
         if (Victory)
