@@ -524,9 +524,7 @@ public class Balloon : StateMachineObject
 
         // A chance of 0 never bursts, even though Random.value can return exactly 0. A chance of 1
         // always bursts, because Random.value is inclusive of 1.
-        bool bCheck = (burstChance != 0f && diceValue <= burstChance);
-
-        return bCheck;
+        return (burstChance != 0f && diceValue <= burstChance);
     }
 
     public void Burst()

@@ -20,7 +20,6 @@ public class BalloonCollisionData : MonoBehaviour
             NotifyBalloonImpact(balloon);
         }
 
-        float returnValue = popsBalloon ? balloonResilienceDecay : 0.0f;
-        return returnValue;
+        return popsBalloon ? balloonResilienceDecay : 0.0f;
     }
 }

@@ -156,8 +156,7 @@ public class Character_Fighter : Character
 
         balloon.NumCharactersStruck += 1;
 
-        float dam = balloon.GetDamage();
-        attr_character.Health -= dam;
+        attr_character.Health -= balloon.GetDamage();
 
         //apply hit conditions
         ApplyHitConditionsFromBalloon(balloon);
