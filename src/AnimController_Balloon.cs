@@ -301,7 +301,7 @@ public class AnimController_Balloon : AnimController {
 		
 		// Fraction of the way through the volume range: with the defaults, volume 15 gives
 		// (15-3)/(27-3)=0.5.
-		float currentVolumeFactor = ((float)(inVolume - scaleMinVolume)) / ((float)(scaleMaxVolume - scaleMinVolume));
+		float currentVolumeFactor = (inVolume - scaleMinVolume) / (scaleMaxVolume - scaleMinVolume);
 		
 		float scaleVal = scaleMin + ((scaleMax - scaleMin) * currentVolumeFactor);
 		

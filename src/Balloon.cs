@@ -984,7 +984,7 @@ public class Balloon : StateMachineObject
 
         if (currentStage.burstPrefab != null)
         {
-            GameObject burstPrefabInstance = (GameObject)Instantiate(currentStage.burstPrefab, transform.position, Quaternion.identity);
+            GameObject burstPrefabInstance = Instantiate(currentStage.burstPrefab, transform.position, Quaternion.identity);
             burstPrefabInstance.transform.parent = transform;
             burstPrefabInstance.transform.localPosition = new Vector3(0f, 0f, -.1f);
             burstPrefabInstance.GetComponent<Explosion>().Creator = gameObject;
@@ -1065,7 +1065,7 @@ public class Balloon : StateMachineObject
         // Example another explosion.
         if (currentStage.explosionPrefab != null)
         {
-            GameObject explosionPrefabInstance = (GameObject)Instantiate(currentStage.explosionPrefab, transform.position, Quaternion.identity);
+            GameObject explosionPrefabInstance = Instantiate(currentStage.explosionPrefab, transform.position, Quaternion.identity);
             explosionPrefabInstance.transform.parent = transform;
             explosionPrefabInstance.transform.localPosition = new Vector3(0f, 0f, -.1f);
 

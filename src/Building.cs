@@ -77,7 +77,7 @@ public class Building : TrackObject
 	}
 	protected virtual void SetupWaterMeter()
 	{
-		if((bool)waterMeter)
+		if(waterMeter)
 		{
 			
 			waterMeter.Initialize( (float)attr_character.waterMax, (float)attr_character.Water, null );
@@ -91,7 +91,7 @@ public class Building : TrackObject
 	{	
 		base.Update();
 
-		if((bool)waterMeter)
+		if(waterMeter)
 		{
 			// Mirrors water each frame rather than on change, so the meter shows any change to
 			// Water, whatever its source.
@@ -212,7 +212,7 @@ public class Building : TrackObject
 			{
 				// Spawns every listed object at its socket on each damage-state change; a null
 				// socket or prefab in the list throws here.
-				GameObject spawned = (GameObject)Instantiate( pair.toSpawn, pair.socket.position, Quaternion.identity );
+				GameObject spawned = Instantiate( pair.toSpawn, pair.socket.position, Quaternion.identity );
 
 				spawned.transform.parent = transform;
 			}		

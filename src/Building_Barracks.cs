@@ -26,7 +26,7 @@ public class Building_Barracks : Building
 
 	protected override void SetupWaterMeter()
 	{
-		if((bool)waterMeter)
+		if(waterMeter)
 		{
 			List<float> incrementMarkers = null;
 

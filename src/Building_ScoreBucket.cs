@@ -65,7 +65,7 @@ public class Building_ScoreBucket : Building
 
 			if(scoreLabelTemplate)
 			{
-				ScoreLabel scoreLabel = (ScoreLabel)Instantiate(scoreLabelTemplate, transform.position, transform.rotation);
+				ScoreLabel scoreLabel = Instantiate(scoreLabelTemplate, transform.position, transform.rotation);
 
 				scoreLabel.gameObject.transform.parent = transform;
 

@@ -147,7 +147,7 @@ public class Character : TrackObject
         Condition[] conditions = hitCondition.GetComponents<Condition>();
         foreach( Condition c in conditions )
         {
-            copyComponent( (Component)c );
+            copyComponent( c );
         }
     }
 

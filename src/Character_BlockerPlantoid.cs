@@ -49,7 +49,7 @@ public class Character_BlockerPlantoid : Character {
 		// A tap spawns a blocker only when one is ready, there is at least blockerCost water, and
 		// a prefab is assigned.
 		if(blockerReady && attr_character.Water >= blockerCost && blocker != null){
-			Character_Blocker newBlocker = (Character_Blocker)Instantiate(blocker);
+			Character_Blocker newBlocker = Instantiate(blocker);
 			newBlocker.transform.parent = transform;
 			TrackObject.SpawnAttributes attrib = new TrackObject.SpawnAttributes();
 			attrib.Copy(trackAttributes.spawnAttributes);

@@ -312,7 +312,7 @@ public class Character_FlowerPlantoid : Character
     {
         // Burning lasts as long as a Condition_Burning component exists; once it is removed, by
         // expiry or by a balloon explosion, the flower returns to idle.
-        activeBurnCondition = GetComponent<Condition_Burning>() as Condition_Burning;
+        activeBurnCondition = GetComponent<Condition_Burning>();
         if(activeBurnCondition == null)
         {
             GotoState("idle");
@@ -544,7 +544,7 @@ public class Character_FlowerPlantoid : Character
         // and this is a new condition, then ignore it
         if(condition.GetComponent<Condition_Burning>() != null)
         {
-            Condition_Burning burnCond = GetComponent<Condition_Burning>() as Condition_Burning;
+            Condition_Burning burnCond = GetComponent<Condition_Burning>();
             if(burnCond == null)
                 return copyComponent<Condition_Burning>(burningConditionToApply.gameObject) as T;
         }

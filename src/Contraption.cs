@@ -283,7 +283,7 @@ public class Contraption : StateMachineObject
         if (rewardLabelTemplate)
 		{
 			Vector3 labelPosition = rewardLabelTemplate.transform.position + transform.position;
-			ScoreLabel label = (ScoreLabel)Instantiate(rewardLabelTemplate, labelPosition, transform.rotation);
+			ScoreLabel label = Instantiate(rewardLabelTemplate, labelPosition, transform.rotation);
 			label.gameObject.transform.parent = transform;
 			label.SetText("+ " + points);
 		}

@@ -235,7 +235,7 @@ public class Controller_Grabber : MonoBehaviour
     if(IsInState(GrabberState.Fill))
     {
       //Have we travelled far enough to stop filling and start dragging
-      if(((Vector3)(fingerPos - initialTouchPos)).magnitude > 15 && balloon.GotoState("free"))
+      if((fingerPos - initialTouchPos).magnitude > 15 && balloon.GotoState("free"))
       {
         GotoState(GrabberState.Tether);
       }

@@ -32,7 +32,7 @@ public class Controller_LevelSelect : MonoBehaviour
         Vector3 position = Camera.main.transform.position;
         position.z = windowDepth;
         // A child of the maps' manager, which closes it when the map changes.
-        levelSelectWindow = (LevelSelectWindow)Instantiate(template, position, Quaternion.identity);
+        levelSelectWindow = Instantiate(template, position, Quaternion.identity);
         levelSelectWindow.transform.parent = transform;
 
         string levelName = source.GetComponent<Controller_LevelUnit>().levelName;
