@@ -191,10 +191,10 @@ public class Controller_CameraTrack : Controller
 			TweenParms tweenParms;
 
 			// See if we can get a Camera_Target object...and Position object in one call!
-			Camera_Target segment = controlPointTransform.GetComponent<Camera_Target>();
-			if(segment != null)
+			Camera_Target cameraTarget = controlPointTransform.GetComponent<Camera_Target>();
+			if(cameraTarget != null)
 			{
-				float newOrthoSize = getAdjustedOrthoSize(segment.orthographicSize);			// where we start if nothing is found
+				float newOrthoSize = getAdjustedOrthoSize(cameraTarget.orthographicSize);			// where we start if nothing is found
 				// Camera_Target sizes of zero or below mean "keep the current size".
 				if (newOrthoSize <= 0f)
 				{
