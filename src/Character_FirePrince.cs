@@ -171,9 +171,9 @@ public class Character_FirePrince : Character
 
         // Water also delays growth; e.g. 20 water times 0.1 adds 0.2 seconds to the timer and
         // winds the bar back.
-        float subtractGrowth = waterDelta * waterGrowthDamageRatio;
-        growthTimer += subtractGrowth;
-        growthProgressBar.CurrentValue -= subtractGrowth;
+        float growthDelay = waterDelta * waterGrowthDamageRatio;
+        growthTimer += growthDelay;
+        growthProgressBar.CurrentValue -= growthDelay;
     }
     
     
