@@ -47,7 +47,7 @@ public class Controller_LevelComplete : Controller_Chalkboards
     private float scoreCounter;
     private float scoreCountTimer;
     private float scoreCountStep;
-    private float target;
+    private float scoreTarget;
 
     /// <summary>
     /// Sets up the beaker mesh before the level controller check, so the fill exists even when no
@@ -381,16 +381,16 @@ public class Controller_LevelComplete : Controller_Chalkboards
         scoreCountTimer = label.duration;
         // The target is fixed up front so each category ends exactly at the running total,
         // whatever the frame timing.
-        target = scoreCounter + levelController.GetScoreByType(type);
+        scoreTarget = scoreCounter + levelController.GetScoreByType(type);
         scoreCountStep = levelController.GetScoreByType(type) / label.duration;
         while (scoreCountTimer > 0)
         {
             scoreCountTimer -= Time.deltaTime;
-            float remaining = target - scoreCounter;
+            float remaining = scoreTarget - scoreCounter;
             // Caps the last step so the counter never overshoots the target.
             if (scoreCountStep * Time.deltaTime > remaining)
             {
-                scoreCounter = target;
+                scoreCounter = scoreTarget;
             }
             else
             {
@@ -400,7 +400,7 @@ public class Controller_LevelComplete : Controller_Chalkboards
             yield return null;
         }
         // Snaps to the exact total in case the timer ran out before the counter reached it.
-        scoreCounter = target;
+        scoreCounter = scoreTarget;
         setChildText(transform, "Chalkboards/LevelEndChalkboard/ScoreBox/ScoreText", scoreCounter.ToString("0"));
         Destroy(go);
     }
