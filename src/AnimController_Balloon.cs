@@ -60,7 +60,7 @@ public class AnimController_Balloon : AnimController {
 	private SphereCollider sphereCollider;	
 	private SphereCollider triggerCollider;
 	
-	private float idleSpeed = 0.8f;	
+	private float idleSwayDuration = 0.8f;	
 	private float idleAngle = 4f;
 	
 	private Tweener bounceTweener;
@@ -301,7 +301,7 @@ public class AnimController_Balloon : AnimController {
 		
 		// Fraction of the way through the volume range: with the defaults, volume 15 gives
 		// (15-3)/(27-3)=0.5.
-		float currentVolumeFactor = ((float)(inVolume - scaleMinVolume)) / ((float)(scaleMaxVolume - scaleMinVolume));
+		float currentVolumeFactor = (inVolume - scaleMinVolume) / (scaleMaxVolume - scaleMinVolume);
 		
 		float scaleVal = scaleMin + ((scaleMax - scaleMin) * currentVolumeFactor);
 		
@@ -444,7 +444,7 @@ public class AnimController_Balloon : AnimController {
 	protected void StartIdleTween(float angle) {		
 		// The rotation is relative, added to the current angle, which is why IdleEnd resets the
 		// angles to zero.
-		idleAngleTweener = HOTween.To(spriteRoot, idleSpeed, new TweenParms().Prop("localEulerAngles", new Vector3(0, 0, angle), true).Ease(EaseType.EaseInOutQuad).OnComplete(ReverseTweenAngle));
+		idleAngleTweener = HOTween.To(spriteRoot, idleSwayDuration, new TweenParms().Prop("localEulerAngles", new Vector3(0, 0, angle), true).Ease(EaseType.EaseInOutQuad).OnComplete(ReverseTweenAngle));
 	}
 	
 	protected void IdleEnd(StateMachine.State beginState, StateMachine.State endState) {
@@ -527,7 +527,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Flight)state.data);
 	}
 	
-	protected bool Flight_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Flight_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	
@@ -557,7 +557,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Explode)state.data);
 	}
 	
-	protected bool Explode_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Explode_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	
@@ -582,7 +582,7 @@ public class AnimController_Balloon : AnimController {
 		return ((StateData_Burst)state.data);
 	}
 	
-	protected bool Burst_IsTransitionInAllowed(StateMachine.State newState) {
+	protected bool Burst_IsTransitionInAllowed(StateMachine.State oldState) {
 		return true;
 	}
 	

@@ -524,9 +524,7 @@ public class Balloon : StateMachineObject
 
         // A chance of 0 never bursts, even though Random.value can return exactly 0. A chance of 1
         // always bursts, because Random.value is inclusive of 1.
-        bool bCheck = (burstChance != 0f && diceValue <= burstChance);
-
-        return bCheck;
+        return (burstChance != 0f && diceValue <= burstChance);
     }
 
     public void Burst()
@@ -986,7 +984,7 @@ public class Balloon : StateMachineObject
 
         if (currentStage.burstPrefab != null)
         {
-            GameObject burstPrefabInstance = (GameObject)Instantiate(currentStage.burstPrefab, transform.position, Quaternion.identity);
+            GameObject burstPrefabInstance = Instantiate(currentStage.burstPrefab, transform.position, Quaternion.identity);
             burstPrefabInstance.transform.parent = transform;
             burstPrefabInstance.transform.localPosition = new Vector3(0f, 0f, -.1f);
             burstPrefabInstance.GetComponent<Explosion>().Creator = gameObject;
@@ -1022,7 +1020,7 @@ public class Balloon : StateMachineObject
     {
         return (StateData_Explode)state.data;
     }
-    protected bool Explode_IsTransitionInAllowed(State newState)
+    protected bool Explode_IsTransitionInAllowed(State oldState)
     {
         return true;
     }
@@ -1067,7 +1065,7 @@ public class Balloon : StateMachineObject
         // Example another explosion.
         if (currentStage.explosionPrefab != null)
         {
-            GameObject explosionPrefabInstance = (GameObject)Instantiate(currentStage.explosionPrefab, transform.position, Quaternion.identity);
+            GameObject explosionPrefabInstance = Instantiate(currentStage.explosionPrefab, transform.position, Quaternion.identity);
             explosionPrefabInstance.transform.parent = transform;
             explosionPrefabInstance.transform.localPosition = new Vector3(0f, 0f, -.1f);
 
