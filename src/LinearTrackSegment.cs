@@ -29,10 +29,10 @@ public class LinearTrackSegment : TrackSegment
 		return (t >= 0 && t <= 1) ? t : float.NaN;
 	}
 	
-	public override void GoTo(TrackObject trackObject, float time)
+	public override void GoTo(TrackObject trackObject, float distance)
 	{
-		// time is a distance along this segment, divided by arcLength to get a 0 to 1 fraction.
-		float t = time/arcLength;
+		// The distance along this segment, divided by arcLength, gives a 0 to 1 fraction.
+		float t = distance/arcLength;
 		trackObject.TrackPosition = StartPosition + t*(EndPosition - StartPosition);
 	}
 }

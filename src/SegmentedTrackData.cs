@@ -80,24 +80,24 @@ public class SegmentedTrackData : MonoBehaviour
 	} // GetAxisIntersections
 
 	/// <summary>
-	/// time is a distance from the track start. The first segment that covers the remaining
+	/// distance is measured from the track start. The first segment that covers the remaining
 	/// distance positions the object. Past the end, nothing moves.
 	/// </summary>
-	public void GoTo(TrackObject trackObject, float time)
+	public void GoTo(TrackObject trackObject, float distance)
 	{
-		float t = time;
+		float remaining = distance;
 		
 		foreach(TrackSegment segment in segments)
 		{
 			// we are still within this segment, we found the value
-			if(t <= segment.ArcLength)
+			if(remaining <= segment.ArcLength)
 			{
-				segment.GoTo(trackObject, t);
+				segment.GoTo(trackObject, remaining);
 				return;
 			}
 			
-			// remove from the time, and move onto the next list
-			t -= segment.ArcLength;			
+			// remove from the distance, and move onto the next list
+			remaining -= segment.ArcLength;			
 		}
 	} // GoTo
 }

@@ -8,24 +8,24 @@ using UnityEngine;
 public class Track : MonoBehaviour
 {
 	protected SegmentedTrackData segmentedTrackData;
-	private float time;
+	private float distance;
 
 	public float trackTime
 	{
-		get { return time; }
+		get { return distance; }
 		set
 		{
-			time = segmentedTrackData != null ? Mathf.Clamp(value, 0f, segmentedTrackData.TrackLength) : value;
+			distance = segmentedTrackData != null ? Mathf.Clamp(value, 0f, segmentedTrackData.TrackLength) : value;
 			if (segmentedTrackData != null)
 			{
-				segmentedTrackData.GoTo(GetComponent<TrackObject>(), time);
+				segmentedTrackData.GoTo(GetComponent<TrackObject>(), distance);
 			}
 		}
 	}
 
 	public float trackAlpha
 	{
-		get { return segmentedTrackData != null && segmentedTrackData.TrackLength > 0f ? time / segmentedTrackData.TrackLength : 0f; }
+		get { return segmentedTrackData != null && segmentedTrackData.TrackLength > 0f ? distance / segmentedTrackData.TrackLength : 0f; }
 		set { trackTime = segmentedTrackData != null ? value * segmentedTrackData.TrackLength : 0f; }
 	}
 

@@ -235,7 +235,7 @@ public class TrackPoints : MonoBehaviour
     {
         int numOfPoints = controlPoints.Count + 2; // + 2 to include the extrapolated entry and exit points that we use to draw the spline
         int numSections = numOfPoints - 3;
-        float totalTime = 0;
+        float totalLength = 0;
         // Samples the spline at each section boundary; with 3 sections, t = 1/3, 2/3, 1.
         float increasePerComp = 1.0f / numSections;
         timesTable = new float[numSections];
@@ -245,12 +245,12 @@ public class TrackPoints : MonoBehaviour
         {
             float t = increasePerComp * i;
             Vector3 curP = GetPoint(t);
-            totalTime += Vector3.Distance(curP, lastP); // total length of the currently calculated drawn spline
+            totalLength += Vector3.Distance(curP, lastP); // total length of the currently calculated drawn spline
             lastP = curP;
             // Holds the sample t, not a travel time; lengthsTable holds the cumulative chord
             // length.
             timesTable[i - 1] = t;
-            lengthsTable[i - 1] = totalTime;
+            lengthsTable[i - 1] = totalLength;
         }
     }
 	

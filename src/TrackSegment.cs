@@ -70,5 +70,5 @@ public abstract class TrackSegment : MonoBehaviour
 	/// </summary>
 	public abstract float GetAxisIntersection(int axis, float value);
 	
-	public abstract void GoTo(TrackObject trackObject, float time);
+	public abstract void GoTo(TrackObject trackObject, float distance);
 }
