@@ -171,8 +171,8 @@ public abstract class LevelController : StateMachineObject
 	{
 		//iterate through each spawner wave and find the total of the score values for each wave	
 		int spawnerPossibleScore = 0;
-		GameObject campFire = GameObject.Find("Campfire");
-		Spawner_Waves[] spawnerWaves = campFire == null ? null : campFire.GetComponentsInChildren<Spawner_Waves>();
+		GameObject sceneObject = GameObject.Find("Campfire");
+		Spawner_Waves[] spawnerWaves = sceneObject == null ? null : sceneObject.GetComponentsInChildren<Spawner_Waves>();
 
 		if(spawnerWaves != null)
 		{
@@ -190,9 +190,9 @@ public abstract class LevelController : StateMachineObject
 		int buildingPossibleScore = 0;
 		// The same variable is reused to hold the gameplay layer object; the flower search below
 		// also relies on it.
-		campFire = null;//clear
-		campFire = GameObject.Find(gameplayLayerName);
-        Building[] buildings = campFire == null ? null : campFire.GetComponentsInChildren<Building>();
+		sceneObject = null;//clear
+		sceneObject = GameObject.Find(gameplayLayerName);
+        Building[] buildings = sceneObject == null ? null : sceneObject.GetComponentsInChildren<Building>();
 
 		if(buildings != null)
 		{
@@ -218,7 +218,7 @@ public abstract class LevelController : StateMachineObject
 
 		int flowerScore = 0;
 		// Flowers are looked up under the gameplay layer found above, not under the campfire.
-		Character_FlowerPlantoid[] flowers = campFire == null ? null : campFire.GetComponentsInChildren<Character_FlowerPlantoid>();
+		Character_FlowerPlantoid[] flowers = sceneObject == null ? null : sceneObject.GetComponentsInChildren<Character_FlowerPlantoid>();
 		if(flowers != null)
 		{
 			foreach(Character_FlowerPlantoid flower in flowers)
@@ -233,9 +233,9 @@ public abstract class LevelController : StateMachineObject
 
 
 		int subobjectiveScore = 0;
-		campFire = null;
-		campFire = GameObject.Find("Subobjective");
-		Subobjective subobj = campFire == null ? null : campFire.GetComponent<Subobjective>();
+		sceneObject = null;
+		sceneObject = GameObject.Find("Subobjective");
+		Subobjective subobj = sceneObject == null ? null : sceneObject.GetComponent<Subobjective>();
 		if(subobj != null)
 		{
 			subobjectiveScore += subobj.scoreAwarded;
@@ -354,10 +354,10 @@ public abstract class LevelController : StateMachineObject
 			Debug.LogError(globalTextOverlayObjectName + " doesn't have a Text component attached to it but LevelController is trying to use it as text");
 		}
 
-		GameObject temp = GameObject.Find("StaticGlobals");
-		if(temp != null)
+		GameObject staticGlobals = GameObject.Find("StaticGlobals");
+		if(staticGlobals != null)
 		{
-			logger = temp.GetComponent<Logger>();
+			logger = staticGlobals.GetComponent<Logger>();
 		}
 		else
 		{

@@ -56,11 +56,11 @@ public class MovementController : StateMachineObject
 		// also bigger.
 		teamFilter = new Filter(trackObject, TrackObject.DifferentTeamCompare);
 		sizeFilter = new Filter(trackObject, TrackObject.DifferentTeamAndBiggerCompare);
-		GameObject layerObject =  GameObject.Find("StaticGlobals");
+		GameObject staticGlobals =  GameObject.Find("StaticGlobals");
 		
-		if (layerObject != null)
+		if (staticGlobals != null)
 		{
-			spatialQueryManager = layerObject.GetComponent<SpatialQueryManager>();
+			spatialQueryManager = staticGlobals.GetComponent<SpatialQueryManager>();
 			
 		}
 		else
@@ -151,8 +151,8 @@ public class MovementController : StateMachineObject
         if (bEnabled && desiredMove == MoveCommand.Forward && !friendly_blocked_forward && !enemy_blocked_forward)
         {
             // Example: speed 2, deltaTime 0.02, descending gives -0.04 added to track time.
-            float direction = GetTrackDirection(trackObject.GetAscending()) * trackObject.trackAttributes.speed * Time.deltaTime;
-            trackObject.trackAttributes.track.trackTime += direction;
+            float step = GetTrackDirection(trackObject.GetAscending()) * trackObject.trackAttributes.speed * Time.deltaTime;
+            trackObject.trackAttributes.track.trackTime += step;
         }
     }
 

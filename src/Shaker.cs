@@ -63,12 +63,12 @@ public class Shaker : MonoBehaviour {
         Debug.Log("Shaker: Shake!");
     }
 
-    float GetRandomShake(float num) {
-        if (num == 0.0f) {
+    float GetRandomShake(float magnitude) {
+        if (magnitude == 0.0f) {
             return 0.0f;
         }
-        // Offset spans -num/2 to +num/2, scaled down linearly as steps run out.
-        float shake = (Random.value * num) - (num * 0.5f);
+        // Offset spans -magnitude/2 to +magnitude/2, scaled down linearly as steps run out.
+        float shake = (Random.value * magnitude) - (magnitude * 0.5f);
         return shake * (shakeFrames / MaxShakeFrames);
     }
 }

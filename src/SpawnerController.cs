@@ -169,11 +169,11 @@ public class SpawnerController : MonoBehaviour
 	/// </summary>
 	public void StartChildSpawners()
 	{
-		SpawnerController[] spawners = GetComponentsInChildren<SpawnerController>();
-		foreach(SpawnerController spawner in spawners)
+		SpawnerController[] childControllers = GetComponentsInChildren<SpawnerController>();
+		foreach(SpawnerController childController in childControllers)
 		{
-			if(spawner != null && spawner.transform.parent == transform)
-				spawner.StartSpawners();
+			if(childController != null && childController.transform.parent == transform)
+				childController.StartSpawners();
 		}
 		
 		Destroy(this);

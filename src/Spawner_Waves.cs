@@ -82,7 +82,7 @@ public class Spawner_Waves : Spawner
 
 		// Every wave start time repeats the full segment list, e.g. 3 starts with 4 segments give
 		// 12 spawns.
-		foreach(float timeIndex in waveStartTimes)
+		foreach(float waveStartTime in waveStartTimes)
 		{
 			foreach( WaveSegment segment in waveDefinition )
 			{
@@ -91,7 +91,7 @@ public class Spawner_Waves : Spawner
 				data.typeIndex = segment.typeIndex;
 				
 				//calc our specific offset for this spawner
-				data.spawnTime = segment.timeOffset + timeIndex;
+				data.spawnTime = segment.timeOffset + waveStartTime;
 
 				// Alpha is relative to this spawner's initial alpha, so one definition can be
 				// reused by spawners placed at different track positions.

@@ -62,9 +62,9 @@ public class TransitionToMenu : StateMachineObject {
 
     protected void Dead_Begin(StateMachine.State beginState, StateMachine.State endState)
     {
-		var hBlackBGGO = GameObject.Find("BlackBG");
+		var blackBG = GameObject.Find("BlackBG");
         // Slides BlackBG over 0.5 s; CleanUp runs when the tween completes.
-        HOTween.To(hBlackBGGO.transform, 0.5f, new TweenParms()
+        HOTween.To(blackBG.transform, 0.5f, new TweenParms()
             .Prop("position", new Vector3(-22, 18, 0))
             .OnComplete(this.CleanUp));
     }

@@ -139,8 +139,8 @@ public class UI_ProgressBar : StateMachineObject
 		
         // Exponential approach: each frame closes delta × speed × dt. At speed 4 and 60 fps, that
         // is about 6.7% of the gap per frame.
-        float spd = delta * interpSpeed * Time.deltaTime;
+        float step = delta * interpSpeed * Time.deltaTime;
 		
-        VisibleValue = VisibleValue + spd;
+        VisibleValue = VisibleValue + step;
     }
 }

@@ -113,11 +113,11 @@ public class Weapon : StateMachineObject
 		attributes.Water -= shotCost;
 		
 		// Each shot creates a new projectile from the prefab, moved to the offset before Launch.
-		WeaponProjectile projectilePrefab = Instantiate(projectile) as WeaponProjectile;
+		WeaponProjectile newProjectile = Instantiate(projectile) as WeaponProjectile;
 		
-		projectilePrefab.transform.position = transform.position + fireProjectileOffset;
+		newProjectile.transform.position = transform.position + fireProjectileOffset;
 		
-		projectilePrefab.Launch(this);
+		newProjectile.Launch(this);
 		
 		// ok, lets start the cooldown
 		currentAttackDelay = attackCooldown;

@@ -38,8 +38,8 @@ public class WeaponTargeter_WaterAbsorbers : WeaponTargeter
 	public static bool HasWaterAvailableAbsorber(TrackObject a, TrackObject b)
 	{
 		WaterAbsorber absorber = b.GetComponent<WaterAbsorber>();
-		Attribute_Basic battributes = b.GetComponent<Attribute_Basic>();
+		Attribute_Basic targetAttributes = b.GetComponent<Attribute_Basic>();
 		
-		return (a != b && absorber != null && battributes != null && (battributes.Water < battributes.waterMax));
+		return (a != b && absorber != null && targetAttributes != null && (targetAttributes.Water < targetAttributes.waterMax));
 	}
 }
