@@ -27,7 +27,7 @@ public class DropletGenerator : MonoBehaviour
 			{
 				position.x += Random.Range(-width / 2f, width / 2f);
 			}
-			Droplet droplet = (Droplet)Instantiate(dropletTemplate, position, Quaternion.identity);
+			Droplet droplet = Instantiate(dropletTemplate, position, Quaternion.identity);
 			Droplet_AOEStage aoe = droplet as Droplet_AOEStage;
 			if (aoe != null)
 			{

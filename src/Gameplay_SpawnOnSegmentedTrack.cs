@@ -23,7 +23,7 @@ public class Gameplay_SpawnOnSegmentedTrack : Manager_GamePlay
 	{
 		if(toSpawn != null)
 		{
-			TrackObject inst = Instantiate(toSpawn, transform.position, toSpawn.transform.rotation) as TrackObject;
+			TrackObject inst = Instantiate(toSpawn, transform.position, toSpawn.transform.rotation);
 			inst.transform.parent = transform;
 			if(inst == null)
 			{

@@ -29,9 +29,9 @@ public class PauseWindow : StateMachineObject
 		base.Awake();
 		// Only Find and GetComponent are used here, so a missing child leaves its button null, and
 		// EnableButtons and DisableButtons skip null buttons.
-		this.restartButton = (bool)this.transform.Find("RestartButton") ? this.transform.Find("RestartButton").GetComponent<tk2dButton>() : null;
+		this.restartButton = this.transform.Find("RestartButton") ? this.transform.Find("RestartButton").GetComponent<tk2dButton>() : null;
 		this.exitButton = (this.transform.Find("ExitButton") != null) ? this.transform.Find("ExitButton").GetComponent<tk2dButton>() : null;
-		this.continueButton = (bool)this.transform.Find("ContinueButton") ? this.transform.Find("ContinueButton").GetComponent<tk2dButton>() : null;
+		this.continueButton = this.transform.Find("ContinueButton") ? this.transform.Find("ContinueButton").GetComponent<tk2dButton>() : null;
 		// GameObject.Find returns null when the path is absent, so calling GetComponent on its
 		// result throws here unless the pause button exists at this path.
 		pauseButton = GameObject.Find(pauseButtonName).GetComponent<tk2dButton>();

@@ -734,7 +734,7 @@ public class SoundManager_BB : MonoBehaviour
                 return null;
 
             // create a new source
-            AudioSource newSource = soundManager.gameObject.AddComponent<AudioSource>() as AudioSource;
+            AudioSource newSource = soundManager.gameObject.AddComponent<AudioSource>();
             newSource.playOnAwake = false;
             newSource.clip = clip;
             newSource.priority = priority;

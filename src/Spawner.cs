@@ -76,7 +76,7 @@ public class Spawner : StateMachineObject
 		{
 			// Instantiate is done before the null check below, so a failed instantiate would
 			// already have thrown on the parent assignment.
-			Character character = (Character)Instantiate( spawnCharacter, transform.position, spawnCharacter.transform.rotation );
+			Character character = Instantiate( spawnCharacter, transform.position, spawnCharacter.transform.rotation );
 
 			GameObject parentObject = GameObject.Find(parentObjectName);
 

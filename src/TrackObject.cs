@@ -296,7 +296,7 @@ public class TrackObject : LayerObject
             logger = staticGlobalsObject.GetComponent<Logger>();
         }
 
-        trackAttributes.track = GetComponent<Segmented_Track_Position>() as Track;
+        trackAttributes.track = GetComponent<Segmented_Track_Position>();
         if (trackAttributes.track == null)
         {
             Debug.LogError(gameObject.name + ":TrackObject:Awake: Track mode requires Segmented_Track_Position component");
@@ -335,7 +335,7 @@ public class TrackObject : LayerObject
             Vector3 startPosition = this.transform.position;
             this.Init(trackAttributes.spawnAttributes);
 
-            SegmentedTrackData segtrackData = trackAttributes.spawnAttributes.TrackDataObject.GetComponent<SegmentedTrackData>() as SegmentedTrackData;
+            SegmentedTrackData segtrackData = trackAttributes.spawnAttributes.TrackDataObject.GetComponent<SegmentedTrackData>();
             // Removes the lane's perspective x shift before solving for the track alpha at this x.
             float alpha = segtrackData.GetAxisIntersections(1, startPosition.x - ((Attr_character.Lane) * trackAttributes.track.PerspectiveSlope.x));
 
@@ -643,7 +643,7 @@ public class TrackObject : LayerObject
         // Score Label
         if (scoreLabelTemplate)
         {
-            ScoreLabel tempLabel = Instantiate(scoreLabelTemplate, transform.position, transform.rotation) as ScoreLabel;
+            ScoreLabel tempLabel = Instantiate(scoreLabelTemplate, transform.position, transform.rotation);
             // The label is parented to this object, so it follows it and is destroyed with it.
             tempLabel.gameObject.transform.parent = gameObject.transform;
             tempLabel.SetText("+ " + points);

@@ -57,7 +57,7 @@ public class TrackPoints : MonoBehaviour
 		
         for (int i = 1; i < controlPoints.Count + 1; ++i)
         {
-            points[i] = ((TrackPoint)controlPoints[i - 1]).transform.position;
+            points[i] = controlPoints[i - 1].transform.position;
         }
 		
         // The entry point duplicates the first point. The exit point is extrapolated: last + (last

@@ -16,7 +16,7 @@ public class TutorialFingerOverlay : MonoBehaviour
 	protected virtual void Start()
 	{
 		Vector3 position = startAt != null ? startAt.position : transform.position;
-		sprite = spriteTemplate != null ? (GameObject)Instantiate(spriteTemplate, position, Quaternion.identity) : new GameObject("FingerOverlay");
+		sprite = spriteTemplate != null ? Instantiate(spriteTemplate, position, Quaternion.identity) : new GameObject("FingerOverlay");
 		sprite.transform.position = position;
 		sprite.transform.parent = transform;
 		if (sprite.GetComponent<Renderer>() == null)

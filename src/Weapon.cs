@@ -113,7 +113,7 @@ public class Weapon : StateMachineObject
 		attributes.Water -= shotCost;
 		
 		// Each shot creates a new projectile from the prefab, moved to the offset before Launch.
-		WeaponProjectile newProjectile = Instantiate(projectile) as WeaponProjectile;
+		WeaponProjectile newProjectile = Instantiate(projectile);
 		
 		newProjectile.transform.position = transform.position + fireProjectileOffset;
 		
@@ -146,7 +146,7 @@ public class Weapon : StateMachineObject
 		{
 			if(targetingIndicator == null)
 			{
-				targetingIndicator = Instantiate(targetingIndicatorPrefab) as Transform;
+				targetingIndicator = Instantiate(targetingIndicatorPrefab);
 				targetingIndicator.parent = transform;
 			}
 			targetingIndicator.position = targetInfo.target != null ? targetInfo.target.transform.position : targetInfo.location;
