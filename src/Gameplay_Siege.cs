@@ -39,7 +39,7 @@ public class Gameplay_Siege : Manager_GamePlay {
 	protected void Spawn_FireDude()
 	{	
 		// 30% chance of a long gap of 3 to 5 seconds, otherwise 0.5 to 1 second.
-		if (rand.NextDouble() < 0.30000001192092896)
+		if (rand.NextDouble() < 0.3f)
 		{
 			Invoke("Spawn_FireDude", (float)(3f + rand.NextDouble() * 2f ));
 		}

@@ -50,7 +50,7 @@ public class Gameplay_SpawnCreep : Manager_GamePlay
 
 		}
 		// 10% chance of a 10 to 12 second gap, otherwise 10 to 11 seconds.
-		if (rand.NextDouble() < 0.10000000149011612)
+		if (rand.NextDouble() < 0.1f)
 		{
 			Invoke("SpawnCreep", (float)(10f + rand.NextDouble() * 2f));
 		}
