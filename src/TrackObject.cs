@@ -509,8 +509,7 @@ public class TrackObject : LayerObject
             b = sprite.GetBounds();
             // Sprite bounds come back unscaled, so the extents are scaled by the local scale. The
             // center is left unchanged.
-            Vector3 v = new Vector3(b.extents.x * transform.localScale.x, b.extents.y * transform.localScale.y, b.extents.z * transform.localScale.z);
-            b.extents = v;
+            b.extents = new Vector3(b.extents.x * transform.localScale.x, b.extents.y * transform.localScale.y, b.extents.z * transform.localScale.z);
         }
         else
         {
